@@ -1,0 +1,1164 @@
+using System;
+using Microsoft.VisualC;
+using System.Runtime.CompilerServices;
+
+
+internal partial class Module1
+{
+    internal static unsafe std.sa.sd* cwu(std.sa.sd* e)
+    {
+        cxk((std.sa.sb*)e);
+        return e;
+    }
+    internal static unsafe std.sa.sb* cwv(std.sa.sb* e)
+    {
+        *(int*)e = (int)0;
+        *(int*)((int)e + 4) = (int)0;
+        return e;
+    }
+    internal static unsafe std.sa.sb* cwv(std.sa.sb* e, std.to._Node* _Pnode, std.sa* _Plist)
+    {
+        *(int*)e = (int)0;
+        *(int*)((int)e + 4) = (int)_Pnode;
+        // A null list is reported, and the container word is then read from it.
+        if (_Plist == null)
+            _invalid_parameter_noinfo();
+        *(int*)e = *(int*)_Plist;
+        return e;
+    }
+    internal static unsafe std.sa.sc* cwx(std.sa.sc* e, std.to._Node* _Pnode, std.sa* _Plist)
+    {
+        *(int*)((int)e + 4) = (int)_Pnode;
+        *(int*)e = *(int*)_Plist;
+        return e;
+    }
+    internal static unsafe std.tx* cwy(std.tx* e)
+    {
+        *(int*)e = (int)0;
+        return e;
+    }
+    internal static unsafe std.ty* cwz(std.ty* e)
+    {
+        *(int*)e = (int)0;
+        return e;
+    }
+    internal static unsafe std.tn* cxc(std.tn* e, std.tc* _Al)
+    {
+        // This is a 4-byte back-pointer record; if the allocation comes back null, the container
+        // stores null.
+        void* h = @new(4u);
+        std._Aux_cont* s;
+        std._Aux_cont* t = (std._Aux_cont*)h;
+        bool v = false;
+        try
+        {
+            if (h != null)
+            {
+                *(int*)h = (int)e;
+                s = (std._Aux_cont*)h;
+                v = true;
+            }
+            else
+            {
+                s = (std._Aux_cont*)null;
+                v = true;
+            }
+        }
+        finally
+        {
+            if (!v)
+            {
+                Module1.delete((void*)t, h);
+            }
+        }
+        *(int*)e = (int)s;
+        return e;
+    }
+    internal static unsafe void cxe(std.tw* e, std.to._Node** _Ptr, std.to._Node** _Val)
+    {
+        if (_Ptr != null)
+        {
+            *(int*)_Ptr = *(int*)_Val;
+        }
+    }
+    internal static unsafe std.tu* cxh(std.tu* e, std.tr* _Al)
+    {
+        void* h = @new(4u);
+        std._Aux_cont* s;
+        std._Aux_cont* t = (std._Aux_cont*)h;
+        bool v = false;
+        try
+        {
+            if (h != null)
+            {
+                *(int*)h = (int)e;
+                s = (std._Aux_cont*)h;
+                v = true;
+            }
+            else
+            {
+                s = (std._Aux_cont*)null;
+                v = true;
+            }
+        }
+        finally
+        {
+            if (!v)
+            {
+                Module1.delete((void*)t, h);
+            }
+        }
+        *(int*)e = (int)s;
+        return e;
+    }
+    internal static unsafe uint cxj(std.tr* e)
+    {
+        return (uint)536870911;
+    }
+    internal static unsafe std.to* cxm(std.to* e, std.tc* _Al)
+    {
+        void* h = @new(4u);
+        std._Aux_cont* s;
+        std._Aux_cont* t = (std._Aux_cont*)h;
+        bool v = false;
+        try
+        {
+            if (h != null)
+            {
+                *(int*)h = (int)e;
+                s = (std._Aux_cont*)h;
+                v = true;
+            }
+            else
+            {
+                s = (std._Aux_cont*)null;
+                v = true;
+            }
+        }
+        finally
+        {
+            if (!v)
+            {
+                Module1.delete((void*)t, h);
+            }
+        }
+        *(int*)e = (int)s;
+        return e;
+    }
+    internal static unsafe std.tz* cxn(std.tj* e, std.tz* h)
+    {
+        stdext.sy._List_position* s = (stdext.sy._List_position*)(*(int*)((int)e + 12));
+        *(int*)h = (int)0;
+        // The position at begin is accepted only when begin is not past end.
+        if (!((uint)s <= (uint)(*(int*)((int)e + 16))))
+            _invalid_parameter_noinfo();
+        *(int*)h = *(int*)e;
+        *(int*)((int)h + 4) = (int)s;
+        return h;
+    }
+    internal static unsafe std.tz* cxo(std.tj* e, std.tz* h)
+    {
+        stdext.sy._List_position* s = (stdext.sy._List_position*)(*(int*)((int)e + 16));
+        *(int*)h = (int)0;
+        // The position at end is accepted only when begin is not past end.
+        if (!((uint)(*(int*)((int)e + 12)) <= (uint)s))
+            _invalid_parameter_noinfo();
+        *(int*)h = *(int*)e;
+        *(int*)((int)h + 4) = (int)s;
+        return h;
+    }
+    internal static unsafe void cxp(std.tj* e, std.sg _Where, uint _Count, stdext.sy._List_position* _Val)
+    {
+        cxv(e, _Where, _Count, _Val);
+    }
+    internal static unsafe uint cxs(std.sa* e)
+    {
+        return (uint)536870911;
+    }
+    internal static unsafe std.tp* cxt(std.tp* e, std.tc* _Al)
+    {
+        void* h = @new(4u);
+        std._Aux_cont* s;
+        std._Aux_cont* t = (std._Aux_cont*)h;
+        bool v = false;
+        try
+        {
+            if (h != null)
+            {
+                *(int*)h = (int)e;
+                s = (std._Aux_cont*)h;
+                v = true;
+            }
+            else
+            {
+                s = (std._Aux_cont*)null;
+                v = true;
+            }
+        }
+        finally
+        {
+            if (!v)
+            {
+                Module1.delete((void*)t, h);
+            }
+        }
+        *(int*)e = (int)s;
+        return e;
+    }
+    internal static unsafe std.tz* cxw(std.tz* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
+    {
+        *(int*)e = (int)0;
+        // _Ptr must lie within begin..end of a non-null container, otherwise the invalid-parameter
+        // handler runs.
+        if (_Pvector == null || !((uint)(*(int*)((int)_Pvector + 12)) <= (uint)_Ptr)
+            ||
+        !((uint)_Ptr <= (uint)(*(int*)((int)_Pvector + 16))))
+        _invalid_parameter_noinfo();
+
+        *(int*)e = *(int*)_Pvector;
+        *(int*)((int)e + 4) = (int)_Ptr;
+        return e;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe Boolean cxx(std.sg* e, std.sg* _Right)
+    {
+        uint h = (uint)(*(int*)e);
+        int s;
+        if (h == 0U)
+            s = 0;
+        else
+            s = 1;
+        // Positions are compared only when the left one belongs to a container and both belong to
+        // the same container.
+        if (s == 0 || ((int)h != (*(int*)_Right)))
+            _invalid_parameter_noinfo();
+        return *(int*)((int)e + 4) != *(int*)((int)_Right + 4);
+    }
+    internal static unsafe uint cxy(std.tc* e)
+    {
+        return (uint)536870911;
+    }
+    internal static unsafe uint cxz(std.tj* e)
+    {
+        uint h = (uint)(*(int*)((int)e + 12));
+        int s;
+        if (h == 0U)
+            s = 0;
+        else
+            s = *(int*)((int)e + 20) - (int)h >> 3;
+        return (uint)s;
+    }
+    internal static unsafe std.sg* cyb(std.sg* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
+    {
+        *(int*)e = (int)0;
+        if (_Pvector == null
+        || !((uint)(*(int*)((int)_Pvector + 12)) <= (uint)_Ptr)
+        || !((uint)_Ptr <= (uint)(*(int*)((int)_Pvector + 16)))
+        )
+            _invalid_parameter_noinfo();
+        *(int*)e = *(int*)_Pvector;
+        *(int*)((int)e + 4) = (int)_Ptr;
+        return e;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe Boolean cyc(std.sg* e, std.sg* _Right)
+    {
+        uint h = (uint)(*(int*)e);
+        int s;
+        if (h == 0U)
+            s = 0;
+        else
+            s = 1;
+        if (s == 0 || ((int)h != (*(int*)_Right)))
+            _invalid_parameter_noinfo();
+        return *(int*)((int)e + 4) == *(int*)((int)_Right + 4);
+    }
+    internal static unsafe std.ua* cyd(std.ua* e)
+    {
+        *(int*)e = (int)0;
+        return e;
+    }
+    internal static unsafe std.ub* cye(std.ub* e)
+    {
+        *(int*)e = (int)0;
+        return e;
+    }
+    internal static unsafe std.tr* cyf(std.tr* e, std.tc* h)
+    {
+        return e;
+    }
+    internal static unsafe uint cyg(uint *_Keyval)
+    {
+        // The key is XORed with a fixed constant to form the hash.
+        return (uint)(*(int*)_Keyval ^ -559038737);
+    }
+    internal static unsafe void cyh(std.to._Node* _Ptr)
+    {
+    }
+    internal static unsafe void cyi(std.to._Node** _Ptr)
+    {
+    }
+    internal static unsafe void cyj(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.tr* _Al)
+    {
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe Boolean cyk(std.tc* e, std.tc* h)
+    {
+        return true;
+    }
+    internal static unsafe void cyl(std.sa* e, std.sa.sb _Where, std.sa.sb _First, std.sa.sb _Last)
+    {
+        std.forward_iterator_tag h;
+        Module1.czb(e, _Where, _First, _Last, h);
+    }
+    internal static unsafe std.tw* cym(std.tw* e, std.tc* h)
+    {
+        return e;
+    }
+    internal static unsafe void cyo(std.to._Node** _Ptr, std.to._Node** _Val)
+    {
+        if (_Ptr != null)
+        {
+            *(int*)_Ptr = *(int*)_Val;
+        }
+    }
+    internal static unsafe std.hj* cyp(std.hj* e, std.tr* h)
+    {
+        return e;
+    }
+    internal static unsafe std.tq* cyr(std.tq* e, std.tc* h)
+    {
+        return e;
+    }
+    internal static unsafe std.hj* cyu(std.hj* e, std.tc* h)
+    {
+        return e;
+    }
+    internal static unsafe std._Nonscalar_ptr_iterator_tag cyz(stdext.sy._List_position** e, stdext.sy._List_position** h)
+    {
+        std._Nonscalar_ptr_iterator_tag s;
+        return s;
+    }
+    internal static unsafe void cyj(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.tr* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+    {
+    }
+    internal static unsafe std.bidirectional_iterator_tag* cza(std.bidirectional_iterator_tag* e, std.sa.sb* h)
+    {
+        return e;
+    }
+    internal static unsafe stdext.sy._List_position* czc(stdext.sy._List_position** _It)
+    {
+        return (stdext.sy._List_position*)(*(int*)_It);
+    }
+    internal static unsafe std.random_access_iterator_tag* czd(std.random_access_iterator_tag* e, stdext.sy._List_position** h, stdext.sy._List_position** s)
+    {
+        return e;
+    }
+    internal static unsafe std._Undefined_move_tag czh(stdext.sy._List_position** e)
+    {
+        std._Undefined_move_tag h;
+        return h;
+    }
+    internal static unsafe void czl(std.tr* e, stdext.sy._List_position* _Ptr)
+    {
+    }
+    internal static unsafe stdext.sy._List_position* czc(stdext.sy._List_position** _It, std._Unchanged_checked_iterator_base_type_tag __unnamed001)
+    {
+        return (stdext.sy._List_position*)(*(int*)_It);
+    }
+    internal static unsafe void czq(stdext.sy._List_position* _Ptr)
+    {
+    }
+    internal static unsafe void dba()
+    {
+        _atexit_m((delegate*<void>)(&dbb));
+    }
+    internal static unsafe int ssnprintf(sbyte* pA, uint nCount, sbyte* pFmtA, sbyte* vl)
+    {
+        return _vsnprintf(pA, nCount, pFmtA, vl);
+    }
+    internal static unsafe void dcj(dp* e)
+    {
+        ewo((std.de*)e);
+    }
+    internal static unsafe void dck()
+    {
+        _atexit_m((delegate*<void>)(&dcl));
+    }
+    internal static unsafe dp* chs(dp* e)
+    {
+        ewn((std.de*)e);
+        return e;
+    }
+    internal static unsafe dp* dco(dp* e, sbyte *pA)
+    {
+        ssasn((std.de*)e, pA);
+        return e;
+    }
+    internal static unsafe CallAlertAction* dcr(std.qc* e, uint _Pos)
+    {
+        // Elements in this array are 488 bytes wide, so the count is (end - begin) / 488; any _Pos
+        // at or past that count is reported as an invalid parameter before the address is formed.
+        if (_Pos >= (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 488))
+            _invalid_parameter_noinfo();
+        // The element address is begin + _Pos * 488, so position 2 lies 976 bytes past the first
+        // element.
+        return (CallAlertAction*)((int)(_Pos * 488U) + *(int*)((int)e + 12));
+    }
+    internal static unsafe void dcs(dp* e, sbyte* szFmt, sbyte* v)
+    {
+        exx(e, szFmt, v);
+    }
+    internal static unsafe int* dct(int* arg1, int* arg2)
+    {
+        int* e;
+        // When the values are equal, arg1 is returned.
+        if ((int)(*(int*)arg2) < (int)(*(int*)arg1))
+            e = (int*)arg2;
+        else
+            e = (int*)arg1;
+        return e;
+    }
+    internal static unsafe xz* dcu(xz* e, sbyte **arg)
+    {
+        *(int*)e = (int)arg;
+        return e;
+    }
+    internal static unsafe sbyte **dcv(xz* e)
+    {
+        return (sbyte **)(*(int*)e);
+    }
+    internal static unsafe void dec()
+    {
+        _atexit_m((delegate*<void>)(&ded));
+    }
+    internal static unsafe void def(dp* e, sbyte *szFmt, sbyte**v1, sbyte**v2)
+    {
+        exx(e, szFmt, *(int*)v1, *(int*)v2);
+    }
+    internal static unsafe void dfm()
+    {
+        _atexit_m((delegate*<void>)(&dfn));
+    }
+    internal static unsafe ATL.COleDateTimeSpan* dgu(ATL.COleDateTimeSpan* e, Double dblSpanSrc)
+    {
+        *(Double*)e = dblSpanSrc;
+        *(int*)((int)e + 8) = (int)0;
+        // A span in days beyond roughly ±3,615,897 is marked invalid through the status word at
+        // offset 8; a value inside that range stays valid.
+        if (dblSpanSrc < -3.615897E+06 || dblSpanSrc > 3.615897E+06)
+            *(int*)((int)e + 8) = (int)1;
+        return e;
+    }
+    internal static unsafe Double dgv(ATL.COleDateTimeSpan* e)
+    {
+        Double h;
+        if (*(Double*)e < 0.0)
+            h = -5.787037037037037E-06;
+        else
+            h = 5.787037037037037E-06;
+        // Half a second, expressed in days (1/172800), is added in the direction of the sign
+        // before scaling by 1440 and truncating, so the result rounds to the nearest whole minute;
+        // 0.5 days gives 720.
+        return (double)((long)((*(Double*)e + h) * 1440.0));
+    }
+    internal static unsafe void dgw(ATL.COleDateTimeSpan* e)
+    {
+        if (*(Double*)e < -3.615897E+06 || *(Double*)e > 3.615897E+06)
+            *(int*)((int)e + 8) = (int)1;
+    }
+    internal static unsafe ATL.COleDateTimeSpan* dgx(ATL.COleDateTime* e, ATL.COleDateTimeSpan* h, ATL.COleDateTime* date)
+    {
+        Double s;
+        Double t = *(Double*)e;
+        Double v, ar, @as, by, cp;
+        // A negative date is mirrored about its integer part so the time of day counts forward;
+        // for -1.25 the ceiling is -1 and the result is -1 - (-0.25) = -0.75.
+        if (t >= 0.0)
+            cp = t;
+        else
+        {
+            by = Math.Ceiling(t);
+            cp = by - (t - by);
+        }
+        s = *(Double*)date;
+        if (s >= 0.0)
+            @as = s;
+        else
+        {
+            ar = Math.Ceiling(s);
+            @as = ar - (s - ar);
+        }
+        // The difference is taken after both dates have been converted, so the gap comes out right
+        // across the zero day as well.
+        v = cp - @as;
+        *(Double*)h = v;
+        *(int*)((int)h + 8) = (int)0;
+        if (v < -3.615897E+06 || v > 3.615897E+06)
+            *(int*)((int)h + 8) = (int)1;
+        return h;
+    }
+    internal static Double dgy(Double date)
+    {
+        // Non-negative dates are already linear; negative ones have the same mirroring applied as
+        // in the subtraction above.
+        if (date >= 0.0)
+            return date;
+        Double e = Math.Ceiling(date);
+        return e - (date - e);
+    }
+    internal static unsafe jt* dgz(jt* e, std.de* arg)
+    {
+        *(int*)e = (int)arg;
+        return e;
+    }
+    internal static unsafe sbyte* dha(jt* e)
+    {
+        return ewr((std.de*)(*(int*)e));
+    }
+    internal static unsafe void dhb()
+    {
+        _atexit_m((delegate*<void>)(&dhc));
+    }
+    internal static unsafe void dhd(Daemon* e)
+    {
+    }
+    internal static unsafe void dhe(Daemon* e)
+    {
+    }
+    internal static unsafe void dhk(AdminTasks* e)
+    {
+        eyb((Daemon*)e);
+    }
+    internal static unsafe void dhs(dp* e, sbyte* szFmt)
+    {
+        ssasn((std.de*)e, szFmt);
+    }
+    internal static unsafe uint dhu(std.acq* e)
+    {
+        // Each string element occupies 28 bytes, so the size is the byte span divided by 28.
+        return (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 28);
+    }
+    internal static unsafe std.de* dhv(std.acq* e, uint _Pos)
+    {
+        // A position at or past the element count is reported as invalid before the address begin
+        // + _Pos * 28 is returned.
+        if (_Pos >= (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 28))
+            _invalid_parameter_noinfo();
+        return (std.de*)((int)(_Pos * 28U) + *(int*)((int)e + 12));
+    }
+    internal static unsafe void dhw(std.acr* e)
+    {
+        delete((void*)(*(int*)e));
+    }
+    /// <summary>
+    /// Releases each 28-byte string element from begin to end, then frees the block and zeroes all
+    /// three pointers; an unallocated list only has its pointers reset.
+    /// </summary>
+    internal static unsafe void dhx(std.acq* e)
+    {
+        std.de* h, s;
+        uint t = (uint)(*(int*)((int)e + 12));
+        if (t != 0U)
+        {
+            s = (std.de*)(*(int*)((int)e + 16));
+            h = (std.de*)t;
+            if (((IntPtr)h) != ((IntPtr)((void*)s)))
+            {
+                do
+                {
+                    ewo(h);
+                    h = (std.de*)((int)h + 28);
+                }
+                while (((IntPtr)h) != ((IntPtr)((void*)s)));
+            }
+            delete((void*)(*(int*)((int)e + 12)));
+        }
+        *(int*)((int)e + 12) = (int)0;
+        *(int*)((int)e + 16) = (int)0;
+        *(int*)((int)e + 20) = (int)0;
+    }
+    internal static unsafe void dhy(std.acs* e)
+    {
+        delete((void*)(*(int*)e));
+    }
+    internal static unsafe void dhz(std.acq* e, std.de* _First, std.de* _Last)
+    {
+        std.de* h = _First
+        ;
+        if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
+        {
+            do
+            {
+                ewo(h);
+                h = (std.de*)((int)h + 28);
+            }
+            while (((IntPtr)h) != ((IntPtr)((void*)_Last)));
+        }
+    }
+    internal static unsafe void dia(std.act* e, std.de* _Ptr, uint __unnamed001)
+    {
+        delete((void*)_Ptr);
+    }
+    internal static unsafe void dic(std.de* _First, std.de* _Last, std.act* _Al)
+    {
+        std.de* e = _First;
+        if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
+        {
+            do
+            {
+                ewo(e);
+                e = (std.de*)((int)e + 28);
+            }
+            while (((IntPtr)e) != ((IntPtr)((void*)_Last)));
+        }
+    }
+    internal static unsafe std._Nonscalar_ptr_iterator_tag did(std.de **e, std.de **h)
+    {
+        std._Nonscalar_ptr_iterator_tag s;
+        return s;
+    }
+    internal static unsafe void dic(std.de* _First, std.de* _Last, std.act* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+    {
+        if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
+        {
+            do
+            {
+                ewo(_First);
+                _First = (std.de*)((int)_First + 28);
+            }
+            while (((IntPtr)_First) != ((IntPtr)((void*)_Last)));
+        }
+    }
+    internal static unsafe void die(std.act* e, std.de* _Ptr)
+    {
+        ewo(_Ptr);
+    }
+    internal static unsafe void dif(std.de* _Ptr)
+    {
+        ewo(_Ptr);
+    }
+    /// <summary>
+    /// The element is always released; the memory is freed only when bit 0 of h is set, so a caller
+    /// owning the storage can pass 0.
+    /// </summary>
+    internal static unsafe void* dig(std.de* e, uint h)
+    {
+        ewo(e);
+        if ((h & 1U) != 0U)
+        {
+            delete((void*)e);
+        }
+        return (void*)e;
+    }
+    internal static unsafe void djn()
+    {
+        _atexit_m((delegate*<void>)(&djo));
+    }
+    internal static unsafe void dkv()
+    {
+        _atexit_m((delegate*<void>)(&dkw));
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe Boolean dmk(ATL.COleDateTime* e, _SYSTEMTIME* sysTime)
+    {
+        int h;
+        // The conversion is attempted only when the status word at offset 8 is zero, so an invalid
+        // date returns false without calling VariantTimeToSystemTime.
+        if (*(int*)((int)e + 8) == 0 && VariantTimeToSystemTime(*(Double*)e, sysTime) != 0)
+            h = 1;
+        else
+            h = 0;
+        return h != 0;
+    }
+    internal static unsafe void dms()
+    {
+        _atexit_m((delegate*<void>)(&dmt));
+    }
+    internal static unsafe ATL.COleDateTime* dmx(ATL.COleDateTime* e, System.DateTime time)
+    {
+        csg(e, time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second);
+        return e;
+    }
+    internal static unsafe void doe()
+    {
+        _atexit_m((delegate*<void>)(&dof));
+    }
+    internal static unsafe void dpq()
+    {
+        _atexit_m((delegate*<void>)(&dpr));
+    }
+    internal static void main1()
+    {
+        ctr();
+    }
+    /// <summary>
+    /// The monitor is always released; delete runs only when bit 0 of h is set.
+    /// </summary>
+    internal static unsafe void* dps(TapiMonitor* e, uint h)
+    {
+        eyk(e);
+        if ((h & 1U) != 0U)
+        {
+            delete((void*)e);
+        }
+        return (void*)e;
+    }
+    /// <summary>
+    /// The context is released first and freed only when bit 0 of h is set.
+    /// </summary>
+    internal static unsafe void* dpt(TapiContext* e, uint h)
+    {
+        eyf(e);
+        if ((h & 1U) != 0U)
+        {
+            delete((void*)e);
+        }
+        return (void*)e;
+    }
+    internal static unsafe void dra()
+    {
+        _atexit_m((delegate*<void>)(&drb));
+    }
+    internal static unsafe void drm(stdext.ans* e)
+    {
+        dsv((stdext.amd*)(void*)((IntPtr)e));
+    }
+    internal static unsafe void drn(stdext.ant* e)
+    {
+        dta((stdext.amk*)(void*)((IntPtr)e));
+    }
+    internal static unsafe void dro(stdext.anu* e)
+    {
+        dtd((stdext.amr*)(void*)((IntPtr)e));
+    }
+    /// <summary>
+    /// The base list part is copied first, then the map at offset 24; copying a map onto itself is
+    /// skipped.
+    /// </summary>
+    internal static unsafe Phones* drq(Phones* e, Phones* h)
+    {
+        dss((std.anv*)(void*)((IntPtr)e), (std.anv*)(void*)((IntPtr)h));
+        stdext.ans* s;
+        stdext.ans* t = (stdext.ans*)((int)h + 24);
+        s = (stdext.ans*)((int)e + 24);
+        if (((IntPtr)((void*)s)) != ((IntPtr)((void*)t)))
+        {
+            dua((stdext.amd*)s, (stdext.amd*)t);
+        }
+        return e;
+    }
+    /// <summary>
+    /// The line list, the map at offset 24 and the map at offset 96 are copied in order, each
+    /// skipped when it is the same object, and then the tracer at offset 168 is copied.
+    /// </summary>
+    internal static unsafe PhonesLines* drr(PhonesLines* e, PhonesLines* h)
+    {
+        dsy((std.gt*)(void*)((IntPtr)e), (std.gt*)(void*)((IntPtr)h));
+        stdext.anu* s, t;
+        stdext.ant* v;
+        stdext.ant* ar = (stdext.ant*)((int)h + 24);
+        v = (stdext.ant*)((int)e + 24);
+        if (((IntPtr)((void*)v)) != ((IntPtr)((void*)ar)))
+        {
+            duq((stdext.amk*)(void*)((IntPtr)v), (stdext.amk*)(void*)((IntPtr)ar));
+        }
+        t = (stdext.anu*)((int)h + 96);
+        s = (stdext.anu*)((int)e + 96);
+        if (((IntPtr)((void*)s)) != ((IntPtr)((void*)t)))
+        {
+            dux((stdext.amr*)s, (stdext.amr*)t);
+        }
+        Module1.cpt((SimpleTracer.Tracer*)((int)e + 168), (SimpleTracer.Tracer*)((int)h + 168));
+        return e;
+    }
+    internal static unsafe stdext.ans* drs(stdext.ans* e, stdext.ans* h)
+    {
+        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
+        {
+            dua((stdext.amd*)e, (stdext.amd*)h);
+        }
+        return e;
+    }
+    internal static unsafe stdext.ant* drt(stdext.ant* e, stdext.ant* h)
+    {
+        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
+        {
+            duq((stdext.amk*)e, (stdext.amk*)h);
+        }
+        return e;
+    }
+    internal static unsafe stdext.anu* dru(stdext.anu* e, stdext.anu* h)
+    {
+        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
+        {
+            dux((stdext.amr*)e, (stdext.amr*)h);
+        }
+        return e;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe Boolean dsh(MonitorConfig* e)
+    {
+        return *(byte*)((int)e + 796) != 0;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe stdext.ans* dsl(stdext.ans* e, stdext.ans* h)
+    {
+        dsu((stdext.amd*)e, (stdext.amd*)h);
+        return e;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe stdext.ant* dso(stdext.ant* e, stdext.ant* h)
+    {
+        dsz((stdext.amk*)e, (stdext.amk*)h);
+        return e;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe stdext.anu* dsp(stdext.anu* e, stdext.anu* h)
+    {
+        dtc((stdext.amr*)e, (stdext.amr*)h);
+        return e;
+    }
+    internal static unsafe std.anv* dss(std.anv* e, std.anv* _Right)
+    {
+        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        {
+            int h;
+            Phone* s, t;
+            int v;
+            Phone* ar, @as;
+            int by, cp;
+            Phone* dc, @do;
+            int hr, id, @if;
+            int @in = *(int*)((int)_Right + 16);
+            @if = *(int*)((int)_Right + 12);
+            // Elements are 144 bytes wide, so a source whose end is 432 bytes past its begin holds
+            // 3 phones.
+            v = (@in - @if) / 144;
+            // An empty source clears the destination rather than copying anything.
+            if (v == 0)
+                dtr(e);
+            else
+            {
+                id = *(int*)((int)e + 16);
+                h = *(int*)((int)e + 12);
+                hr = (id - h) / 144;
+                // When the destination already holds at least as many elements, the source is
+                // assigned over the front and the surplus tail is released one element at a time.
+                if ((uint)v <= (uint)hr)
+                {
+                    @do = efi((Phone*)@if, (Phone*)@in, (Phone*)h);
+                    dc = (Phone*)(*(int*)((int)e + 16));
+                    t = @do;
+                    if (((IntPtr)t) != ((IntPtr)((void*)dc)))
+                    {
+                        do
+                        {
+                            dsk(t);
+                            t = (Phone*)((int)t + 144);
+                        }
+                        while (((IntPtr)t) != ((IntPtr)((void*)dc)));
+                    }
+                    *(int*)((int)e + 16) = (*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 144 * 144 + *(int*)((int)e + 12);
+                }
+                else
+                {
+                    // A null begin means no storage has been allocated, so the spare capacity
+                    // counts as zero.
+                    if (h == 0)
+                        cp = 0;
+                    else
+                        cp = (*(int*)((int)e + 20) - h) / 144;
+                    // When the source fits within the current capacity, the existing elements are
+                    // assigned first and the rest of the source is built in the spare room after
+                    // the old end.
+                    if ((uint)v <= (uint)cp)
+                    {
+                        by = *(int*)((int)_Right + 12);
+                        @as = (Phone*)(hr * 144 + by);
+                        efi((Phone*)by, @as, (Phone*)h);
+                        *(int*)((int)e + 16) = (int)efj(e, @as, (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 16)));
+                    }
+                    else
+                    {
+                        // Otherwise the old elements are released and their block freed before
+                        // fresh storage is reserved for the full source count.
+                        if (h != 0)
+                        {
+                            ar = (Phone*)id;
+                            s = (Phone*)h;
+                            if (((IntPtr)s) != ((IntPtr)((void*)ar)))
+                            {
+                                do
+                                {
+                                    dsk(s);
+                                    s = (Phone*)((int)s + 144);
+                                }
+                                while (((IntPtr)s) != ((IntPtr)((void*)ar)));
+                            }
+                            delete((void*)(*(int*)((int)e + 12)));
+                        }
+                        uint @is = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 144);
+                        // The copy runs only if storage was actually reserved; a false result
+                        // leaves begin, end and capacity all zero.
+                        if (dts(e, @is))
+                        {
+                            *(int*)((int)e + 16) = (int)efj(e, (Phone*)(*(int*)((int)_Right + 12)), (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 12)));
+                        }
+                    }
+                }
+            }
+        }
+        return e;
+    }
+    internal static unsafe uint dst(std.anv* e)
+    {
+        return (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 144);
+    }
+    internal static unsafe stdext.amd* dsw(stdext.amd* e, stdext.amd* _Right)
+    {
+        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        {
+            dua(e, _Right);
+        }
+        return e;
+    }
+    internal static unsafe std.gt* dsy(std.gt* e, std.gt* _Right)
+    {
+        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        {
+            int h, s;
+            PhoneLine* t;
+            int v, ar, @as, by, cp;
+            int dc = *(int*)((int)_Right + 16);
+            cp = *(int*)((int)_Right + 12);
+            // Line elements are 60 bytes wide, so the counts here divide byte spans by 60.
+            s = (dc - cp) / 60;
+            if (s == 0)
+                dul(e);
+            else
+            {
+                by = *(int*)((int)e + 16);
+                h = *(int*)((int)e + 12);
+                @as = (by - h) / 60;
+                // This follows the same three cases as the phone list copy above: assign over a
+                // large enough range and release the tail, assign then build into spare capacity,
+                // or release everything and reallocate.
+                if ((uint)s <= (uint)@as)
+                {
+                    cih(efm((PhoneLine*)cp, (PhoneLine*)dc, (PhoneLine*)h), (PhoneLine*)(*(int*)((int)e + 16)), (std.hk*)((int)e + 8));
+                    *(int*)((int)e + 16) = (*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60 * 60 + *(int*)((int)e + 12);
+                }
+                else
+                {
+                    // A null begin means there is no spare capacity.
+                    if (h == 0)
+                        ar = 0;
+                    else
+                        ar = (*(int*)((int)e + 20) - h) / 60;
+                    if ((uint)s <= (uint)ar)
+                    {
+                        v = *(int*)((int)_Right + 12);
+                        t = (PhoneLine*)(@as * 60 + v);
+                        efm((PhoneLine*)v, t, (PhoneLine*)h);
+                        *(int*)((int)e + 16) = (int)efn(e, t, (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 16)));
+                    }
+                    else
+                    {
+                        // The old lines are released and their block freed before new storage is
+                        // reserved.
+                        if (h != 0)
+                        {
+                            cih((PhoneLine*)h, (PhoneLine*)by, (std.hk*)((int)e + 8));
+                            delete((void*)(*(int*)((int)e + 12)));
+                        }
+                        uint @do = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60);
+                        // The lines are copied only after a successful reservation.
+                        if (dum(e, @do))
+                        {
+                            *(int*)((int)e + 16) = (int)efn(e, (PhoneLine*)(*(int*)((int)_Right + 12)), (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 12)));
+                        }
+                    }
+                }
+            }
+        }
+        return e;
+    }
+    internal static unsafe stdext.amk* dtb(stdext.amk* e, stdext.amk* _Right)
+    {
+        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        {
+            duq(e, _Right);
+        }
+        return e;
+    }
+    internal static unsafe stdext.amr* dte(stdext.amr* e, stdext.amr* _Right)
+    {
+        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        {
+            dux(e, _Right);
+        }
+        return e;
+    }
+    internal static unsafe void dtj(std.aoa* e)
+    {
+        delete((void*)(*(int*)e));
+    }
+    internal static unsafe void dtk(stdext.aob* e)
+    {
+    }
+    internal static unsafe void dtl(stdext.aoc* e)
+    {
+    }
+    internal static unsafe void dtm(stdext.aod* e)
+    {
+    }
+    internal static unsafe void dtn(std.aoe* e)
+    {
+        delete((void*)(*(int*)e));
+    }
+    internal static unsafe uint dto(std.anv* e)
+    {
+        uint h = (uint)(*(int*)((int)e + 12));
+        int s;
+        if (h == 0U)
+            s = 0;
+        else
+            s = (*(int*)((int)e + 20) - (int)h) / 144;
+        return (uint)s;
+    }
+    internal static unsafe std.ama* dtp(std.anv* e, std.ama* h)
+    {
+        Phone* s = (Phone*)(*(int*)((int)e + 12));
+        *(int*)h = (int)0;
+        if (!((uint)s <= (uint)(*(int*)((int)e + 16))))
+            _invalid_parameter_noinfo();
+        *(int*)h = *(int*)e;
+        *(int*)((int)h + 4) = (int)s;
+        return h;
+    }
+    internal static unsafe std.ama* dtq(std.anv* e, std.ama* h)
+    {
+        Phone* s = (Phone*)(*(int*)((int)e + 16));
+        *(int*)h = (int)0;
+        if (!((uint)(*(int*)((int)e + 12)) <= (uint)s))
+            _invalid_parameter_noinfo();
+        *(int*)h = *(int*)e;
+        *(int*)((int)h + 4) = (int)s;
+        return h;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe Boolean dts(std.anv* e, uint _Capacity)
+    {
+        *(int*)((int)e + 12) = (int)0;
+        *(int*)((int)e + 16) = (int)0;
+        *(int*)((int)e + 20) = (int)0;
+        if (_Capacity == 0U)
+            return false;
+        // 29826161 is the largest element count accepted here; a larger request goes to the
+        // length-error path before anything is allocated.
+        if (29826161U
+        < _Capacity)
+            dwc();
+        Phone* h = dwe((std.anx*)((int)e + 8), _Capacity);
+        *(int*)((int)e + 12) = (int)h;
+        *(int*)((int)e + 16) = (int)h;
+        *(int*)((int)e + 20) = (int)_Capacity * 144 + (int)h;
+        return true;
+    }
+    internal static unsafe void dtt(std.anv* e, Phone* _First, Phone* _Last)
+    {
+        Phone* h = _First;
+        if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
+        {
+            do
+            {
+                dsk(h);
+                h = (Phone*)((int)h + 144);
+            }
+            while (((IntPtr)h) != ((IntPtr)((void*)_Last)));
+        }
+    }
+    /// <summary>
+    /// Releases every phone in the list, frees the block, and resets begin, end and capacity to
+    /// zero, so a second call does nothing.
+    /// </summary>
+    internal static unsafe void dtu(std.anv* e)
+    {
+        Phone* h, s;
+        uint t = (uint)(*(int*)((int)e + 12));
+        if (t != 0U)
+        {
+            s = (Phone*)(*(int*)((int)e + 16));
+            h = (Phone*)t;
+            if (((IntPtr)h) != ((IntPtr)((void*)s)))
+            {
+                do
+                {
+                    dsk(h);
+                    h = (Phone*)((int)h + 144);
+                }
+                while (((IntPtr)h) != ((IntPtr)((void*)s)));
+            }
+            delete((void*)(*(int*)((int)e + 12)));
+        }
+        *(int*)((int)e + 12) = (int)0;
+        *(int*)((int)e + 16) = (int)0;
+        *(int*)((int)e + 20) = (int)0;
+    }
+    internal static unsafe std.aoa* dtv(std.aoa* e, std.anx* _Al)
+    {
+        void* h = @new(4u);
+        std._Aux_cont* s;
+        std._Aux_cont* t = (std._Aux_cont*)h;
+        bool v = false;
+        try
+        {
+            if (h != null)
+            {
+                *(int*)h = (int)e;
+                s = (std._Aux_cont*)h;
+                v = true;
+            }
+            else
+            {
+                s = (std._Aux_cont*)null;
+                v = true;
+            }
+        }
+        finally
+        {
+            if (!v)
+            {
+                Module1.delete((void*)t, h);
+            }
+        }
+        *(int*)e = (int)s;
+        return e;
+    }
+    internal static unsafe void dtw(std.aof* e)
+    {
+        delete((void*)(*(int*)e));
+    }
+    internal static unsafe std.anx* dtx(std.anx* e)
+    {
+        return e;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe std.anx* dtx(std.anx* e, std.anx* h)
+    {
+        return e;
+    }
+    internal static unsafe void dty(std.anx* e, Phone* _Ptr, uint __unnamed001)
+    {
+        delete((void*)_Ptr);
+    }
+    internal static unsafe std.aoh* dtz(stdext.amd* e, std.aoh* h)
+    {
+        return h;
+    }
+    internal static unsafe std.aoh* duc(std.aoh* e)
+    {
+        return e;
+    }
+}
