@@ -59,7 +59,7 @@ namespace Shared.Logging
 				event_log.SeverityThreshold = LogSeverity.Error;
 				logger.AddLogger("EventLog", event_log);
 
-				string filename = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase.Substring("file:///".Length));
+				string filename = Shared.Reflection.getCurrentAssemblyPath();
 				// During a web request the file goes one directory above the assembly's folder.
 				if (HttpContext.Current != null)
 				{
