@@ -1,5 +1,4 @@
 using Shared.Net;
-using Shared.Diagnostics;
 using Shared.Text;
 using System;
 using System.Collections;

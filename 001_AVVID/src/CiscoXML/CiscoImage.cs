@@ -198,7 +198,7 @@ namespace AVVID.CiscoXML
 			// get cip data
 			string cipData = ip.SaveCIPDataToBuffer();
 			// trim excess
-			if((imageWidth * imageHeight)/4 * 2 > (imageWidth*imageHeight)/8*2)
+			if((imageWidth * imageHeight) % 4 != 0)
 			{
 				// Keeps one extra 4-pixel group, two characters each, when the pixel count is not
 				// a multiple of four. For 10x10 that is (25+1)*2 = 52 characters.

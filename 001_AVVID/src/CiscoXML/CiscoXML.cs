@@ -1,4 +1,3 @@
-using Shared.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 

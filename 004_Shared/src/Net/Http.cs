@@ -327,6 +327,7 @@ namespace Shared.Net
             HttpWebResponse webResponse = null;
             HttpWebRequest webRequest = null;
             int tryNumber = 0;
+            urlEncodedContent = "XML=" + HttpUtility.UrlEncode(urlEncodedContent);
 
 
             while (true)
@@ -349,7 +350,6 @@ namespace Shared.Net
 
 
 
-                    urlEncodedContent = "XML=" + HttpUtility.UrlEncode(urlEncodedContent);
 
 
                     if (urlEncodedContent != null)
