@@ -51,3 +51,37 @@ namespace AVVID.AXL
 
 	}
 }
+
+namespace AVVID.AXL
+{
+	/// <summary>
+	/// The line appearances whose pkid starts with hexDigit, of one device unless fkDevice is
+	/// empty. Version 4 keeps its GUIDs in upper case.
+	/// </summary>
+	public class GetDeviceNPMCommand : SQLQueryCommand
+	{
+		public GetDeviceNPMCommand( AXLContext axlContext, string hexDigit, bool cm5, Guid fkDevice )
+			: base( axlContext, "select pkid, fknumplan, fkdevice, numplanindex, ctiid, ringsetting, display, label from devicenumplanmap where pkid like '"
+				+ (cm5 ? hexDigit : hexDigit.ToUpper()) + "%'" + (fkDevice == Guid.Empty ? "" : " and fkdevice = '" + fkDevice + "'") )
+		{
+		}
+
+		public static DeviceNPM[] parseResponse( string response, bool cm5 )
+		{
+			System.Collections.ArrayList maps = new System.Collections.ArrayList();
+			foreach (System.Xml.XmlNode node in getRows(response))
+			{
+				maps.Add( new DeviceNPM(
+					Shared.Setup.XmlUtils.getChildNodeInnerGuid( node, "pkid", Guid.Empty ),
+					Shared.Setup.XmlUtils.getChildNodeInnerGuid( node, "fknumplan", Guid.Empty ),
+					Shared.Setup.XmlUtils.getChildNodeInnerGuid( node, "fkdevice", Guid.Empty ),
+					Shared.Setup.XmlUtils.getChildNodeInnerInt( node, "numplanindex", 0 ),
+					Shared.Setup.XmlUtils.getChildNodeInnerInt( node, "ctiid", 0 ),
+					Shared.Setup.XmlUtils.getChildNodeInnerInt( node, "ringsetting", 0 ),
+					Shared.Setup.XmlUtils.getChildNodeInnerText( node, "display", "" ),
+					Shared.Setup.XmlUtils.getChildNodeInnerText( node, "label", "" ) ) );
+			}
+			return (DeviceNPM[])maps.ToArray(typeof(DeviceNPM));
+		}
+	}
+}

@@ -37,3 +37,27 @@ namespace AVVID.AXL
         }
     }
 }
+
+namespace AVVID.AXL
+{
+    public class GetRoutePartitionCommand : SQLQueryCommand
+    {
+        public GetRoutePartitionCommand(AXLContext axlContext)
+            : base(axlContext, "select pkid, name, description from routepartition")
+        {
+        }
+
+        public static RoutePartition[] parseResponse(string response)
+        {
+            System.Collections.ArrayList partitions = new System.Collections.ArrayList();
+            foreach (System.Xml.XmlNode node in getRows(response))
+            {
+                partitions.Add(new RoutePartition(
+                    Shared.Setup.XmlUtils.getChildNodeInnerGuid(node, "pkid", Guid.Empty),
+                    Shared.Setup.XmlUtils.getChildNodeInnerText(node, "name", ""),
+                    Shared.Setup.XmlUtils.getChildNodeInnerText(node, "description", "")));
+            }
+            return (RoutePartition[])partitions.ToArray(typeof(RoutePartition));
+        }
+    }
+}
