@@ -8,9 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Xml.XPath;
 
 using Shared;
-using Shared.Data;
 using Shared.Net;
-using Shared.Data.ORManager;
 
 using CallAlert.Modules.TriggerWizard;
 

@@ -956,7 +956,7 @@ namespace CallAlert
                 // Defaults for any setting whose name contains "Password", in any case, are masked
                 // before logging.
                 string loggedDefault = parameter.IndexOf("Password", StringComparison.OrdinalIgnoreCase) >= 0 ? "****" : defaultValue;
-                if (logger != null) logger.Log(LogSeverity.Debug, String.Format("Configuration.read(): Could not read registry string {0} Returning default value {1}", parameter, loggedDefault));
+                if (logger_ != null) logger_.Log(LogSeverity.Debug, String.Format("Configuration.read(): Could not read registry string {0} Returning default value {1}", parameter, loggedDefault));
 				return defaultValue;
 			}
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using Shared.Utils.Web;
 using Shared.DB;
 using System.Web;
 using System.Collections.Generic;

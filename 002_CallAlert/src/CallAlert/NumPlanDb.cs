@@ -58,9 +58,9 @@ namespace CallAlert {
     public static void insert(Guid pkid, Guid/*{~dt:[RoutePartition.pkid]}*/ fkRoutePartition, string dNOrPattern, string description){
       // Guid.Empty means no route partition and is stored as null.
       if (fkRoutePartition == Guid.Empty) {
-        // Positional insert. This overload supplies four values; the lineID overload supplies
-        // five, with lineID before description.
-        DBTools.executeNonQuery(Configuration.sqlConnectString, "insert into NumPlan values ( @pkid, null, @dNOrPattern, @description)",
+        // This overload names its four columns; the lineID overload fills all five by
+        // position, with lineID before description.
+        DBTools.executeNonQuery(Configuration.sqlConnectString, "insert into NumPlan (pkid, fkRoutePartition, dNOrPattern, description) values ( @pkid, null, @dNOrPattern, @description)",
           new SqlParameter("@pkid", pkid), 
           new SqlParameter("@description", description),
           new SqlParameter("@dNOrPattern", dNOrPattern)
@@ -68,7 +68,7 @@ namespace CallAlert {
         return;
       }
       
-      DBTools.executeNonQuery(Configuration.sqlConnectString, "insert into NumPlan values ( @pkid, @fkRoutePartition, @dNOrPattern, @description )",
+      DBTools.executeNonQuery(Configuration.sqlConnectString, "insert into NumPlan (pkid, fkRoutePartition, dNOrPattern, description) values ( @pkid, @fkRoutePartition, @dNOrPattern, @description )",
         new SqlParameter("@pkid", pkid), 
         new SqlParameter("@fkRoutePartition", fkRoutePartition), 
         new SqlParameter("@description", description),

@@ -9,8 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Shared.DB;
 using System.Data.SqlClient;
-using Shared.Localization;
-using Shared.Log;
 
 namespace CallAlert
 {

@@ -14,7 +14,6 @@ namespace CallAlert
     using Shared;
     using Shared.IO;
     using Shared.Web;
-    using Shared.Data;
     using System.Drawing;
 
     public class Services : System.Web.UI.Page

@@ -17,7 +17,6 @@ namespace CallAlert
     using Shared.IO;
     using Shared.Web;
     using System.Text.RegularExpressions;
-    using Shared.Data;
     using System.Drawing;
 
     public class Templates : System.Web.UI.Page

@@ -122,17 +122,17 @@ namespace CallAlert {
     private Shared.Logging.LogSeverity getSeverity(string severity){
       switch (severity)
       {
-          case "Debug":return Shared.Logging.LogSeverity.DEBUG;
-          case "Info": return Shared.Logging.LogSeverity.INFO;
-          case "Status": return Shared.Logging.LogSeverity.STATUS;
-          case "Warning": return Shared.Logging.LogSeverity.WARN;
-          case "Error": return Shared.Logging.LogSeverity.ERROR;
-          case "Critical": return Shared.Logging.LogSeverity.CRITICAL;
-          case "Fatal": return Shared.Logging.LogSeverity.FATAL;
+          case "Debug":return Shared.Logging.LogSeverity.Debug;
+          case "Info": return Shared.Logging.LogSeverity.Info;
+          case "Status": return Shared.Logging.LogSeverity.Status;
+          case "Warning": return Shared.Logging.LogSeverity.Warning;
+          case "Error": return Shared.Logging.LogSeverity.Error;
+          case "Critical": return Shared.Logging.LogSeverity.Critical;
+          case "Fatal": return Shared.Logging.LogSeverity.Fatal;
       }
 
-      // Any unrecognised text maps to ERROR.
-      return Shared.Logging.LogSeverity.ERROR;
+      // Any unrecognised text maps to Error.
+      return Shared.Logging.LogSeverity.Error;
     }
 
     #region Web Form Designer generated code

@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 
 namespace CallAlert
 {
-    public class ListSelector : System.Web.UI.UserControl
+    public class TriggerActionsStep : System.Web.UI.UserControl
     {
         public ListBox lbLeft;
         public ListBox lbRight;
@@ -14,10 +14,14 @@ namespace CallAlert
         protected Button btnAdd;
         protected Button btnRemove;
         /// <summary>
-        /// Static, so one value is held for the whole application domain rather than per page or
-        /// per session; Page_Load and loadActionsForCurrentTrigger read it.
+        /// The wizard's current trigger, which TriggerStep keeps per session; Page_Load and
+        /// loadActionsForCurrentTrigger read it.
         /// </summary>
-        private static int trigger_id;//this is the variable we set so we know when to look up new data
+        private static int trigger_id//this is the variable we set so we know when to look up new data
+        {
+            get { return Modules.TriggerWizard.TriggerStep.trigger_id; }
+            set { Modules.TriggerWizard.TriggerStep.trigger_id = value; }
+        }
         public static int Trig_id
         {
             get { return trigger_id; }
@@ -148,6 +152,18 @@ namespace CallAlert
         }
 
         #region Methods for Save Trigger
+        /// <summary>
+        /// The actions in the right list become the current trigger's actions.
+        /// </summary>
+        public void save()
+        {
+            TriggerActionsDb.removeActionsForTrigger(trigger_id);
+            foreach (ListItem item in lbRight.Items)
+            {
+                TriggerActionsDb.addTriggerAction(trigger_id, int.Parse(item.Value));
+            }
+        }
+
         public void saveSelectedActions(object sender, EventArgs e)
         {
             loadActionsForCurrentTrigger();

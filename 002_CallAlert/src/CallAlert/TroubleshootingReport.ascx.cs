@@ -27,7 +27,6 @@ using Shared;
 
 using Shared.IO;
 
-using Shared.Data;
 
 using Shared.DB;
 

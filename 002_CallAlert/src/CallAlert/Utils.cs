@@ -1399,7 +1399,7 @@ namespace CallAlert
 				
 				var device = DeviceDb.getGuidByName(phoneName);
 				var fkModel = device.tkModel;
-				var phType = AVVID.CiscoXML.PhoneTypeUtils.getPhoneTypeFromModelNumber(fkModel, PhoneType.CISCO_7960);
+				var phType = AVVID.CiscoXML.PhoneTypeUtils.getPhoneTypeFromModelNumber(fkModel, PhoneType.PhoneType7960);
 				var phoneCapabilities = new PhoneCapabilities(phType);
 				if(!phoneCapabilities.canDisplayXMLImage && !phoneCapabilities.canDisplayPNGImage)
 				{
@@ -1412,7 +1412,7 @@ namespace CallAlert
 					if(!File.Exists(Configuration.path+"/Images/" + guidString))
 					{
 						var messageBinary = CiscoImage.createImage("message", 
-						                                           Configuration.path+"/Images/" + jpgfileName, ImageTemplate.DialogMessageOKCancel,
+						                                           Configuration.path+"/Images/" + jpgfileName, ImageTemplate.ImageOnly,
 						                                           phType, true, false, System.Drawing.Imaging.ImageFormat.Png);
 	
 						FileStream fileStream = new FileStream(Configuration.path+"/Images/" + guidString, FileMode.Create);
@@ -1431,7 +1431,7 @@ namespace CallAlert
 				else
 				{
 					var messageBinary = CiscoImage.createImage("message", 
-					                                           Configuration.path+"/Images/" + jpgfileName, ImageTemplate.DialogMessageOKCancel,
+					                                           Configuration.path+"/Images/" + jpgfileName, ImageTemplate.ImageOnly,
 					                                           phType,
 					                                           true, false, System.Drawing.Imaging.ImageFormat.Gif);
 					var gifImagestring = CiscoImage.gifToCip(messageBinary);

@@ -39,7 +39,7 @@ namespace CallAlert
                     {
                         CallAlert.Utils.checkApplicationLicense(true);
                     }
-                    catch (Shared.Licensing.ActivationRequiredException err)
+                    catch (CallAlert.ActivationRequiredException err)
                     {
                         errorMessage.Text = err.Message;
                         warningImg.Visible = true;

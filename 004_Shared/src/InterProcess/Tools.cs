@@ -8,11 +8,11 @@ namespace Shared.InterProcess
         /// <summary>
         /// Runs the program hidden and returns what it wrote to standard output. A program that
         /// fails, or is still running after the timeout (it is then killed), throws with its output
-        /// in the message.
+        /// in the message. A quoted file name (a path with spaces) is taken as it is meant.
         /// </summary>
         public static string runApplication(string fileName, string arguments, TimeSpan timeout)
         {
-            ProcessStartInfo startInfo = new ProcessStartInfo(fileName, arguments);
+            ProcessStartInfo startInfo = new ProcessStartInfo(fileName.Trim('"'), arguments);
             startInfo.UseShellExecute = false;
             startInfo.CreateNoWindow = true;
             startInfo.RedirectStandardOutput = true;

@@ -16,7 +16,6 @@ using CallAlert.DataModel;
 
 namespace CallAlert.Modules.TriggerWizard
 {
-	public delegate void actionsChanged();
 
 	/// <summary>
 	///		Summary description for ActionEditor.

@@ -55,7 +55,6 @@ namespace CallAlert.Modules.TriggerWizard
         protected  const string ITEM_SELECT = "SELECT";
         protected  const string ITEM_NEW = "NEW";
 
-        public delegate void currentTriggerChanged(int trigger_id);
 
         public event currentTriggerChanged currentTriggerChangedEvent;
 
