@@ -70,7 +70,8 @@ class CallManager:
         if "ISgetDevice" in body:
             devices = []
             for pkid, tag, name, desc, model, ip in self.query(
-                    "select pkid, ctiid, name, description, tkmodel, ipaddress from device order by ctiid")[1]:
+                    "select pkid, ctiid, d.name, description, t.name, ipaddress from device d "
+                    "join ephonetype t on t.tkmodel = d.tkmodel order by ctiid")[1]:
                 lines = "".join("<ISKeyDN><ISKeyID>%s</ISKeyID><ISDNID>%s</ISDNID><ISDN>%s</ISDN></ISKeyDN>" % line
                                 for line in self.query("select m.numplanindex, n.extid, n.dnorpattern from devicenumplanmap m "
                                                        "join numplan n on n.pkid = m.fknumplan where m.fkdevice = ? "

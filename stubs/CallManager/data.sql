@@ -12,7 +12,10 @@ create table numplan (pkid text primary key, fkroutepartition text, dnorpattern 
 create table devicenumplanmap (pkid text primary key, fkdevice text, fknumplan text, numplanindex int, ctiid int,
   ringsetting int, display text, label text);
 create table extensionmobilitydynamic (pkid text primary key, fkdevice text, fkdevice_currentloginprofile text, logintime int);
+-- The phone models, by the type names a CME reports.
+create table ephonetype (tkmodel int primary key, name text);
 
+insert into ephonetype values (7, 'CP-7960'), (30006, 'CP-7970'), (30016, 'SOFTPHONE_SE_M');
 insert into callmanager values ('7a8d3f4e-0c1b-4b0e-9a57-3c2d1e0f9a01', 'cm1');
 insert into devicepool values ('1f0e2d3c-4b5a-4968-8776-a5b4c3d2e101', 'Default', 'c0ffee00-0000-4000-8000-000000000001');
 insert into devicepool values ('1f0e2d3c-4b5a-4968-8776-a5b4c3d2e102', 'Lobby', 'c0ffee00-0000-4000-8000-000000000001');

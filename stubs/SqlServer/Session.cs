@@ -86,6 +86,8 @@ namespace SqlServerStandIn
         void runStatements(string sql, Dictionary<string, object> parameters, Tds o, int doneToken)
         {
             sql = Sql.stripComments(sql).Trim();
+            // T-SQL needs no ';' before a statement, as in "update ... select @@rowcount".
+            sql = Regex.Replace(sql, @"(?<=[^;\s])\s+(?=select\s+@@rowcount\b)", "; ", RegexOptions.IgnoreCase);
             IEnumerable<string> statements = Regex.IsMatch(sql, @"^create\s+(proc|procedure|function|view)\b", OPT)
                 ? new[] { sql } : Sql.splitTop(sql, ';');
             foreach (string statement in statements)
@@ -102,6 +104,9 @@ namespace SqlServerStandIn
         void runStatement(string s, Dictionary<string, object> parameters, Tds o, int doneToken)
         {
             Match m;
+            // No linked servers are set up, so a four-part name finds no server.
+            if ((m = Regex.Match(s, @"\[(?<s>[^\]]+)\]\.\[[^\]]*\]\.dbo\.", OPT)).Success)
+                throw new SqlError(7202, "Could not find server '" + m.Groups["s"].Value + "' in sys.servers.");
             if ((m = Regex.Match(s, @"^create\s+database\s+" + NAME, OPT)).Success)
                 create(unquote(m.Groups["n"].Value));
             else if ((m = Regex.Match(s, @"^backup\s+database\s+" + NAME + @"\s+to\s+disk\s*=\s*(@(?<p>\w+)|N?'(?<f>[^']*)')", OPT)).Success)
@@ -238,6 +243,9 @@ namespace SqlServerStandIn
                 c = Regex.Replace(c, @"\blen\s*\(", "length(", RegexOptions.IgnoreCase);
                 c = Regex.Replace(c, @"\(\s*max\s*\)", "", RegexOptions.IgnoreCase);
                 c = Regex.Replace(c, @"^\s*truncate\s+table\b", "delete from", RegexOptions.IgnoreCase);
+                // update T set ... from T inner join U on C where W: SQLite names only U in from.
+                c = Regex.Replace(c, @"^\s*update\s+(?<t>\w+)\s+set\s+(?<s>.*?)\s+from\s+\k<t>\s+inner\s+join\s+(?<u>\w+)\s+on\s+(?<c>.*?)\s+where\s+(?<w>.*)$",
+                    "update ${t} set ${s} from ${u} where (${c}) and (${w})", OPT);
                 if (!createTable)
                     return c;
                 c = Regex.Replace(c, @"\[?\bint\]?\s+identity(\s*\(\s*\d+\s*,\s*\d+\s*\))?(\s+not\s+null)?(\s+primary\s+key)?(\s+clustered)?",

@@ -2,7 +2,7 @@
 // answers what System.Data.SqlClient sends (PRELOGIN without encryption, LOGIN7 with the NTLM
 // exchange of Windows sign-in, which it takes part in without checking, SQL batches, RPC
 // sp_executesql) and hands the statements to SQLite, one file a database in its data folder.
-//   mono SqlServer.exe 127.0.0.1:1433 <data folder>
+//   mono SqlServer.exe 127.0.0.1:1433 <data folder> [<T-SQL script to run at start, as sqlcmd -i does>]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,15 +44,32 @@ namespace SqlServerStandIn
 
         public static void Main(string[] args)
         {
-            if (args.Length != 2)
+            if (args.Length != 2 && args.Length != 3)
             {
-                Console.Error.WriteLine("usage: SqlServer.exe <loopback address>:<port> <data folder>");
+                Console.Error.WriteLine("usage: SqlServer.exe <loopback address>:<port> <data folder> [<script>]");
                 Environment.Exit(2);
             }
             string[] at = args[0].Split(':');
             TdsServer server = start(at[0], int.Parse(at[1]), args[1]);
             Console.WriteLine("SQL Server stand-in on " + at[0] + ":" + server.port + ", databases in " + args[1]);
+            if (args.Length == 3)
+                runScript(at[0] + "," + server.port, args[2]);
             Thread.Sleep(Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Runs a T-SQL script through a Windows sign-in connection to master, as sqlcmd -i does:
+        /// batch by batch, split on the lines that say GO.
+        /// </summary>
+        public static void runScript(string server, string scriptPath)
+        {
+            using (System.Data.SqlClient.SqlConnection connection = new System.Data.SqlClient.SqlConnection("Data Source=" + server + ";Initial Catalog=master;Integrated Security=SSPI"))
+            {
+                connection.Open();
+                foreach (string batch in System.Text.RegularExpressions.Regex.Split(File.ReadAllText(scriptPath), @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                    if (batch.Trim() != "")
+                        new System.Data.SqlClient.SqlCommand(batch, connection).ExecuteNonQuery();
+            }
         }
 
         void accept()

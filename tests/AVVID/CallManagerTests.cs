@@ -56,7 +56,7 @@ namespace Tests.AVVID
 
     public class CallManagerTests : IClassFixture<CallManagerHost>
     {
-        private const string CallManager = "127.0.0.3";
+        private const string CallManager = "127.0.0.13";
 
         public CallManagerTests(CallManagerHost host)
         {
@@ -127,7 +127,7 @@ namespace Tests.AVVID
 
     public class CallManagerChangesTests : IClassFixture<CallManagerHost>
     {
-        private const string CallManager = "127.0.0.4";
+        private const string CallManager = "127.0.0.14";
 
         public CallManagerChangesTests(CallManagerHost host)
         {

@@ -9,7 +9,10 @@ namespace Tests.Shared
         [Fact]
         public void ASignalWithConfirmationIsOnWhileSentThenOff()
         {
-            Assert.True(SignalWithConfirmationTest.simpleTest());
+            SignalWithConfirmation signal = new SignalWithConfirmation("confirmedSignal");
+            signal.sendSignal(TimeSpan.FromSeconds(2), false);
+            Assert.Equal(SignalStatus.ON, signal.status);
+            Assert.True(signal.waitForStatus(SignalStatus.OFF, TimeSpan.FromSeconds(10)));
         }
 
         [Fact]
