@@ -163,7 +163,7 @@ namespace RemoteUpdate
 										"CallAlert",
 										"Setup",
 										productVersion,
-										new Uri(Configuration.manifestURL),
+										new Uri(CallAlert.Configuration.manifestURL),
 										Environment.GetEnvironmentVariable("TEMP"));
 
 				// Branch configuration
@@ -227,7 +227,7 @@ namespace RemoteUpdate
 
 			registryPath = @registryBasePath + name;
 
-			localLicensePath = Shared.Registry.read(registryPath, "path", "");
+			localLicensePath = Shared.Registry.read(registryPath, "Path", "");
 
 			Shared.Licensing.License license = ApplicationLicenses.getLicenseFromPath(localLicensePath, name);
 			if (license == null)
@@ -245,7 +245,7 @@ namespace RemoteUpdate
 			}
 			Guid licenseId = new Guid(license.xmlParameters["licenseID"].value);
 			string customer = license.xmlParameters["customerName"].value.ToString();
-			this.label2.Text = string.Format("Application Name: {0}\r\nCustomer Name: {1}\r\nMaint End Date: {2}\r\nMAC Address: {3}\r\nDevice count: {4}\r\nLicense ID: {5}\r\n", "CallAlert", customer, maintenanceDate, Configuration.localMACs[0], Configuration.numberOfPhones, licenseId);
+			this.label2.Text = string.Format("Application Name: {0}\r\nCustomer Name: {1}\r\nMaint End Date: {2}\r\nMAC Address: {3}\r\nDevice count: {4}\r\nLicense ID: {5}\r\n", "CallAlert", customer, maintenanceDate, CallAlert.Configuration.localMACs[0], CallAlert.Configuration.numberOfPhones, licenseId);
 			if (license.xmlParameters["maintenanceEndDate"] != null)
 			{
 				val = license.xmlParameters["maintenanceEndDate"].value;

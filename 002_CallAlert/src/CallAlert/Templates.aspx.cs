@@ -291,11 +291,12 @@ namespace CallAlert
                     String[] templatesArray = Utils.getTemplates();
 
                     // Both sides are lowered so that "Alert.inc" and "alert.inc" count as the same
-                    // file name.
+                    // file name, and the names are sorted for the binary search.
                     for (int i = 0; i < templatesArray.Length; i++)
                     {
                         templatesArray[i] = templatesArray[i].ToLower();
                     }
+                    Array.Sort(templatesArray);
 
                     // A match keeps the page in add mode and resets the name to the placeholder
                     // instead of overwriting the existing file.
@@ -459,8 +460,7 @@ namespace CallAlert
         }
 
         /// <summary>
-        /// Array.BinarySearch gives a meaningful result only on an array sorted with the same
-        /// ordering as the search value.
+        /// Values must be sorted (Array.Sort) for Array.BinarySearch.
         /// </summary>
         protected Boolean FindValueFromArray(Object[] Values, Object valueToSearch)
         {
