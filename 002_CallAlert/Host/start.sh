@@ -29,7 +29,7 @@ run() { name=$1; shift; nohup "$@" > "$state/$name.log" 2>&1 & echo $! > "$state
 run sql mono "$root/stubs/SqlServer/bin/Debug/net48/SqlServer.exe" 127.0.0.5:1433 "$state/sql" $script
 run callmanager python3 "$root/stubs/CallManager/callmanager.py" 127.0.0.3 axladmin axlpass
 run phone mono "$root/stubs/IPPhone/bin/Debug/net48/IPPhone.exe" 127.0.0.2:80 phone phonepass
-mkdir -p "$state/mail" "$state/ftp"
+mkdir -p "$state"/mail/{tmp,new,cur} "$state/ftp"
 run smtp /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.7:25 -c aiosmtpd.handlers.Mailbox "$state/mail"
 run ftp /usr/bin/python3 -m pyftpdlib -i 127.0.0.8 -p 21 -w -d "$state/ftp" -u supportdrop -P ftppass
 run fastcgi fastcgi-mono-server4 /applications=/CallAlert:"$site" /socket=tcp:127.0.0.1:9000
