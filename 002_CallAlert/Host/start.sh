@@ -2,7 +2,8 @@
 # Starts the site on this machine, after the build, as root: http://127.0.0.1/CallAlert/ through
 # nginx and mono-fastcgi-server4, with the stand-ins it talks to (SQL Server 127.0.0.5:1433, call
 # manager 127.0.0.3, IP phone 127.0.0.2; Debian's SMTP and FTP servers on 127.0.0.7 and 127.0.0.8,
-# mail and uploads kept in the state folder) and the settings of Settings/values.xml. Log in as admin,
+# mail and uploads kept in the state folder; SA-Announce's web service at /SA-Announce/, its groups
+# and alerts in www/SA-Announce/) and the settings of Settings/values.xml. Log in as admin,
 # password adminpass. State (database, install path, logs) is kept in $CALLALERT_STATE
 # (default /var/tmp/callalert); the database is made from Database/CallAlert.sql when missing.
 #   start.sh        start          start.sh stop        stop
@@ -15,15 +16,22 @@ if [ "${1:-}" = stop ]; then
   exit 0
 fi
 export MONO_IOMAP=all NTLM_USER_FILE="$root/stubs/SqlServer/ntlm_user_file"
+# The site's folder is also the install path (Path): the markup linked in, bin copied, and
+# Template, Images, Utils, the licence and the logs kept there.
 site="$state/www/CallAlert"
-mkdir -p "$site" "$state/install/Utils"
+mkdir -p "$site/Images" "$site/Utils"
+find "$site" -maxdepth 1 -type l -delete
 ln -sfn "$root"/002_CallAlert/src/CallAlert/* "$site/"
 ln -sfn "$root/002_CallAlert/src/Shared" "$site/Shared"
 ln -sfn "$root/005_WebSharedControls/src" "$site/WebShared"
-ln -sfn "$root/002_CallAlert/bin/Debug/net48" "$site/bin"
-[ -d "$state/install/Template" ] || cp -r "$root/002_CallAlert/Install/." "$state/install/"
-cp "$root"/stubs/Tapi/enumtapi/bin/Debug/net48/{enumtapi.exe,linedevices.txt} "$state/install/Utils/"
-"$root/002_CallAlert/Settings/install.sh" "$state/install" axlpass adminpass
+rm -rf "$site/bin" && cp -r "$root/002_CallAlert/bin/Debug/net48" "$site/bin"
+saa="$state/www/SA-Announce"
+mkdir -p "$saa"
+ln -sfn "$root"/stubs/SAAnnounce/{api,App_Code} "$saa/"
+[ -f "$saa/groups.xml" ] || cp "$root/stubs/SAAnnounce/groups.xml" "$saa/"
+[ -d "$site/Template" ] || cp -r "$root/002_CallAlert/Install/." "$site/"
+cp "$root"/stubs/Tapi/enumtapi/bin/Debug/net48/{enumtapi.exe,linedevices.txt} "$site/Utils/"
+"$root/002_CallAlert/Settings/install.sh" "$site" axlpass adminpass
 script=""
 [ -f "$state/sql/CallAlert 1.3.db" ] || script="$root/002_CallAlert/Database/CallAlert.sql"
 run() { name=$1; shift; nohup "$@" > "$state/$name.log" 2>&1 & echo $! > "$state/$name.pid"; }
@@ -33,7 +41,7 @@ run phone mono "$root/stubs/IPPhone/bin/Debug/net48/IPPhone.exe" 127.0.0.2:80 ph
 mkdir -p "$state"/mail/{tmp,new,cur} "$state/ftp"
 run smtp /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.7:25 -c aiosmtpd.handlers.Mailbox "$state/mail"
 run ftp /usr/bin/python3 -m pyftpdlib -i 127.0.0.8 -p 21 -w -d "$state/ftp" -u supportdrop -P ftppass
-run fastcgi fastcgi-mono-server4 /applications=/CallAlert:"$site" /socket=tcp:127.0.0.1:9000
+run fastcgi fastcgi-mono-server4 /applications=/CallAlert:"$site",/SA-Announce:"$saa" /socket=tcp:127.0.0.1:9000
 sed "s|STATE|$state|g; s|SITE|$state/www|g" "$root/002_CallAlert/Host/nginx.conf" > "$state/nginx.conf"
 nginx -c "$state/nginx.conf"
 for i in $(seq 1 120); do

@@ -124,12 +124,28 @@ namespace WebShared.Controls
                         allModels.Rows[i]["isSelected"] = 1;
                     }
                 }
+                phoneModelsSelector.load(allModels.DefaultView, "{enum}", "{name}");
             }
             catch (Exception e)
             {
                 // Failures are shown in the label rather than thrown, so the page still renders.
                 error.Text = e.Message;
             }
+        }
+
+        /// <summary>
+        /// Keeps the models of the right list as the phone type and applies it to the database.
+        /// </summary>
+        protected void apply_Click(object sender, EventArgs e)
+        {
+            string[] modelIds = new string[phoneModelsSelector.lbRight.Items.Count];
+            for (int i = 0; i < modelIds.Length; i++)
+                modelIds[i] = phoneModelsSelector.lbRight.Items[i].Value;
+            writeModels(applicationRegistryKey_, phoneType_, modelIds);
+            applyPhoneType(sqlConnectString_, applicationRegistryKey_, phoneType_);
+
+            if (applyButtonClick != null)
+                applyButtonClick();
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace CallAlert
 
 		public static string localIPAddress
 		{
-			get { return NetTools.getHostIP(); }
+			get { return webServerAddress; }
 		}
 
 		public static string setupVersion

@@ -18,7 +18,7 @@ namespace CallAlert
     /// init replaces this whole list. Callers must pass these names again if they still need
     /// masking.
     /// </summary>
-    private string[] fieldsToHide_ = new string[]{ "cmNTAdminPassword", "cmAdminPassword"};
+    private string[] fieldsToHide_ = new string[]{ "cmAdminNTPassword", "cmAdminPassword"};
 
     public static string CURRENT_USER_KEY = "CURRENT_USER_KEY";
 

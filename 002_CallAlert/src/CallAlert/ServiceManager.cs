@@ -52,21 +52,30 @@ namespace CallAlert
             bool startEnabled = false;
             bool stopEnabled = false;
 
-            // Start is enabled only when the service is stopped, and Stop only when it is running.
-            // In any pending state both buttons stay disabled.
-            if (controller.status() == ServiceControllerStatus.Stopped)
+            try
             {
-                startEnabled = true;
+                // Start is enabled only when the service is stopped, and Stop only when it is running.
+                // In any pending state both buttons stay disabled.
+                if (controller.status() == ServiceControllerStatus.Stopped)
+                {
+                    startEnabled = true;
+                }
+                if (controller.status() == ServiceControllerStatus.Running)
+                {
+                    stopEnabled = true;
+                }
+
+                ctlServiceStatus.Text = controller.getServiceStatus();
             }
-            if (controller.status() == ServiceControllerStatus.Running)
+            catch (Exception ex)
             {
-                stopEnabled = true;
+                // A service whose state can't be read (not installed, or no service manager) leaves
+                // both buttons disabled and shows why as text, as the button handlers do.
+                serviceError.Text = ex.Message;
             }
 
             ctlStartButton.Disabled = !startEnabled;
             ctlStopButton.Disabled = !stopEnabled;
-
-            ctlServiceStatus.Text = controller.getServiceStatus();
         }
 
         /// <summary>

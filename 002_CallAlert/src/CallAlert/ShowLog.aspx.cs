@@ -79,6 +79,10 @@ namespace CallAlert
                 }
                 Response.End();
             }
+            catch (System.Threading.ThreadAbortException)
+            {
+                // Response.End() ends the page by aborting its thread: nothing to log or show.
+            }
             catch (Exception err)
             {
                 Configuration.logger.LogError(err);

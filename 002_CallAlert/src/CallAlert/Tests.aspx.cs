@@ -11,8 +11,8 @@ namespace CallAlert
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            // The login check and diagnostics setup run only on the initial request; postbacks
-            // from the tabs or the update panel skip them.
+            // The login check runs only on the initial request; postbacks from the tabs or the
+            // update panel skip it.
             if (!IsPostBack) 
             {
                 Login.loginIfNotLogged();
@@ -21,9 +21,9 @@ namespace CallAlert
                 // view state.
                 errorMessage.Text = "";
                 warningImg.Visible = false;
-                
-                troubleShootingTests.init("CallAlert", Configuration.callManagerIPAddress1, Configuration.cmAdminNTUser, Configuration.cmAdminNTPassword, Configuration.cmVersion, Configuration.phoneUser, Configuration.phonePassword, Configuration.sqlConnectionString, "CallAlert", @"SOFTWARE\MeldaLor\CallAlert registry key", Configuration.deviceNameSuffixLen);
             }
+            // The control keeps these in plain fields, so they are given on every request.
+            troubleShootingTests.init("CallAlert", Configuration.callManagerIPAddress1, Configuration.cmAdminNTUser, Configuration.cmAdminNTPassword, Configuration.cmVersion, Configuration.phoneUser, Configuration.phonePassword, Configuration.sqlConnectionString, "CallAlert", @"SOFTWARE\MeldaLor\CallAlert registry key", Configuration.deviceNameSuffixLen);
         }
 
         protected override void OnInit(EventArgs e)

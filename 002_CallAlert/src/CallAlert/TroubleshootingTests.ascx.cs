@@ -105,8 +105,8 @@ namespace CallAlert
                 }
                 else
                 {
-                    // The phone fetches the test page from this host by IP.
-                    string url = "http://" + NetTools.getHostIP();
+                    // The phone fetches the test page from this host by its configured address.
+                    string url = "http://" + Configuration.localIPAddress;
                     url = url + "/" + applicationName_ + "/PhoneServices/Output.aspx?t=Test";
                     AsyncResults results = new AsyncResults();
                     // The selected item's value is the phone's IP address, set in fillPhoneList.

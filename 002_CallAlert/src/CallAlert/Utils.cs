@@ -910,7 +910,8 @@ namespace CallAlert
 			for (var i = 0; i < maxDevicesToInspect; i++)
 			{
 				String text;
-				var modelNameFirstDigitInHex = i.ToString("X1").ToLower();
+				// One device's log-ins are taken in one query, whatever their pkid starts with.
+				var modelNameFirstDigitInHex = fkDevice==Guid.Empty?i.ToString("X1").ToLower():"";
 				try
 				{
 					text = new GetEMDCommand(axlContext, modelNameFirstDigitInHex, fkDevice).send();

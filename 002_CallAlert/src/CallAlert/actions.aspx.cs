@@ -459,10 +459,10 @@ namespace CallAlert
                     string[] splitEAValue = new string[2];
                     char[] colonDelim = { ':' };
                     // Splits the "id:securityCode" list value; the placeholder "0" has no colon,
-                    // so it yields a single part.
+                    // so it yields a single part and is stored as no group (id 0, no code).
                     splitEAValue = emergencyAlerts.SelectedValue.Split(colonDelim);
                     row.saannounceEA_id = int.Parse(splitEAValue[0]);
-                    row.saannounceEASecurityCode = splitEAValue[1];
+                    row.saannounceEASecurityCode = splitEAValue.Length > 1 ? splitEAValue[1] : "";
                 }
             }
             else

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" ContentType="text/xml" %><CiscoIPPhoneText><Title>CallAlert</Title><Text><%= HttpUtility.HtmlEncode(Request.QueryString["t"]) %></Text></CiscoIPPhoneText>
