@@ -17,7 +17,7 @@ namespace Tests.CallAlert
             return browser;
         }
 
-        private static int newAction(string label)
+        internal static int newAction(string label)
         {
             ActionsDs.ActionsRow action = new ActionsDs().Actions.NewActionsRow();
             action.actionLabel = label;
@@ -26,7 +26,7 @@ namespace Tests.CallAlert
             return ActionsDb.insert(action);
         }
 
-        private static int newTrigger(string name, params int[] actions)
+        internal static int newTrigger(string name, params int[] actions)
         {
             TriggersDs.TriggersRow trigger = new TriggersDs().Triggers.NewTriggersRow();
             trigger.isActive = true;
@@ -39,7 +39,7 @@ namespace Tests.CallAlert
             return id;
         }
 
-        private static string selectedActions(int trigger)
+        internal static string selectedActions(int trigger)
         {
             DataView view = new DataView(TriggerActionsDb.getByTrigger(trigger), "isSelected = 1", "actionLabel", DataViewRowState.CurrentRows);
             string labels = "";

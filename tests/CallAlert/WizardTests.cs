@@ -23,41 +23,10 @@ namespace Tests.CallAlert
     [Collection("CallAlert")]
     public class WizardTests
     {
-        private static int newAction(string label)
-        {
-            ActionsDs.ActionsRow action = new ActionsDs().Actions.NewActionsRow();
-            action.actionLabel = label;
-            action.actionType = "MessagePhone";
-            action.phoneNumber = "2001";
-            return ActionsDb.insert(action);
-        }
-
-        private static int newTrigger(string name, params int[] actions)
-        {
-            TriggersDs.TriggersRow trigger = new TriggersDs().Triggers.NewTriggersRow();
-            trigger.isActive = true;
-            trigger.triggerName = name;
-            trigger.sourcePhoneNumber = "1001";
-            trigger.targetPhoneNumber = "911";
-            int id = TriggersDb.insert(trigger);
-            foreach (int action in actions)
-                TriggerActionsDb.addTriggerAction(id, action);
-            return id;
-        }
-
         private static void deleteTrigger(int trigger)
         {
             TriggerActionsDb.removeActionsForTrigger(trigger);
             TriggersDb.delete(trigger);
-        }
-
-        private static string selectedActions(int trigger)
-        {
-            DataView view = new DataView(TriggerActionsDb.getByTrigger(trigger), "isSelected = 1", "actionLabel", DataViewRowState.CurrentRows);
-            string labels = "";
-            foreach (DataRowView row in view)
-                labels += row["actionLabel"] + ";";
-            return labels;
         }
 
         private static ActionsDs.ActionsRow stored(string label)
@@ -152,7 +121,7 @@ namespace Tests.CallAlert
         [Fact]
         public void StepThreeMovesActionsInAndOutAndPreviousSavesThem()
         {
-            int fire = newAction("Wizard fire"), guard = newAction("Wizard guard");
+            int fire = TriggersTests.newAction("Wizard fire"), guard = TriggersTests.newAction("Wizard guard");
             try
             {
                 // No trigger can be picked at step 1, so the session's trigger is none (0).
@@ -168,7 +137,7 @@ namespace Tests.CallAlert
                 Assert.Contains(">Wizard guard - Message a Phone</option>", list(browser, "lbRight"));
 
                 browser.post("previousButton");
-                Assert.Equal("Wizard guard;", selectedActions(0));
+                Assert.Equal("Wizard guard;", TriggersTests.selectedActions(0));
                 Assert.Contains("actionsList", browser.page);
                 Assert.DoesNotContain("lbLeft", browser.page);
             }
@@ -183,8 +152,8 @@ namespace Tests.CallAlert
         [Fact]
         public void BehindTheCheckATriggerIsPickedSavedDeletedAndCreated()
         {
-            int fire = newAction("Wizard fire");
-            int trigger = newTrigger("Wizard lobby", fire), created = -1;
+            int fire = TriggersTests.newAction("Wizard fire");
+            int trigger = TriggersTests.newTrigger("Wizard lobby", fire), created = -1;
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/CallAlert/CallAlert.aspx", ""), new HttpResponse(new StringWriter()));
             SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("wizard", new SessionStateItemCollection(),
                 new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
@@ -204,7 +173,7 @@ namespace Tests.CallAlert
                 step = open<TriggerStep>("triggersList", trigger.ToString());
                 call(step, "delete_onClick");
                 Assert.False(TriggersDb.getById(trigger).isActive);
-                Assert.Equal("", selectedActions(trigger));
+                Assert.Equal("", TriggersTests.selectedActions(trigger));
                 Assert.Null(get<DropDownList>(step, "triggersList").Items.FindByValue(trigger.ToString()));
                 Assert.Equal(0, TriggerStep.trigger_id);
                 Assert.False(get<Panel>(step, "editPanel").Visible);
@@ -230,8 +199,8 @@ namespace Tests.CallAlert
         [Fact]
         public void BehindTheCheckAnActionsTypeSetsItsPanelsAndItIsSavedAndDeletedButNotWhileATriggerUsesIt()
         {
-            int fire = newAction("Wizard fire");
-            int trigger = newTrigger("Wizard guard", fire);
+            int fire = TriggersTests.newAction("Wizard fire");
+            int trigger = TriggersTests.newTrigger("Wizard guard", fire);
             try
             {
                 ActionEditor step = open<ActionEditor>("actionsList", "NEW");
@@ -280,7 +249,7 @@ namespace Tests.CallAlert
         [Fact]
         public void BehindTheCheckASoundIsAddedAndDeletedButAStandardOneIsNot()
         {
-            int ring = newAction("Wizard ring");
+            int ring = TriggersTests.newAction("Wizard ring");
             try
             {
                 ActionEditor step = open<ActionEditor>("actionsList", ring.ToString());
