@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -65,6 +66,12 @@ namespace Tests.CallAlert
             anonymous.get("Shared/Modules/Container.aspx?page=~/DisplayRegistryKey.ascx");
             Assert.Contains("<td>Please login to view this table.</td>", anonymous.page);
             Assert.DoesNotContain("axladmin", anonymous.page);
+            // The container loads only the modules the pages link to.
+            foreach (string other in new[] { "", "?page=~/TracingLevel.ascx" })
+            {
+                WebException refused = Assert.Throws<WebException>(() => anonymous.get("Shared/Modules/Container.aspx" + other));
+                Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)refused.Response).StatusCode);
+            }
 
             Browser browser = follow("Settings");
             Assert.Contains("<td>cmAdminUser</td><td>axladmin</td>", browser.page);

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.UI;
@@ -24,6 +25,9 @@ namespace CallAlert
 
 			try{
 				string jpgName = Request["jpgName"];
+				// Only a file of the Images folder is fetched: a name, never a path out of it.
+				if (!Regex.IsMatch(jpgName, @"^[\w\-]+(\.[\w\-]+)*$"))
+					throw new ArgumentException("Invalid image name: " + jpgName);
 				string url = string.Format("http://{0}/{1}/Images/{2}", Configuration.localIPAddress,
 					Configuration.virtualDirectory, jpgName);
 				

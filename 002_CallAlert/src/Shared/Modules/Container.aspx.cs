@@ -16,9 +16,17 @@ namespace Shared.Modules
     {
         protected HtmlForm containerForm;
 
+        // The modules the site's pages link to; a request names one of them, never another control.
+        private static readonly string[] modules = { "~/History.ascx", "~/ribbon/Changes.ascx", "~/DisplayRegistryKey.ascx", "~/TroubleshootingReport.ascx" };
+
         protected void Page_Load(object sender, System.EventArgs e)
         {
             string page = Request.Params["page"];
+            if (Array.IndexOf(modules, page) < 0)
+            {
+                Response.StatusCode = 404;
+                return;
+            }
             Control control = LoadControl(page);
             this.FindControl("containerForm").Controls.Add(control);
             
