@@ -120,6 +120,17 @@ namespace Tests.CallAlert
 
             Assert.Contains("Cannot delete standard sounds.", browser.post("__EVENTTARGET=deleteSoundButton", "soundToPlay", "Ring2.raw"));
             Assert.True(SoundsDb.isSoundDefined("Ring2.raw"));
+
+            // A new action's unsaved input stays while a sound is added.
+            browser.post("__EVENTTARGET=newActionButton");
+            browser.post("__EVENTTARGET=actionType", "actionType", "MessagePhone");
+            browser.post("__EVENTTARGET=addSoundButton", "actionLabel", "Ring the yard", "soundText", "Bell.raw");
+            Assert.Contains("Reminder: The .raw sound file must be manually placed", browser.page);
+            Assert.Contains("value=\"Ring the yard\"", browser.page);
+            Assert.Contains("New Action Name:", browser.page);
+            browser.post("__EVENTTARGET=deleteSoundButton", "soundToPlay", "Bell.raw");
+            Assert.False(SoundsDb.isSoundDefined("Bell.raw"));
+            Assert.Contains("value=\"Ring the yard\"", browser.page);
         }
     }
 }

@@ -101,6 +101,7 @@ namespace Tests.CallAlert
             Assert.Equal("Internal calls", CallingSearchSpaceDb.get()[0].description);
             Assert.Equal(new[] { "*55", "1001", "1002" }, NumPlanDb.get().Cast<NumPlanDs.NumPlanRow>().Select(n => n.dNOrPattern).OrderBy(n => n));
             Assert.Single(ExtensionMobilityDynamicDb.get());
+            Assert.True(tblPhoneDb.getRowByNameEM("SEP00000000FFFF").IsNull("pkid"));
 
             // Lines of the phones that take XML and are registered.
             Assert.Equal(new[] { "*55", "1001", "1002" }, Utils.getPhoneLineList("%").Rows.Cast<DataRow>().Select(r => (string)r["lineNumber"]));

@@ -74,6 +74,11 @@ namespace Tests.CallAlert
                 browser.post("__EVENTTARGET=copyTemplateButton");
                 Assert.Contains("<option selected=\"selected\" value=\"Copy of Alert.inc\">", browser.page);
                 Assert.Equal(File.ReadAllText(file("Alert.inc")), File.ReadAllText(file("Copy of Alert.inc")).TrimStart());
+                // A second copy leaves the first, and its edits, in place.
+                File.WriteAllText(file("Copy of Alert.inc"), "Edited copy.");
+                browser.post("__EVENTTARGET=phoneTemplates", "phoneTemplates", "Alert.inc");
+                Assert.Contains("A file aleady exists with that name.", browser.post("__EVENTTARGET=copyTemplateButton"));
+                Assert.Equal("Edited copy.", File.ReadAllText(file("Copy of Alert.inc")));
 
                 // The folder lists files unsorted (here: Alert, Fire drill, Copy of Alert).
                 browser.post("__EVENTTARGET=newTemplateButton");
@@ -105,6 +110,13 @@ namespace Tests.CallAlert
                 Assert.Contains("<option selected=\"selected\" value=\"Noon drill.inc\">", browser.page);
                 Assert.False(File.Exists(file("Drill.inc")));
                 Assert.Equal("Drill at noon.", File.ReadAllText(file("Noon drill.inc")).TrimStart());
+                Assert.Equal("Noon drill.inc", ActionsDb.getById(action).mailTemplatePath);
+
+                // A rename onto another template's name is refused.
+                string alert = File.ReadAllText(file("Alert.inc"));
+                Assert.Contains("A file aleady exists with that name.", browser.post("__EVENTTARGET=saveTemplateButton", "templateName", "Alert.inc"));
+                Assert.Equal(alert, File.ReadAllText(file("Alert.inc")));
+                Assert.True(File.Exists(file("Noon drill.inc")));
                 Assert.Equal("Noon drill.inc", ActionsDb.getById(action).mailTemplatePath);
             }
             finally

@@ -185,6 +185,12 @@ namespace Tests.CallAlert
                 created = TriggerStep.trigger_id;
                 Assert.Equal("1003", TriggersDb.getById(created).sourcePhoneNumber);
                 Assert.Equal(created.ToString(), get<DropDownList>(step, "triggersList").SelectedValue);
+
+                // A new trigger (-1) is offered every action.
+                TriggerActionsStep.Trig_id = -1;
+                TriggerActionsStep actions = build<TriggerActionsStep>();
+                actions.loadActionsForCurrentTrigger();
+                Assert.Equal("Wizard fire - Message a Phone", actions.lbLeft.Items.FindByValue(fire.ToString()).Text);
             }
             finally
             {
@@ -269,6 +275,18 @@ namespace Tests.CallAlert
                 choose(step, "soundToPlay", "Ring2.raw");
                 call(step, "deleteSound_OnClick");
                 Assert.True(SoundsDb.isSoundDefined("Ring2.raw"));
+
+                // On the new-action entry the unsaved input stays.
+                step = open<ActionEditor>("actionsList", "NEW");
+                type(step, "actionLabel", "Wizard bell");
+                type(step, "soundText", "Bell.raw");
+                call(step, "addSound_OnClick");
+                Assert.StartsWith("Reminder:", get<Label>(step, "errorMessage").Text);
+                Assert.Equal("Wizard bell", get<TextBox>(step, "actionLabel").Text);
+                choose(step, "soundToPlay", "Bell.raw");
+                call(step, "deleteSound_OnClick");
+                Assert.False(SoundsDb.isSoundDefined("Bell.raw"));
+                Assert.Null(get<DropDownList>(step, "soundToPlay").Items.FindByValue("Bell.raw"));
             }
             finally
             {

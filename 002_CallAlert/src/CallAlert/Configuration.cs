@@ -729,9 +729,11 @@ namespace CallAlert
                         logger.LogError(e);
 						throw new Exception("Unable to get Call Manager data. Please run configuration first.");
 					}
-					// An empty id list is treated as an error, the same as a failed lookup.
+					// An empty id list is treated as an error, the same as a failed lookup, and is
+					// not kept, so the next read looks the ids up again.
 					if (callManagerIds_.Length == 0)
 					{
+							callManagerIds_ = null;
 							throw new Exception("Unable to get Call Manager data.");
 					 }
 				}

@@ -56,6 +56,7 @@ namespace CallAlert
           row["value"] = getFieldValue(keys[i]);
           tempTable.Rows.Add(row);
         }
+        key.Close();
       } else { // Session key is null
         System.Data.DataRow row = tempTable.NewRow();
           row["key"] = "Not Available.";
@@ -68,7 +69,6 @@ namespace CallAlert
     }
 
     protected string getFieldValue(string fieldName) {
-      key = Registry.LocalMachine.CreateSubKey(registryKey_);
       bool fieldIsToBeHidden = false;
       if (fieldsToHide_ != null) {
         for (int i = 0; i < fieldsToHide_.Length; i++) {
@@ -83,7 +83,8 @@ namespace CallAlert
       if (fieldIsToBeHidden) {
         return "*****";
       } else {
-        return key.GetValue(fieldName).ToString();
+        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(registryKey_))
+          return key.GetValue(fieldName).ToString();
       }
     }
 

@@ -32,15 +32,15 @@ namespace CallAlert
         {
             foreach (String pkid in (pkidList ?? "").Split(','))
             {
-                parameters.Add(new SqlParameter("@pkid" + parameters.Count, pkid.Trim(' ', '\'')));
+                if (pkid.Trim(' ', '\'') != "")
+                    parameters.Add(new SqlParameter("@pkid" + parameters.Count, pkid.Trim(' ', '\'')));
             }
-            return String.Join(", ", parameters.Select(p => p.ParameterName));
+            return parameters.Count > 0 ? String.Join(", ", parameters.Select(p => p.ParameterName)) : "select null where 1 = 0";
         }
 
         /// <summary>
         /// Keeps only the listed pkids and deletes every other row, which is how rows no longer in
-        /// the source are pruned. Because an empty list gives one empty value, no row matches it
-        /// and every row is deleted.
+        /// the source are pruned. An empty list gives an empty set, so every row is deleted.
         /// </summary>
         public static void deleteOther(String pkidList)
         {

@@ -45,8 +45,8 @@ namespace CallAlert
 
 		private static string toParameterList(string pkidList, out SqlParameter[] parameters)
 		{
-			// Null or empty input gives no parameters, which leaves an empty IN list in the
-			// generated SQL.
+			// Null or empty input gives no parameters and an empty set in place of the list, so
+			// delete removes nothing and deleteOther removes every row.
 			string[] items = (pkidList ?? string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			string[] names = new string[items.Length];
 			parameters = new SqlParameter[items.Length];
@@ -58,7 +58,7 @@ namespace CallAlert
 				parameters[i] = new SqlParameter(names[i], items[i].Trim().Trim('\''));
 			}
 			// Returns placeholders such as "@pkid0, @pkid1" for insertion into the IN clause.
-			return string.Join(", ", names);
+			return items.Length > 0 ? string.Join(", ", names) : "select null where 1 = 0";
 		}
 
 		public static PhonesLinesVDs.PhonesLinesVDataTable getByLineNumber( string lineNumber )

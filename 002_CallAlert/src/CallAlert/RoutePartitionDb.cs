@@ -27,16 +27,17 @@ namespace CallAlert
         }
 
         /// <summary>
-        /// Builds one parameter per comma-separated pkid, trimming spaces and quotes. A null or
-        /// empty list gives a single empty-string parameter.
+        /// Builds one parameter per comma-separated pkid, trimming spaces and quotes and skipping
+        /// empty entries. A null or empty list gives an empty set in place of the list.
         /// </summary>
         private static String toParameters(String pkidList, List<SqlParameter> parameters)
         {
             foreach (String pkid in (pkidList ?? "").Split(','))
             {
-                parameters.Add(new SqlParameter("@pkid" + parameters.Count, pkid.Trim(' ', '\'')));
+                if (pkid.Trim(' ', '\'') != "")
+                    parameters.Add(new SqlParameter("@pkid" + parameters.Count, pkid.Trim(' ', '\'')));
             }
-            return String.Join(", ", parameters.Select(p => p.ParameterName));
+            return parameters.Count > 0 ? String.Join(", ", parameters.Select(p => p.ParameterName)) : "select null where 1 = 0";
         }
 
         /// <summary>

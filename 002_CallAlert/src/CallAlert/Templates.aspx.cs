@@ -222,6 +222,12 @@ namespace CallAlert
                     warningImg.Visible = true;
                     errorMessage.Text = "Invalid template name. Template names cannot have special characters and must have the extension .inc";
                 }
+                else if (!templateName.Text.Equals(phoneTemplates.SelectedValue, StringComparison.OrdinalIgnoreCase) && templateExists(templateName.Text))
+                {
+                    // A rename never overwrites another template.
+                    warningImg.Visible = true;
+                    errorMessage.Text = "A file aleady exists with that name. Please enter a different filename.";
+                }
                 else {
                     warningImg.Visible = true;
                     errorMessage.Text = "Please restart the service after modifying a Template.";
@@ -257,7 +263,13 @@ namespace CallAlert
             try
             {
                 // The copy takes its name and text from the editor boxes, not from disk, so
-                // unsaved edits are carried into the copy.
+                // unsaved edits are carried into the copy. An existing copy is never overwritten.
+                if (templateExists("Copy of " + templateName.Text))
+                {
+                    warningImg.Visible = true;
+                    errorMessage.Text = "A file aleady exists with that name. Please enter a different filename.";
+                    return;
+                }
                 createTemplateFile("Copy of " + templateName.Text, content.Text);
                 int filesExist = bindOnce();
                 if (filesExist > 0)
@@ -457,6 +469,14 @@ namespace CallAlert
                 throw new ArgumentException("Invalid template name.");
             }
             return fullPath;
+        }
+
+        /// <summary>
+        /// True when a template file has this name, in any case.
+        /// </summary>
+        private static bool templateExists(String name)
+        {
+            return Array.Exists(Utils.getTemplates(), t => t.Equals(name, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>

@@ -108,15 +108,17 @@ namespace CallAlert {
         Microsoft.Win32.Registry.LocalMachine.CreateSubKey(keyname);
       
       key.SetValue(name, val);           
+      key.Close();
     }
 
     private string readStringFromRegLM ( string keyName, string name, string defaultValue) {
       
-      Microsoft.Win32.RegistryKey key =
-        Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName);
-      if (key == null) return defaultValue;
+      using (Microsoft.Win32.RegistryKey key =
+        Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName)) {
+        if (key == null) return defaultValue;
           
-      return key.GetValue(name, defaultValue).ToString();
+        return key.GetValue(name, defaultValue).ToString();
+      }
     }
 
     private Shared.Logging.LogSeverity getSeverity(string severity){

@@ -79,7 +79,9 @@ namespace CallAlert
             {
                 lbLeft.Items.Clear();
                 lbRight.Items.Clear();
-                ActionsDb.getAll();
+                // A new trigger has no actions yet: every action is offered in the left list.
+                foreach (DataModel.ActionsDs.ActionsRow action in ActionsDb.getAll())
+                    lbLeft.Items.Add(new ListItem(action.actionLabel + " - " + getFriendlyActionType(action.actionType), action.action_id.ToString()));
                 return;
             }
             DataTable currentActions = TriggerActionsDb.getByTrigger(trigger_id);

@@ -303,25 +303,26 @@ public class TroubleshootingReport : System.Web.UI.UserControl
         int contentLen;
 
         // Opens a file stream (System.IO.FileStream) to read the file to be uploaded
-        FileStream fs = fileInf.OpenRead();
+        using (FileStream fs = fileInf.OpenRead())
 
         // Stream to which the file to be upload is written
-        Stream strm = reqFTP.GetRequestStream();
-
-        // Read from the file stream 2kb at a time
-        contentLen = fs.Read(buff, 0, buffLength);
-
-        // Till Stream content ends
-        while(contentLen != 0)
+        using (Stream strm = reqFTP.GetRequestStream())
         {
-            // Write Content from the file stream to the FTP Upload Stream
-            strm.Write(buff, 0, contentLen);
+            // Read from the file stream 2kb at a time
             contentLen = fs.Read(buff, 0, buffLength);
-        }
 
-        // Close the file stream and the Request Stream
-        strm.Close();
-        fs.Close();
+            // Till Stream content ends
+            while(contentLen != 0)
+            {
+                // Write Content from the file stream to the FTP Upload Stream
+                strm.Write(buff, 0, contentLen);
+                contentLen = fs.Read(buff, 0, buffLength);
+            }
+
+            // Close the file stream and the Request Stream
+            strm.Close();
+            fs.Close();
+        }
     }
 
 

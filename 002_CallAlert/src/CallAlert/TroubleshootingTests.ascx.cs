@@ -187,9 +187,9 @@ namespace CallAlert
                         ip = curip;
                     }
                     // itemCount counts only entries already flushed, so the pending group becomes
-                    // the last entry. With maxListItems 50, it is added after 49 flushed entries,
-                    // giving 50 in all.
-                    if (itemCount >= Configuration.maxListItems - 1)
+                    // the last entry once it holds all its device's lines. With maxListItems 50,
+                    // it is added after 49 flushed entries, giving 50 in all.
+                    if (itemCount >= Configuration.maxListItems - 1 && (i == dataTable.Rows.Count - 1 || dataTable.Rows[i + 1]["pkid"].ToString() != pkid))
                     {
                         phoneList.Items.Add(new System.Web.UI.WebControls.ListItem(lines + " )", ip));
                         phoneListFeedback.Text = String.Format("List is limited to {0} entries, filter to expose unlisted numbers.", Configuration.maxListItems);

@@ -260,7 +260,7 @@ namespace CallAlert
 					var ts = DateTime.Now.Subtract(lastTime);
 					if(ts.TotalMinutes < 1)
 						// Need 1 minute delay between force Refresh phone to wait the previous thread complete.
-						Thread.Sleep(Convert.ToInt32(ts.TotalMilliseconds));
+						Thread.Sleep(TimeSpan.FromMinutes(1) - ts);
 				}
 			}
 			
@@ -894,6 +894,7 @@ namespace CallAlert
 			finally
 			{
 				mutex.ReleaseMutex();
+				mutex.Close();
 				Configuration.logger.LogStatus("Releasing mutex: "+DateTime.Now.ToShortDateString()+":"+DateTime.Now.ToLongTimeString());
 			}
 			Configuration.logger.LogStatus("refreshCMData ended");
@@ -1119,6 +1120,7 @@ namespace CallAlert
 			finally
 			{
 				mutex.ReleaseMutex();
+				mutex.Close();
 				Configuration.logger.LogDebug("Releasing mutex: "); 
 			}
 			Configuration.logger.LogDebug("refreshDynamicCMData ended");
@@ -1391,11 +1393,12 @@ namespace CallAlert
 				var cipfileName = guidString + ".xml";
 				if(!File.Exists(Configuration.path+"/Images/" + jpgfileName))
 				{
-					response = Shared.Net.Http.httpGetImageJpg(pImageURL,imageUser,imagePassword
-					                                    , new TimeSpan(0,1,0), 1);
-					var image = System.Drawing.Image.FromStream(response);
-					
-					image.Save(Configuration.path+"/Images/" + jpgfileName, System.Drawing.Imaging.ImageFormat.Gif);
+					using (Stream response = Shared.Net.Http.httpGetImageJpg(pImageURL,imageUser,imagePassword
+					                                    , new TimeSpan(0,1,0), 1))
+					using (var image = System.Drawing.Image.FromStream(response))
+					{
+						image.Save(Configuration.path+"/Images/" + jpgfileName, System.Drawing.Imaging.ImageFormat.Gif);
+					}
 				}
 				
 				var device = DeviceDb.getGuidByName(phoneName);
@@ -1426,7 +1429,7 @@ namespace CallAlert
 					{
 						return "http://" + Configuration.localIPAddress+
 							"/"+Configuration.virtualDirectory + "/PhoneServices/getPNGImage.aspx?pngName="
-							+guidString+"&phoneName="+phoneName+"&jpgURL="+pImageURL; 
+							+guidString+"&phoneName="+phoneName+"&jpgURL="+HttpUtility.UrlEncode(pImageURL); 
 					}
 				}
 				else

@@ -162,10 +162,11 @@ namespace CallAlert
 
                 // An id of 0 or less means no emergency alert group is stored. Otherwise the value
                 // is rebuilt as "id:securityCode", the same format getEmergencyAlerts gives its
-                // list items; for example id 12 with code 4711 becomes "12:4711".
+                // list items; for example id 12 with code 4711 becomes "12:4711". A group that is
+                // gone, or whose code changed, leaves the first item selected.
                 if (row.saannounceEA_id > 0)
                 {
-                    emergencyAlerts.SelectedValue = row.saannounceEA_id.ToString() + ":" + row.saannounceEASecurityCode;
+                    Shared.Web.UI.safeSetSelectedValue(emergencyAlerts, row.saannounceEA_id.ToString() + ":" + row.saannounceEASecurityCode, true);
                 }
                 else
                 {
@@ -213,6 +214,8 @@ namespace CallAlert
                 soundToPlayPanel.Visible = false;
                 imageURLPanel.Visible = false;
                 emergencyAlertPanel.Visible = false;
+                // In add mode the add button shows again for a type other than a groupless alert.
+                addActionButton.Visible = cancelAddButton.Visible;
 
                 string v = actionType.SelectedValue;
 
@@ -637,6 +640,12 @@ namespace CallAlert
                     }
 
                     SoundsDb.delete(soundToPlay.SelectedValue, soundToPlay.SelectedIndex);
+                    if (action_id == -1)
+                    {
+                        // A new action's unsaved input stays: the sound only leaves its list.
+                        soundToPlay.Items.Remove(soundToPlay.SelectedItem);
+                        return;
+                    }
                     // The action id is reread from the list before rebinding so the same action
                     // can be reselected and reloaded afterwards.
                     action_id = Int32.Parse(actionsList.SelectedValue);
@@ -666,17 +675,25 @@ namespace CallAlert
                     errorMessage.Text = "Sound is already defined!";
                     return;
                 }
-                else if (soundText.Text.IndexOf(".raw") <= 0)
+                else if (soundText.Text.IndexOf(".raw") <= 0 || !soundText.Text.EndsWith(".raw"))
                 {
                     errorMessage.Text = "Sound should be named with .raw extension!";
                     return;
                 }
 
                 SoundsDb.add(soundText.Text);
-                action_id = Int32.Parse(actionsList.SelectedValue);
-                bindOnce();
-                actionsList.SelectedValue = action_id.ToString();
-                bindControls();
+                if (action_id == -1)
+                {
+                    // A new action's unsaved input stays: the sound only joins its list.
+                    soundToPlay.Items.Add(soundText.Text);
+                }
+                else
+                {
+                    action_id = Int32.Parse(actionsList.SelectedValue);
+                    bindOnce();
+                    actionsList.SelectedValue = action_id.ToString();
+                    bindControls();
+                }
                 errorMessage.Text =
                     "Reminder: The .raw sound file must be manually placed on all CallManager TFTP servers!";
                 soundText.Text = "";

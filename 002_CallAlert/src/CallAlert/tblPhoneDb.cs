@@ -50,6 +50,11 @@ namespace CallAlert
         public static DataModel.DeviceDs.DeviceRow getRowByNameEM(string phoneName)
         {
             DataModel.DeviceDs.DeviceRow row = getRowByName(phoneName);
+            // An unknown name gives a new row without a pkid: no extension mobility phone.
+            if (row.IsNull("pkid"))
+            {
+                return row;
+            }
             DataModel.ExtensionMobilityDynamicDs.extensionmobilitydynamicDataTable emTable = ExtensionMobilityDynamicDb.get(new SqlParameter("@fkdevice", row.pkid));
             if (emTable.Count == 0)
             {

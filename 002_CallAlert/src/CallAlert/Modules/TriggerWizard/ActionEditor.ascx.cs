@@ -378,6 +378,12 @@ namespace CallAlert.Modules.TriggerWizard
 						return;
 					}
 					SoundsDb.delete(soundToPlay.SelectedValue, soundToPlay.SelectedIndex);
+					if( action_id == -1)
+					{
+						// a new action's unsaved input stays: the sound only leaves its list
+						soundToPlay.Items.Remove(soundToPlay.SelectedItem);
+						return;
+					}
 
 					action_id = int.Parse(actionsList.SelectedValue);
 					bindOnce();
@@ -402,7 +408,7 @@ namespace CallAlert.Modules.TriggerWizard
 					errorMessage.Text = "Sound is already defined!";
 					return;
 				}
-				if( soundText.Text.IndexOf(".raw") <= 0)
+				if( soundText.Text.IndexOf(".raw") <= 0 || !soundText.Text.EndsWith(".raw"))
 				{
 					errorMessage.Text = "Sound should be named with .raw extension!";
 					return;
@@ -410,10 +416,18 @@ namespace CallAlert.Modules.TriggerWizard
 
 				SoundsDb.add(soundText.Text);
 
-				action_id = int.Parse(actionsList.SelectedValue);
-				bindOnce();
-				actionsList.SelectedValue = action_id.ToString();
-				bindControls();
+				if( action_id == -1)
+				{
+					// a new action's unsaved input stays: the sound only joins its list
+					soundToPlay.Items.Add(soundText.Text);
+				}
+				else
+				{
+					action_id = int.Parse(actionsList.SelectedValue);
+					bindOnce();
+					actionsList.SelectedValue = action_id.ToString();
+					bindControls();
+				}
 
 				errorMessage.Text = "Reminder: The .raw sound file must be manually placed on all CallManager TFTP servers!";
 				soundText.Text = "";
