@@ -94,9 +94,10 @@ namespace RemoteUpdate
 			
 			string newVersionSource = manifestElement.Attributes["url"].Value;
 			string newVersionDownloadUrl;
-			if (newVersionSource.ToLower().StartsWith("http://"))
+			if (newVersionSource.ToLower().StartsWith("http://") || newVersionSource.ToLower().StartsWith("https://"))
 			{
 				newVersionDownloadUrl = newVersionSource;
+				newVersionSource = Path.GetFileName(new Uri(newVersionSource).LocalPath);
 			}
 			else {
 				newVersionDownloadUrl = manifestUrl.ToString().Substring(0, manifestUrl.ToString().LastIndexOf("/")) + "/" + newVersionSource;

@@ -26,11 +26,16 @@ namespace Tests.Updater
             File.Copy(Path.Combine(CallManagerHost.root(), "tests/UpdateServer/Product.manifest"), Path.Combine(folder, "Product.manifest"));
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup.exe"), Path.Combine(folder, "Setup.exe"));
             server_ = Process.Start(new ProcessStartInfo("python3", "-m http.server 80 --bind 127.0.0.6 --directory " + folder) { UseShellExecute = false, RedirectStandardError = true });
+            waitFor(80);
+        }
+
+        public static void waitFor(int port)
+        {
             for (int i = 0; i < 50; i++)
             {
                 try
                 {
-                    new TcpClient("127.0.0.6", 80).Close();
+                    new TcpClient("127.0.0.6", port).Close();
                     return;
                 }
                 catch (SocketException)
@@ -106,6 +111,29 @@ namespace Tests.Updater
                 System.Threading.Thread.Sleep(100);
             Assert.Equal("setup ran", File.ReadAllText(Path.Combine(target, "Setup.log")));
             Assert.Contains("Applying patch...", status_);
+        }
+
+        [Fact]
+        public void AnUpdateAtAnAbsoluteHttpsAddressIsDownloadedIntoTheTargetFolderAndStarted()
+        {
+            string target = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string key = Path.Combine(server_.folder, "key.pem"), cert = Path.Combine(server_.folder, "cert.pem");
+            File.WriteAllText(Path.Combine(server_.folder, "https.manifest"), File.ReadAllText(Path.Combine(server_.folder, "Product.manifest")).Replace("url=\"Setup.exe\"", "url=\"https://127.0.0.6:8443/Setup.exe\""));
+            Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -subj /CN=127.0.0.6 -days 1 -keyout " + key + " -out " + cert) { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+            Process https = Process.Start(new ProcessStartInfo("python3", "-c \"import functools, http.server, ssl; s = http.server.HTTPServer(('127.0.0.6', 8443), functools.partial(http.server.SimpleHTTPRequestHandler, directory='" + server_.folder
+                + "')); c = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER); c.load_cert_chain('" + cert + "', '" + key + "'); s.socket = c.wrap_socket(s.socket, server_side=True); s.serve_forever()\"") { UseShellExecute = false, RedirectStandardError = true });
+            try
+            {
+                UpdateServer.waitFor(8443);
+                open(target, "https.manifest").updateToVersion("stable", new Version("2.1.0"));
+                for (int i = 0; i < 100 && !File.Exists(Path.Combine(target, "Setup.log")); i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal("setup ran", File.ReadAllText(Path.Combine(target, "Setup.log")));
+            }
+            finally
+            {
+                https.Kill();
+            }
         }
 
         [Fact]
