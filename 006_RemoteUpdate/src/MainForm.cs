@@ -77,7 +77,7 @@ namespace RemoteUpdate
 				Version selectedVersion;
 				if (latestRadio.Checked)
 				{
-					selectedBranch = RemoteUpdate.Branch.stable.ToString();
+					selectedBranch = ConfigurationSettings.AppSettings["defaultBranch"];
 					selectedVersion = update.getLatestVersion(selectedBranch, getMaintenanceEndDate());
 				}
 				else 
