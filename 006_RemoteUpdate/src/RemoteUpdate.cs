@@ -134,7 +134,7 @@ namespace RemoteUpdate
 			statusCallback("Contacting web site...");
 
 			WebRequest webrequest = WebRequest.Create(url);
-			WebResponse webresponse = webrequest.GetResponse();
+			using WebResponse webresponse = webrequest.GetResponse();
 			
 			Directory.CreateDirectory(Path.GetDirectoryName(targetFile));
 
