@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Xml;
 using AVVID.AXL;
 using AVVID.AXLManager;
 using AVVID.CallManager;
@@ -103,6 +104,26 @@ namespace Tests.AVVID
             // Version 4 lists devices with their addresses over http.
             string report = new DeviceListXCommand().deviceListXCommand(false, CallManager, CallManagerHost.User, CallManagerHost.Password, TimeSpan.FromSeconds(1), 1);
             Assert.Equal("127.0.0.2", DeviceListXCommand.parseResponse(report).Single(d => d.name == "SEP001122334455").ip);
+        }
+
+        [Fact]
+        public void ABlankCallManagerEntryIsPassedOver()
+        {
+            AXLContext axl = context(true, false, "127.0.0.99", "", CallManager);
+            Assert.Equal("Hub_None", GetLocationCommand.parseResponse(once(new GetLocationCommand(axl)).send(), true).Single().name);
+
+            SelectCMDeviceCommand ris = once(new SelectCMDeviceCommand(context(true, false, " ", CallManager), new[] { "SEP001122334455" }, true));
+            ris.currentResponse = ris.sendRIS();
+            Assert.Equal("127.0.0.2", ris.parseResponse(true).Cast<CMDevice>().Single().ip);
+        }
+
+        [Fact]
+        public void TheRisSelectionCriteriaHoldOnlyElements()
+        {
+            XmlDocument request = new XmlDocument();
+            request.LoadXml(new SOAPMessageRIS(new SelectCMDeviceCommand(context(true, false, CallManager), new[] { "SEP001122334455" }, true).ToString()).ToString());
+            XmlNode criteria = request.GetElementsByTagName("tns:CmSelectionCriteria")[0];
+            Assert.All(criteria.ChildNodes.Cast<XmlNode>(), n => Assert.Equal(XmlNodeType.Element, n.NodeType));
         }
 
         [Fact]

@@ -135,6 +135,11 @@ namespace AVVID.AXL
 					// Leave only after success. A failure continues with the next server.
 					break;
 				}
+				else
+				{
+					// A blank entry goes to the back too, so the next server comes to the head.
+					axlContext_.axlCallManagers_.Enqueue(axlContext_.axlCallManagers_.Dequeue());
+				}
 			} //end for 
 
             // message holds only the last server's error.
@@ -213,6 +218,10 @@ namespace AVVID.AXL
 					}
 					break;
 				} 
+				else
+				{
+					axlContext_.axlCallManagers_.Enqueue(axlContext_.axlCallManagers_.Dequeue());
+				}
 			} // end for
 
 			if( !succeeded )

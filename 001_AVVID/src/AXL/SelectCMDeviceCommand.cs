@@ -152,8 +152,6 @@ namespace AVVID.AXL
                     axl.WriteAttributeString("href","#id2");
                     axl.WriteEndElement();
 
-                    axl.WriteRaw("Name");
-
                 }
                 axl.WriteEndElement();
                 
