@@ -192,6 +192,18 @@ namespace Tests.AVVID
             global::Shared.Net.Http.httpPost("http://" + CallManager + "/CCMApi/AXL/V1/soapisapi.dll", update.ToString(), "text/xml", CallManagerHost.User, CallManagerHost.Password, TimeSpan.FromSeconds(1), 1);
         }
 
+        [Fact]
+        public void ANameAddedToAFullBatchIsPolledOnce()
+        {
+            SelectCMDeviceManager.Instance.ResetCMDeviceManager();
+            ArrayList names = new ArrayList(Enumerable.Range(1, 199).Select(i => "SEP" + i.ToString("X12")).ToArray());
+            Assert.Empty(SelectCMDeviceManager.Instance.GetChangedDevices(context(true, false), names, false));
+
+            names.Add("SEPAABBCCDDEEFF");
+            Assert.Equal("SEPAABBCCDDEEFF", SelectCMDeviceManager.Instance.GetChangedDevices(context(true, false), names, false).Single().name);
+            Assert.Empty(SelectCMDeviceManager.Instance.GetChangedDevices(context(true, false), names, false));
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

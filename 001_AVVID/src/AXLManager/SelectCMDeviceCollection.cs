@@ -127,6 +127,7 @@ namespace AVVID.AXLManager
 		{
 			if (device != null )
 			{
+				this.devices.Add(device, null);
 				bool added = false;
 				foreach(object o in commands)
 				{
