@@ -8,7 +8,7 @@ Answers on one address what 001_AVVID sends, from the small database in data.sql
   CME        POST /ISApi/AXL/V1/soapisapi.is (form field XML): ISgetDevice, ISexecCLI "no ephone-dn N"
   RIS        POST /Soap/astsvc.dll (http) and /realtimeservice/services/RisPort (https):
              SelectCmDevice, with each node's StateInfo so that an unchanged node answers NoChange
-  CCMUser    GET /CCMUser/getallips.asp?deviceNameSuffix=X   -> name,ip~name,ip~
+  CCMUser    GET /CCMUser/getallips.asp?deviceNameSuffix=X (https :443)   -> name,ip~name,ip~
   reports    GET /CCMAdmin/reports/devicelistx.asp[?GetChanged=1]
 Every request needs Basic authentication with the given user and password. The https
 certificate is made at start (openssl); the client trusts any.
@@ -185,10 +185,11 @@ def main():
                     "-days", "2", "-subj", "/CN=callmanager"], check=True, capture_output=True)
     context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
     context.load_cert_chain(cert, key)
-    secure = ThreadingHTTPServer((address, 8443), h)
-    secure.socket = context.wrap_socket(secure.socket, server_side=True)
-    threading.Thread(target=secure.serve_forever, daemon=True).start()
-    print("call manager at %s (http 80, https 8443)" % address, flush=True)
+    for port in (443, 8443):
+        secure = ThreadingHTTPServer((address, port), h)
+        secure.socket = context.wrap_socket(secure.socket, server_side=True)
+        threading.Thread(target=secure.serve_forever, daemon=True).start()
+    print("call manager at %s (http 80, https 443 and 8443)" % address, flush=True)
     ThreadingHTTPServer((address, 80), h).serve_forever()
 
 

@@ -3,7 +3,9 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using System.Xml;
 using AVVID.AXL;
 using AVVID.AXLManager;
@@ -143,6 +145,14 @@ namespace Tests.AVVID
             DeviceInfo[] bySuffix = CallManagerInfo.getDevicesInfo(CallManager, CallManagerHost.User, CallManagerHost.Password, TimeSpan.FromSeconds(1), 1, 1);
             Assert.Equal(2, bySuffix.Length);
             Assert.Empty(CallManagerInfo.getDevicesInfo(CallManager, CallManagerHost.User, "wrong", TimeSpan.FromSeconds(1), 1, 0));
+
+            // The admin's name and password go over https: nothing comes to the plain http port.
+            TcpListener plain = new TcpListener(IPAddress.Parse("127.0.0.15"), 80);
+            plain.Start();
+            Task.Run(() => CallManagerInfo.getDevicesInfo("127.0.0.15", CallManagerHost.User, CallManagerHost.Password, TimeSpan.FromSeconds(1), 1, 0)).Wait(TimeSpan.FromSeconds(5));
+            bool reached = plain.Pending();
+            plain.Stop();
+            Assert.False(reached);
         }
     }
 

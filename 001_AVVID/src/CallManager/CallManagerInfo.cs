@@ -130,7 +130,7 @@ namespace AVVID.CallManager
 		{
 			// A new GUID on each request keeps caches between here and the server from returning
 			// an earlier response.
-			string url = string.Format("http://{0}/CCMUser/getallips.asp?deviceNameSuffix={1}&DontCache={2}", 
+			string url = string.Format("https://{0}/CCMUser/getallips.asp?deviceNameSuffix={1}&DontCache={2}", 
 				callManagerIP, deviceNameSuffix, Guid.NewGuid().ToString() );
 
             string str = Http.httpGet(url, callManagerAdminUser, callManagerAdminPassword, httpWaitTime, retryNumber);
