@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using AVVID.CiscoXML;
 using Xunit;
@@ -80,6 +81,22 @@ namespace Tests.AVVID
         }
 
         [Fact]
+        public void TextOnlyWrapsTheTextWithinTheScreen()
+        {
+            string text = string.Join(" ", Enumerable.Repeat("Evacuate", 30));
+            byte[] png = CiscoImage.createImage(text, null, ImageTemplate.TextOnly, PhoneType.PhoneType7970, false, false, ImageFormat.Png);
+            using (Bitmap image = new Bitmap(new MemoryStream(png)))
+            {
+                // One line is about 20 pixels high: wrapped, the text reaches further down.
+                bool below = false;
+                for (int x = 0; x < image.Width; x++)
+                    for (int y = 60; y < 80; y++)
+                        below |= image.GetPixel(x, y).ToArgb() != Color.White.ToArgb();
+                Assert.True(below);
+            }
+        }
+
+        [Fact]
         public void APhoneWithoutImagesIsRefused()
         {
             Assert.Equal("This phone type cannot display XML images", Assert.Throws<Exception>(() =>
@@ -102,6 +119,12 @@ namespace Tests.AVVID
             Assert.Equal("AAAAAAAA", cip.Substring(2, 8));
             Assert.Equal("00", cip.Substring(cip.Length - 2));
             Assert.Matches("^[0-9A-F]+$", cip);
+
+            // 8x8 pixels fill 16 bytes exactly.
+            MemoryStream square = new MemoryStream();
+            using (Bitmap picture = new Bitmap(8, 8))
+                picture.Save(square, ImageFormat.Gif);
+            Assert.Equal(32, CiscoImage.gifToCip(square.ToArray()).Length);
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace AVVID.CiscoXML
 			//Sort out the position of the iamge and the canvas
 			System.Drawing.Rectangle fullRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
 			// Gives a white background so undrawn areas are not transparent.
-			graphics.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.White), fullRectangle);
+			graphics.FillRectangle(System.Drawing.Brushes.White, fullRectangle);
 			// set font size
 			System.Drawing.Font font;
 			// These models get the larger font.
@@ -102,7 +102,7 @@ namespace AVVID.CiscoXML
 					urlRectangle = new System.Drawing.RectangleF(0, 0, (float)capabilities.screenWidth *0.5f, capabilities.screenHeight);
 					break;
 				case ImageTemplate.TextOnly:
-					textRectangle = new System.Drawing.Rectangle(0, 0, 0, 0);
+					textRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
 					// Never drawn because drawUrl is false. It is set only so the variable is
 					// definitely assigned.
 					urlRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
@@ -145,6 +145,7 @@ namespace AVVID.CiscoXML
 
 				//Draw the supporting image onto the image surface
 				graphics.DrawImage(bmp, urlImageRect);
+				bmp.Dispose();
 			}
 			if(drawText)
 			{
@@ -157,6 +158,10 @@ namespace AVVID.CiscoXML
             
             //Save the bitmap in the requested format
 			bitmap.Save(stream, imageFormat);
+			graphics.Dispose();
+			font.Dispose();
+			drawingBrush.Dispose();
+			bitmap.Dispose();
 			
 			//Return the bitmap as a byte array
 			return stream.ToArray();
