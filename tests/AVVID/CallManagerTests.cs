@@ -3,7 +3,10 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
+using System.Xml;
 using AVVID.AXL;
 using AVVID.AXLManager;
 using AVVID.CallManager;
@@ -106,6 +109,26 @@ namespace Tests.AVVID
         }
 
         [Fact]
+        public void ABlankCallManagerEntryIsPassedOver()
+        {
+            AXLContext axl = context(true, false, "127.0.0.99", "", CallManager);
+            Assert.Equal("Hub_None", GetLocationCommand.parseResponse(once(new GetLocationCommand(axl)).send(), true).Single().name);
+
+            SelectCMDeviceCommand ris = once(new SelectCMDeviceCommand(context(true, false, " ", CallManager), new[] { "SEP001122334455" }, true));
+            ris.currentResponse = ris.sendRIS();
+            Assert.Equal("127.0.0.2", ris.parseResponse(true).Cast<CMDevice>().Single().ip);
+        }
+
+        [Fact]
+        public void TheRisSelectionCriteriaHoldOnlyElements()
+        {
+            XmlDocument request = new XmlDocument();
+            request.LoadXml(new SOAPMessageRIS(new SelectCMDeviceCommand(context(true, false, CallManager), new[] { "SEP001122334455" }, true).ToString()).ToString());
+            XmlNode criteria = request.GetElementsByTagName("tns:CmSelectionCriteria")[0];
+            Assert.All(criteria.ChildNodes.Cast<XmlNode>(), n => Assert.Equal(XmlNodeType.Element, n.NodeType));
+        }
+
+        [Fact]
         public void AnAxlFaultIsReportedAsAnError()
         {
             AXLContext axl = context(false, false, CallManager);
@@ -122,6 +145,14 @@ namespace Tests.AVVID
             DeviceInfo[] bySuffix = CallManagerInfo.getDevicesInfo(CallManager, CallManagerHost.User, CallManagerHost.Password, TimeSpan.FromSeconds(1), 1, 1);
             Assert.Equal(2, bySuffix.Length);
             Assert.Empty(CallManagerInfo.getDevicesInfo(CallManager, CallManagerHost.User, "wrong", TimeSpan.FromSeconds(1), 1, 0));
+
+            // The admin's name and password go over https: nothing comes to the plain http port.
+            TcpListener plain = new TcpListener(IPAddress.Parse("127.0.0.15"), 80);
+            plain.Start();
+            Task.Run(() => CallManagerInfo.getDevicesInfo("127.0.0.15", CallManagerHost.User, CallManagerHost.Password, TimeSpan.FromSeconds(1), 1, 0)).Wait(TimeSpan.FromSeconds(5));
+            bool reached = plain.Pending();
+            plain.Stop();
+            Assert.False(reached);
         }
     }
 
@@ -169,6 +200,18 @@ namespace Tests.AVVID
         {
             SOAPMessage update = new SOAPMessage("<axl:executeSQLUpdate xmlns:axl='http://www.cisco.com/AXL/1.0'><sql>update device set ipaddress = '" + ip + "' where name = '" + phone + "'</sql></axl:executeSQLUpdate>", false, null);
             global::Shared.Net.Http.httpPost("http://" + CallManager + "/CCMApi/AXL/V1/soapisapi.dll", update.ToString(), "text/xml", CallManagerHost.User, CallManagerHost.Password, TimeSpan.FromSeconds(1), 1);
+        }
+
+        [Fact]
+        public void ANameAddedToAFullBatchIsPolledOnce()
+        {
+            SelectCMDeviceManager.Instance.ResetCMDeviceManager();
+            ArrayList names = new ArrayList(Enumerable.Range(1, 199).Select(i => "SEP" + i.ToString("X12")).ToArray());
+            Assert.Empty(SelectCMDeviceManager.Instance.GetChangedDevices(context(true, false), names, false));
+
+            names.Add("SEPAABBCCDDEEFF");
+            Assert.Equal("SEPAABBCCDDEEFF", SelectCMDeviceManager.Instance.GetChangedDevices(context(true, false), names, false).Single().name);
+            Assert.Empty(SelectCMDeviceManager.Instance.GetChangedDevices(context(true, false), names, false));
         }
 
         [Theory]
