@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading.Tasks;
 using AVVID.PhoneControl;
 using IPPhone;
 using Shared.DataStructures;
@@ -75,6 +78,31 @@ namespace Tests.AVVID
             Assert.Equal(1, results.succeeded);
             Assert.Equal("http://127.0.0.1:18082/PhoneServices/Output.aspx?t=Test&x=1 <CiscoIPPhoneText><Text>Test</Text></CiscoIPPhoneText>", phone_.record[0]);
             Assert.Equal("a &lt; b &amp; &quot;c&quot;", PhoneUtils.phoneEncodeXML("a < b & \"c\""));
+        }
+
+        [Fact]
+        public void ARetriedPostSendsTheSameForm()
+        {
+            HttpListener phone = new HttpListener();
+            phone.Prefixes.Add("http://127.0.0.1:18083/");
+            phone.Start();
+            List<string> bodies = new List<string>();
+            Task server = Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    HttpListenerContext context = phone.GetContext();
+                    bodies.Add(new StreamReader(context.Request.InputStream).ReadToEnd());
+                    context.Response.StatusCode = i == 0 ? 500 : 200;
+                    context.Response.Close();
+                }
+            });
+
+            PhoneExecute.postXML("127.0.0.1:18083", "<a b=\"c\"/>", "pu", "pp", TimeSpan.FromMilliseconds(100), 2);
+
+            Assert.True(server.Wait(TimeSpan.FromSeconds(20)));
+            phone.Close();
+            Assert.Equal(new[] { "XML=%3ca+b%3d%22c%22%2f%3e", "XML=%3ca+b%3d%22c%22%2f%3e" }, bodies);
         }
     }
 }
