@@ -3,6 +3,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Web.UI;
+using System.Web.UI.WebControls;
 using Shared.DB;
 using SqlServerStandIn;
 using Xunit;
@@ -137,6 +139,27 @@ namespace Tests.SqlServer
             Assert.True(new FileInfo(backup).Length > 0);
 
             DBTools.setDatabaseToSimpleRecoveryMode(host.connectionString);
+        }
+
+        [Fact]
+        public void TextBoxesTakeTheCharacterLengthOfTheirColumns()
+        {
+            // SQL Server's catalog as it describes varchar(30), nvarchar(50) and nvarchar(max) columns
+            DBTools.executeNonQuery(host.connectionString, "create table sysobjects (id int, name nvarchar(128))");
+            DBTools.executeNonQuery(host.connectionString, "create table systypes (xtype int, name nvarchar(128), prec int)");
+            DBTools.executeNonQuery(host.connectionString, "create table syscolumns (id int, name nvarchar(128), xtype int, length int, prec int)");
+            DBTools.executeNonQuery(host.connectionString, "insert into sysobjects values (7, 'Contacts')");
+            DBTools.executeNonQuery(host.connectionString, "insert into systypes values (167, 'varchar', 8000), (231, 'nvarchar', 4000)");
+            DBTools.executeNonQuery(host.connectionString, "insert into syscolumns values (7, 'code', 167, 30, 30), (7, 'label', 231, 100, 50), (7, 'notes', 231, -1, -1)");
+            UserControl page = new UserControl();
+            TextBox code = new TextBox { ID = "code" }, label = new TextBox { ID = "label" }, notes = new TextBox { ID = "notes" };
+            page.Controls.Add(code);
+            page.Controls.Add(label);
+            page.Controls.Add(notes);
+
+            global::Shared.Web.UI.setTextBoxesMaxLength(page, host.connectionString, "Contacts");
+
+            Assert.Equal(new[] { 30, 50, 0 }, new[] { code.MaxLength, label.MaxLength, notes.MaxLength });
         }
     }
 }

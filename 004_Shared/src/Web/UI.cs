@@ -77,8 +77,9 @@ namespace Shared.Web
         }
 
         /// <summary>
-        /// Sets each TextBox's MaxLength to the declared length of the varchar or nvarchar column
-        /// named like its control ID. Lengths come from the SQL Server system tables.
+        /// Sets each TextBox's MaxLength to the declared length in characters of the varchar or
+        /// nvarchar column named like its control ID; a max column sets none. Lengths come from the
+        /// SQL Server system tables.
         /// </summary>
         public static void setTextBoxesMaxLength(Control page, string sqlConnectString, string tableName)
         {
@@ -88,8 +89,9 @@ namespace Shared.Web
             for (int rowIndex = 0; rowIndex < dt.Rows.Count; rowIndex++)
             {
                 Control cntrl = page.FindControl(dt.Rows[rowIndex]["name"].ToString());
-                if (cntrl is TextBox)
-                    ((TextBox)cntrl).MaxLength = int.Parse(dt.Rows[rowIndex]["length"].ToString());
+                int length = int.Parse(dt.Rows[rowIndex]["prec"].ToString());
+                if (cntrl is TextBox && length > 0)
+                    ((TextBox)cntrl).MaxLength = length;
             }
         }
 
