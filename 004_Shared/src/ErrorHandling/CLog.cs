@@ -24,9 +24,11 @@ namespace Shared.ErrorHandling
 					EventLog.CreateEventSource(sSource, "Application");
 				}
 
-				EventLog log = new EventLog();
-				log.Source = sSource;
-				log.WriteEntry(logText, EventLogEntryType.Error);
+				using (EventLog log = new EventLog())
+				{
+					log.Source = sSource;
+					log.WriteEntry(logText, EventLogEntryType.Error);
+				}
 				Console.WriteLine(logText);
 			}
 			catch (Exception)

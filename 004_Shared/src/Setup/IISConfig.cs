@@ -59,6 +59,8 @@ namespace Shared.Setup
 				newPool = appPools.Children.Add(appPoolName, "IIsApplicationPool");
 				newPool.CommitChanges();
 			}
+			newPool.Close();
+			appPools.Close();
 		}
 
 		public void setAppPoolIdentityType(string appPoolName, AppPoolIdentity appPoolIdentity)
@@ -151,11 +153,15 @@ namespace Shared.Setup
 				root.Children.Remove(virtualDir);
 				root.CommitChanges();
 				_iisServer.CommitChanges();
-				root.Close();
 			}
 			catch (Exception ex)
 			{
 				throw new Exception("Cannot remove virtual directory " + virtualDirName + " : " + ex.Message);
+			}
+			finally
+			{
+				virtualDir.Close();
+				root.Close();
 			}
 		}
 
