@@ -103,6 +103,9 @@ namespace Shared.Net
 
                     if (tryNumber < retryNumber)
                     {
+                        // An error status's response is released before the next try.
+                        if (ex is WebException && ((WebException)ex).Response != null)
+                            ((WebException)ex).Response.Close();
                         System.Threading.Thread.Sleep(waitTime);
                     }
                     else
@@ -181,6 +184,9 @@ namespace Shared.Net
 
                     if (tryNumber < retryNumber)
                     {
+                        // An error status's response is released before the next try.
+                        if (ex is WebException && ((WebException)ex).Response != null)
+                            ((WebException)ex).Response.Close();
                         System.Threading.Thread.Sleep(waitTime);
                     }
                     else
@@ -289,6 +295,9 @@ namespace Shared.Net
 
                     if (tryNumber < retryNumber)
                     {
+                        // An error status's response is released before the next try.
+                        if (ex is WebException && ((WebException)ex).Response != null)
+                            ((WebException)ex).Response.Close();
                         System.Threading.Thread.Sleep(waitTime);
                     }
                     else
@@ -393,6 +402,9 @@ namespace Shared.Net
 
                     if (tryNumber < retryNumber)
                     {
+                        // An error status's response is released before the next try.
+                        if (ex is WebException && ((WebException)ex).Response != null)
+                            ((WebException)ex).Response.Close();
                         System.Threading.Thread.Sleep(waitTime);
                     }
                     else
@@ -492,6 +504,9 @@ namespace Shared.Net
                 {
                     if (tryNumber < retryNumber)
                     {
+                        // An error status's response is released before the next try.
+                        if (ex is WebException && ((WebException)ex).Response != null)
+                            ((WebException)ex).Response.Close();
                         System.Threading.Thread.Sleep(waitTime);
                     }
                     else
