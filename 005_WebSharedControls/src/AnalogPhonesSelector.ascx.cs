@@ -159,6 +159,8 @@ namespace WebShared.Controls
             // CODEGEN: This call is required by the ASP.NET Web Form Designer.
             //
             InitializeComponent();
+            // the connection string kept in view state is encrypted, not shown to the browser
+            Page.RegisterRequiresViewStateEncryption();
             base.OnInit(e);
         }
         

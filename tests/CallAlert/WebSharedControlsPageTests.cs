@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using CallAlert;
 using Shared.DB;
@@ -41,6 +42,14 @@ namespace Tests.CallAlert
                 .Rows.Cast<DataRow>().Select(r => (string)r["name"]).ToArray();
         }
 
+        /// <summary>
+        /// The page's view state as anyone who has the page can read it.
+        /// </summary>
+        private static string viewState(Browser browser)
+        {
+            return Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Match(browser.page, @"id=""__VIEWSTATE"" value=""(?<v>[^""]*)""").Groups["v"].Value));
+        }
+
         private static bool xmlEnabled(string name)
         {
             return Convert.ToBoolean(DBTools.getDataTable(Configuration.sqlConnectString, "select xmlEnabled from Device where name = @name",
@@ -51,9 +60,12 @@ namespace Tests.CallAlert
         public void AnalogPhonesAreMarkedByModelAndNameAndTheFilterIsKept()
         {
             Browser browser = example();
+            // The connection string the controls keep for their postbacks is not the browser's to read.
+            Assert.DoesNotContain(Configuration.sqlConnectString, viewState(browser));
             browser.post("applyAnalogPhoneFilterButton", "analogPhonesModelType", "30016", "analogPhoneNamePattern", "SEPAA%");
             try
             {
+                Assert.DoesNotContain(Configuration.sqlConnectString, viewState(browser));
                 Assert.Equal(new[] { "CIPCOPERATOR", "SEPAABBCCDDEEFF" }, analog());
                 browser.get("WebShared/Example.aspx");
                 Assert.Equal("30016", selected(browser, "analogPhonesModelType"));
