@@ -61,10 +61,12 @@ namespace WebShared.Controls
             analogPhoneNamePattern.Text = readStringFromRegLM(applicationRegistryKey,
                                                               "Analog Phones Name", 
                                                               "");
-            // If the stored value is not among the loaded models, setting SelectedValue throws.
-            analogPhonesModelType.SelectedValue = readStringFromRegLM(applicationRegistryKey,
+            // A stored value that is no longer among the loaded models selects none, so the
+            // empty "0" entry (no model filter) shows.
+            analogPhonesModelType.SelectedIndex = analogPhonesModelType.Items.IndexOf(
+                analogPhonesModelType.Items.FindByValue(readStringFromRegLM(applicationRegistryKey,
                                                               "Analog Phones Model Type", 
-                                                              "0");
+                                                              "0")));
         }
 
         /// <summary>

@@ -34,6 +34,16 @@ namespace Tests.CallAlert
                 analogPhoneNamePattern.Text = names;
                 applyAnalogPhoneFilterButton_Click(null, EventArgs.Empty);
             }
+
+            /// <summary>
+            /// The model type the list shows once the page binds its controls.
+            /// </summary>
+            public string shown()
+            {
+                init(Configuration.sqlConnectString, Key);
+                analogPhonesModelType.DataBind();
+                return analogPhonesModelType.SelectedValue;
+            }
         }
 
         private static string[] analog()
@@ -56,6 +66,10 @@ namespace Tests.CallAlert
             PhoneTypeEditor.writeModels(Key, "xmlEnabledModels", new[] { "7" });
             try
             {
+                // A stored model that the call manager no longer has shows as no model filter.
+                global::Shared.Registry.write(Key, "Analog Phones Model Type", "424242");
+                Assert.Equal("0", new Selector().shown());
+
                 PhoneTypeEditor.applyPhoneType(Configuration.sqlConnectString, Key, "xmlEnabledModels");
                 Assert.Equal(new[] { "1001", "*55" }, Utils.getPhoneLineList("%").Rows.Cast<DataRow>().Select(r => (string)r["lineNumber"]).OrderByDescending(n => n));
                 Assert.Equal(new[] { "SEPAABBCCDDEEFF" }, analog());
