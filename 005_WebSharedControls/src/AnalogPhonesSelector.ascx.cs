@@ -139,6 +139,7 @@ namespace WebShared.Controls
             // CreateSubKey opens the key or creates it when missing.
             RegistryKey rkey = Registry.LocalMachine.CreateSubKey(keyname);
             rkey.SetValue(name, val);
+            rkey.Close();
         }
 
         /// <summary>
@@ -151,6 +152,7 @@ namespace WebShared.Controls
                 return defaultValue;
             object readValue;
             readValue = rkey.GetValue(name, defaultValue);
+            rkey.Close();
             return readValue.ToString();
         }
 

@@ -90,10 +90,10 @@ namespace WebShared.Controls
         {
             list.Items.Clear();
             string initialFilter = source.RowFilter;
-            // Any existing filter is kept and narrowed with "and"; an empty RowFilter takes the
-            // new filter alone.
+            // Any existing filter is kept, in parentheses, and narrowed with "and"; an empty
+            // RowFilter takes the new filter alone.
             if (initialFilter != "")
-                source.RowFilter = initialFilter + " and " + filter;
+                source.RowFilter = "(" + initialFilter + ") and " + filter;
             else
                 source.RowFilter = filter;
             // Only current rows are listed, so rows deleted from the table are left out.

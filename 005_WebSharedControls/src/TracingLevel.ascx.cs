@@ -98,6 +98,7 @@ namespace WebShared.Controls
         {
             RegistryKey myKey = Registry.LocalMachine.CreateSubKey(keyname);
             myKey.SetValue(name, val);
+            myKey.Close();
         }
 
         private string readStringFromRegLM(string keyName, string name, string defaultValue)
@@ -107,6 +108,7 @@ namespace WebShared.Controls
                 return defaultValue;
             object readValue;
             readValue = myKey1.GetValue(name, defaultValue);
+            myKey1.Close();
             return readValue.ToString();
         }
 
