@@ -61,10 +61,12 @@ namespace WebShared.Controls
             analogPhoneNamePattern.Text = readStringFromRegLM(applicationRegistryKey,
                                                               "Analog Phones Name", 
                                                               "");
-            // If the stored value is not among the loaded models, setting SelectedValue throws.
-            analogPhonesModelType.SelectedValue = readStringFromRegLM(applicationRegistryKey,
+            // A stored value that is no longer among the loaded models selects none, so the
+            // empty "0" entry (no model filter) shows.
+            analogPhonesModelType.SelectedIndex = analogPhonesModelType.Items.IndexOf(
+                analogPhonesModelType.Items.FindByValue(readStringFromRegLM(applicationRegistryKey,
                                                               "Analog Phones Model Type", 
-                                                              "0");
+                                                              "0")));
         }
 
         /// <summary>
@@ -137,6 +139,7 @@ namespace WebShared.Controls
             // CreateSubKey opens the key or creates it when missing.
             RegistryKey rkey = Registry.LocalMachine.CreateSubKey(keyname);
             rkey.SetValue(name, val);
+            rkey.Close();
         }
 
         /// <summary>
@@ -149,6 +152,7 @@ namespace WebShared.Controls
                 return defaultValue;
             object readValue;
             readValue = rkey.GetValue(name, defaultValue);
+            rkey.Close();
             return readValue.ToString();
         }
 
@@ -159,6 +163,8 @@ namespace WebShared.Controls
             // CODEGEN: This call is required by the ASP.NET Web Form Designer.
             //
             InitializeComponent();
+            // the connection string kept in view state is encrypted, not shown to the browser
+            Page.RegisterRequiresViewStateEncryption();
             base.OnInit(e);
         }
         
