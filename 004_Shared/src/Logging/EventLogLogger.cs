@@ -9,7 +9,7 @@ namespace Shared.Logging {
 		protected internal override bool DoLog(LogEntry aLogEntry) {
 			// Severities below Warning become Information, Warning stays Warning, and Error and
 			// above become Error.
-			EventLogEntryType eventEntryType = (EventLogEntryType) ((aLogEntry.Severity < LogSeverity.Warning) ? EventLogEntryType.Information :	(aLogEntry.Severity == LogSeverity.Warning ? EventLogEntryType.Warning : EventLogEntryType.Error));
+			EventLogEntryType eventEntryType = (aLogEntry.Severity < LogSeverity.Warning) ? EventLogEntryType.Information :	(aLogEntry.Severity == LogSeverity.Warning ? EventLogEntryType.Warning : EventLogEntryType.Error);
 			
 			try {
 				eventLog.WriteEntry(Formatter.AsString(aLogEntry), eventEntryType);

@@ -63,7 +63,7 @@ namespace Shared.Net
                     if (urlEncodedContent != null)
                     {
                         byte[] requestBodyBytes = UTF8Encoding.UTF8.GetBytes(urlEncodedContent);
-                        webRequest.ContentLength = (long)requestBodyBytes.Length;
+                        webRequest.ContentLength = requestBodyBytes.Length;
                         
                         Stream streamRequest = webRequest.GetRequestStream();
                         streamRequest.Write(requestBodyBytes, 0, requestBodyBytes.Length);
@@ -164,7 +164,7 @@ namespace Shared.Net
                     if (urlEncodedContent != null)
                     {
                         byte[] requestBodyBytes = UTF8Encoding.UTF8.GetBytes(urlEncodedContent);
-                        webRequest.ContentLength = (long)requestBodyBytes.Length;
+                        webRequest.ContentLength = requestBodyBytes.Length;
 
                         Stream streamRequest = webRequest.GetRequestStream();
                         streamRequest.Write(requestBodyBytes, 0, requestBodyBytes.Length);
@@ -256,7 +256,7 @@ namespace Shared.Net
                     if (urlEncodedContent != null)
                     {
                         byte[] requestBodyBytes = UTF8Encoding.UTF8.GetBytes(urlEncodedContent);
-                        webRequest.ContentLength = (long)requestBodyBytes.Length;
+                        webRequest.ContentLength = requestBodyBytes.Length;
 
                         Stream streamRequest = webRequest.GetRequestStream();
                         streamRequest.Write(requestBodyBytes, 0, requestBodyBytes.Length);
@@ -364,7 +364,7 @@ namespace Shared.Net
                     if (urlEncodedContent != null)
                     {
                         byte[] requestBodyBytes = UTF8Encoding.UTF8.GetBytes(urlEncodedContent);
-                        webRequest.ContentLength = (long)requestBodyBytes.Length;
+                        webRequest.ContentLength = requestBodyBytes.Length;
 
                         Stream streamRequest = webRequest.GetRequestStream();
                         streamRequest.Write(requestBodyBytes, 0, requestBodyBytes.Length);
@@ -468,7 +468,7 @@ namespace Shared.Net
                     if (urlEncodedContent != null)
                     {
                         byte[] requestBodyBytes = UTF8Encoding.UTF8.GetBytes(urlEncodedContent);
-                        webRequest.ContentLength = (long)requestBodyBytes.Length;
+                        webRequest.ContentLength = requestBodyBytes.Length;
 
                         Stream streamRequest = webRequest.GetRequestStream();
                         streamRequest.Write(requestBodyBytes, 0, requestBodyBytes.Length);
