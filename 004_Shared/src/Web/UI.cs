@@ -83,9 +83,8 @@ namespace Shared.Web
         /// </summary>
         public static void setTextBoxesMaxLength(Control page, string sqlConnectString, string tableName)
         {
-            string del = sqlConnectString;
             string sql = @" select * from syscolumns  inner join sysobjects on syscolumns.id = sysobjects.id  inner join systypes on syscolumns.xtype = systypes.xtype where sysobjects.name = @tableName  and ( systypes.name = 'varchar' or systypes.name = 'nvarchar' ) ";
-            System.Data.DataTable dt = Shared.DB.DBTools.getDataTable(del, sql, new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@tableName", tableName) });
+            System.Data.DataTable dt = Shared.DB.DBTools.getDataTable(sqlConnectString, sql, new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@tableName", tableName) });
             for (int rowIndex = 0; rowIndex < dt.Rows.Count; rowIndex++)
             {
                 Control cntrl = page.FindControl(dt.Rows[rowIndex]["name"].ToString());
