@@ -147,10 +147,10 @@ namespace Shared.Web
         /// </summary>
         public static object getChildByType(Control parent, Type type, int childNumber)
         {
-            ArrayList arr = new ArrayList();
-            foreach (Object obj in parent.Controls)
-                if (obj.GetType() == type) arr.Add(obj);
-            if (arr.Count > childNumber) return arr[childNumber];
+            ArrayList children = new ArrayList();
+            foreach (Object child in parent.Controls)
+                if (child.GetType() == type) children.Add(child);
+            if (children.Count > childNumber) return children[childNumber];
             return null;
         }
 
