@@ -78,14 +78,14 @@ namespace Shared.Net
         public static string mapNetworkDrive(string path, string user, string password)
         {
             char nextDrive = 'Z';
-            string driveName;
+            string arguments;
             while (true)
             {
                 try
                 {
-                    driveName = " use " + nextDrive + ":  \"" + stripQuotes(path) + "\"  \"" + stripQuotes(password) + "\"  /user:\"" + stripQuotes(user) + "\" ";
+                    arguments = " use " + nextDrive + ":  \"" + stripQuotes(path) + "\"  \"" + stripQuotes(password) + "\"  /user:\"" + stripQuotes(user) + "\" ";
 
-                    Shared.InterProcess.Tools.runApplication("net", driveName, new TimeSpan(0, 3, 0));
+                    Shared.InterProcess.Tools.runApplication("net", arguments, new TimeSpan(0, 3, 0));
                     // The traced command leaves out the password.
                     System.Diagnostics.Trace.WriteLine("mapNetworkDrive: net use " + nextDrive + ":  \"" + path + "\"  /user:\"" + user + "\" ");
 
