@@ -32,14 +32,14 @@ namespace Shared.DB
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder("update [" + table.TableName + "] set ");
 
-            bool firstTime = false;
+            bool notFirst = false;
             foreach (System.Data.DataColumn column in table.Columns)
             {
                 if (!column.ReadOnly)
                 {
-                    if (firstTime) sb.Append(", ");
+                    if (notFirst) sb.Append(", ");
                     sb.Append(column.ColumnName + " = @" + column.ColumnName);
-                    firstTime = true;
+                    notFirst = true;
                 }
             }
             sb.Append(" where " + whereClause + " ; select cast(@@rowcount as int) updateCount");
@@ -55,19 +55,19 @@ namespace Shared.DB
             System.Text.StringBuilder columns = new System.Text.StringBuilder();
             System.Text.StringBuilder parameters = new System.Text.StringBuilder();
 
-            bool firstTime = false;
+            bool notFirst = false;
             foreach (System.Data.DataColumn column in table.Columns)
             {
                 if (!column.ReadOnly)
                 {
-                    if (firstTime)
+                    if (notFirst)
                     {
                         columns.Append(", ");
                         parameters.Append(", ");
                     }
                     columns.Append("[" + column.ColumnName + "]");
                     parameters.Append("@" + column.ColumnName);
-                    firstTime = true;
+                    notFirst = true;
                 }
             }
 
