@@ -1,7 +1,7 @@
 namespace Shared.Logging {
 	/// <summary>
-	/// What a LogSocketReaderReceiver is handed to read log entries from; nothing in the tree
-	/// listens on a socket, so it carries nothing yet.
+	/// What a LogSocketReaderReceiver is handed to read log entries from; nothing listens on a
+	/// socket, so it carries nothing.
 	/// </summary>
 	public class LogSocketReader {
 	}
