@@ -83,9 +83,8 @@ namespace Shared.Web
         /// </summary>
         public static void setTextBoxesMaxLength(Control page, string sqlConnectString, string tableName)
         {
-            string del = sqlConnectString;
             string sql = @" select * from syscolumns  inner join sysobjects on syscolumns.id = sysobjects.id  inner join systypes on syscolumns.xtype = systypes.xtype where sysobjects.name = @tableName  and ( systypes.name = 'varchar' or systypes.name = 'nvarchar' ) ";
-            System.Data.DataTable dt = Shared.DB.DBTools.getDataTable(del, sql, new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@tableName", tableName) });
+            System.Data.DataTable dt = Shared.DB.DBTools.getDataTable(sqlConnectString, sql, new System.Data.SqlClient.SqlParameter[] { new System.Data.SqlClient.SqlParameter("@tableName", tableName) });
             for (int rowIndex = 0; rowIndex < dt.Rows.Count; rowIndex++)
             {
                 Control cntrl = page.FindControl(dt.Rows[rowIndex]["name"].ToString());
@@ -148,10 +147,10 @@ namespace Shared.Web
         /// </summary>
         public static object getChildByType(Control parent, Type type, int childNumber)
         {
-            ArrayList arr = new ArrayList();
-            foreach (Object obj in parent.Controls)
-                if (obj.GetType() == type) arr.Add(obj);
-            if (arr.Count > childNumber) return arr[childNumber];
+            ArrayList children = new ArrayList();
+            foreach (Object child in parent.Controls)
+                if (child.GetType() == type) children.Add(child);
+            if (children.Count > childNumber) return children[childNumber];
             return null;
         }
 
