@@ -18,7 +18,7 @@ namespace AVVID.CiscoXML
             {
                 // Instantiation fails when the COM component is not registered, and this is the
                 // test.
-                ImageProcessor ip = new ImageProcessorClass();
+                ImageProcessor processor = new ImageProcessorClass();
                 return true;
             }
             catch (Exception)
@@ -83,9 +83,9 @@ namespace AVVID.CiscoXML
 			System.Drawing.Brush drawingBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 
 			// initialise rectangles
-			System.Drawing.RectangleF textRectangle, urlRectangle;
+			System.Drawing.RectangleF textRectangle, imageRectangle;
 			bool drawText = true;
-			bool drawUrl = true;
+			bool drawImage = true;
 			
 			//Calculate the areas on the image surface
 			switch(gifTemplate)
@@ -94,57 +94,57 @@ namespace AVVID.CiscoXML
 					textRectangle = new System.Drawing.Rectangle(0, 0, 0, 0);
 					drawText = false;
 					// The image fills the whole screen and no text is drawn.
-					urlRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
+					imageRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
 					break;
 				case ImageTemplate.ImageLeft:
 					// Text takes the right half and the image the left half.
 					textRectangle = new System.Drawing.RectangleF((float)capabilities.screenWidth * 0.5f, 0, (float)capabilities.screenWidth * 0.5f, capabilities.screenHeight);
-					urlRectangle = new System.Drawing.RectangleF(0, 0, (float)capabilities.screenWidth *0.5f, capabilities.screenHeight);
+					imageRectangle = new System.Drawing.RectangleF(0, 0, (float)capabilities.screenWidth *0.5f, capabilities.screenHeight);
 					break;
 				case ImageTemplate.TextOnly:
 					textRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
-					// Never drawn because drawUrl is false. It is set only so the variable is
+					// Never drawn because drawImage is false. It is set only so the variable is
 					// definitely assigned.
-					urlRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
-					drawUrl = false;
+					imageRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
+					drawImage = false;
 					break;
 				case ImageTemplate.Watermark:
 					// Text and image share the full screen. The image is drawn first, so the text
 					// lies over it.
 					textRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
-					urlRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
+					imageRectangle = new System.Drawing.Rectangle(0, 0, capabilities.screenWidth, capabilities.screenHeight);
 					break;
 				case ImageTemplate.ImageUpperRight:
 				default:
 					textRectangle = new System.Drawing.RectangleF(0, 0, (float)capabilities.screenWidth*0.7f, capabilities.screenHeight);
 					// The image takes the right 30% and top half; text takes the left 70%. On a
 					// 298x168 screen the image area is about 89.4x84 starting at x=208.6.
-					urlRectangle = new System.Drawing.RectangleF((float)capabilities.screenWidth*0.7f, 0, (float)capabilities.screenWidth*0.3f, capabilities.screenHeight/2);
+					imageRectangle = new System.Drawing.RectangleF((float)capabilities.screenWidth*0.7f, 0, (float)capabilities.screenWidth*0.3f, capabilities.screenHeight/2);
 					break;
 			}
 
 			// The image is drawn before the text so the text stays on top where they overlap.
-			if(drawUrl)
+			if(drawImage)
 			{
 				// Load the supporting image from file
 				System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(imageFilePath);
 				// Starts at the image's own pixel size at the area's corner. Without stretch or
 				// centre it may overflow the area and is clipped only by the bitmap edge.
-				System.Drawing.RectangleF urlImageRect = new System.Drawing.RectangleF(urlRectangle.X, urlRectangle.Y, bmp.Width, bmp.Height);
+				System.Drawing.RectangleF drawnImageRect = new System.Drawing.RectangleF(imageRectangle.X, imageRectangle.Y, bmp.Width, bmp.Height);
 
 				if(stretchImage)
 				{
 					// Stretching goes before centring because centring uses the final size. The
 					// other order leaves the stretched image off centre.
-					urlImageRect = proportionalStretch(urlImageRect, urlRectangle);
+					drawnImageRect = proportionalStretch(drawnImageRect, imageRectangle);
 				}
 				if(centerImage)
 				{
-					urlImageRect = center(urlImageRect, urlRectangle);
+					drawnImageRect = center(drawnImageRect, imageRectangle);
 				}
 
 				//Draw the supporting image onto the image surface
-				graphics.DrawImage(bmp, urlImageRect);
+				graphics.DrawImage(bmp, drawnImageRect);
 				bmp.Dispose();
 			}
 			if(drawText)
@@ -176,32 +176,32 @@ namespace AVVID.CiscoXML
 		public static string gifToCip(byte[] gifImage)
 		{
 			// create new image processor
-			CIPIMAGE.ImageProcessor ip = new ImageProcessorClass();
+			CIPIMAGE.ImageProcessor processor = new ImageProcessorClass();
 			
 			// load image into image processor
-			ip.LoadGIFFromBuffer(gifImage);
+			processor.LoadGIFFromBuffer(gifImage);
 
 			// check image type
 			int imageWidth = 0, imageHeight = 0, colorScreenType = 0, screenSize = 0, backColorIndex = 0;
 			// The trim below relies on imageWidth and imageHeight set here. They must hold the
 			// loaded GIF's real size.
-			ip.GetImageInfo( ref imageWidth, ref imageHeight, ref colorScreenType, ref screenSize, ref backColorIndex );
+			processor.GetImageInfo( ref imageWidth, ref imageHeight, ref colorScreenType, ref screenSize, ref backColorIndex );
 			// if greyscale
 			if(colorScreenType == 1)
 			{
 				// Runs only when the screen type is 1.
-				ip.ColorToGray();
+				processor.ColorToGray();
 			}
 			// if more than 4 colours, reduce the palette
 			if(screenSize > 4)
 			{
 				// Reduces the palette to at most four colours before palette conversion.
-				ip.ReducePaletteColors(4);
+				processor.ReducePaletteColors(4);
 			}
 			// convert to palatable format
-			ip.RGBToPalette();	
+			processor.RGBToPalette();	
 			// get cip data
-			string cipData = ip.SaveCIPDataToBuffer();
+			string cipData = processor.SaveCIPDataToBuffer();
 			// trim excess
 			if((imageWidth * imageHeight) % 4 != 0)
 			{
