@@ -45,9 +45,7 @@ namespace AVVID.AXL
 		/// </summary>
 		public override string send()
 		{
-			string resp = base.send();
-            
-			return(resp);
+			return base.send();
 		}
 	}
 }

@@ -14,10 +14,9 @@ namespace AVVID.PhoneControl
 	{
 		public static DataTable getRingerStatus( string sqlConnectionString, string startLineNumber, string endLineNumber )
 		{
-			DataTable dt  = DBTools.getDataTable( sqlConnectionString,
+			return DBTools.getDataTable( sqlConnectionString,
 				" select * from RingerStatus " +
 				" where " + getLineRangeClause( startLineNumber, endLineNumber ) ) ;
-			return dt ;
 		}
 
 		public static int setRingerStatus( string sqlConnectionString,
@@ -26,7 +25,6 @@ namespace AVVID.PhoneControl
 			string dbCallManager, string[] axlCallManagers, string cmAdminUser, string cmAdminPassword,
 			Logger logger,bool callManagerVer5, bool callManagerVerCME, bool cucm10OrGreater, string axlVersion )
 		{
-            string sqlConnectionString_ = sqlConnectionString;
             string cmdtext = " update PhonesLinesV set ringSettingIdle = @ringerSettings " +
                 " where line_guid = @line_guid and phone_guid=@phone_guid " +
                 " and ( ringSettingIdle <> @ringerSettings or ringSettingActive <> @ringerSettings ) " +
@@ -36,7 +34,7 @@ namespace AVVID.PhoneControl
                                     new SqlParameter("@line_guid", phoneLineIdentifier.line_guid),
                                     new SqlParameter("@ringerSettings", ringerSettings) };
 
-            int updateCount = DBTools.executeScalar(sqlConnectionString_, cmdtext, cmdparams);
+            int updateCount = DBTools.executeScalar(sqlConnectionString, cmdtext, cmdparams);
 			DBTools.executeNonQuery( sqlConnectionString,
 				" update PhonesLinesV set ringSettingActive = ringSettingIdle " ) ;
 
@@ -87,7 +85,6 @@ namespace AVVID.PhoneControl
 			string dbCallManager, string[] axlCallManagers, string cmAdminUser, string cmAdminPassword,
 			Logger logger,bool callManagerVer5, bool callManagerVerCME, bool cucm10OrGreater, string axlVersion )
 		{
-            string sqlConnectionString_ = sqlConnectionString;
             string cmdtext = " select p.phoneName from PhonesV p " +
                 " inner join PhonesLinesV pl on pl.phone_guid=p.phone_guid " +
                 " inner join SchedulesPhones sp on sp.phone_guid=pl.phone_guid and sp.line_guid=pl.line_guid " +
@@ -97,7 +94,7 @@ namespace AVVID.PhoneControl
 								new SqlParameter("@schedule_id", scheduleID),
 								new SqlParameter("@ringerSettings", ringerSettings) };
 
-            DataTable dt = DBTools.getDataTable(sqlConnectionString_, cmdtext, cmdparams);
+            DataTable dt = DBTools.getDataTable(sqlConnectionString, cmdtext, cmdparams);
 
 
 			DBTools.executeNonQuery( sqlConnectionString,
