@@ -4,15 +4,15 @@ namespace AVVID.AXL
 {
 	public class DoDeviceResetCommand : AXLCommand
 	{
-		private string deviceName;
-		private bool isHardReset;
+		private string deviceName_;
+		private bool isHardReset_;
 
-		public DoDeviceResetCommand( AXLContext axlContext, string deviceName_, bool isHardReset_ )
+		public DoDeviceResetCommand( AXLContext axlContext, string deviceName, bool isHardReset )
 		{
 			axlContext_  = axlContext;
 
-			deviceName = deviceName_;
-			isHardReset = isHardReset_;
+			deviceName_ = deviceName;
+			isHardReset_ = isHardReset;
 		}
 		
 		override public string ToString()
@@ -41,10 +41,10 @@ namespace AVVID.AXL
 
 			// WriteName emits the value as an XML name, so a device name that is not a valid XML
 			// name makes the writer throw.
-			textSerializer.WriteStartElement( "deviceName" ); textSerializer.WriteName( deviceName ); textSerializer.WriteEndElement();
+			textSerializer.WriteStartElement( "deviceName" ); textSerializer.WriteName( deviceName_ ); textSerializer.WriteEndElement();
 			// The boolean is written in lowercase, "true" or "false", as the XML schema form
 			// expects.
-			textSerializer.WriteStartElement( "isHardReset" ); textSerializer.WriteName( isHardReset.ToString().ToLower() ); textSerializer.WriteEndElement();
+			textSerializer.WriteStartElement( "isHardReset" ); textSerializer.WriteName( isHardReset_.ToString().ToLower() ); textSerializer.WriteEndElement();
 
 			// Closes the doDeviceReset element; the writer is never flushed or closed before sw is
 			// read.

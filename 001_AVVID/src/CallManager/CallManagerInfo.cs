@@ -37,7 +37,7 @@ namespace AVVID.CallManager
 		/// </summary>
 		public static string[] getCallManagerIDs( string cmServerAddress, string cmSqlDBName )
 		{
-			ArrayList callManagerIDList_ = new ArrayList();
+			ArrayList callManagerIDList = new ArrayList();
 
 			string dbConnectionString = Shared.DB.DBTools.getSSPIConnectionString( cmServerAddress, "master" );
 
@@ -49,10 +49,10 @@ namespace AVVID.CallManager
 
 			for( int ii=0; ii < callManagerIDTable.Rows.Count; ii++ )
 			{
-				callManagerIDList_.Add( callManagerIDTable.Rows[ii]["pkid"].ToString() );
+				callManagerIDList.Add( callManagerIDTable.Rows[ii]["pkid"].ToString() );
 			}
 
-			return (string[])callManagerIDList_.ToArray( typeof( string ) );
+			return (string[])callManagerIDList.ToArray( typeof( string ) );
 		}
 
 		/// <summary>
