@@ -127,11 +127,10 @@ namespace CallAlert {
       Guid/*{~dt:[Location.pkid]}*/ fkLocation, 
       Guid/*{~dt:[Profile.pkid]}*/ ikDevice_DefaultProfile
       ){
-      int ret;
       // The same empty-Guid rule applies. Returns @@rowcount: 1 when the pkid exists, 0 when it
       // does not.
       if (fkCallingSearchSpace == Guid.Empty) {
-          ret = DBTools.executeScalar(Configuration.sqlConnectString, 
+          return DBTools.executeScalar(Configuration.sqlConnectString, 
             "update Device set " + 
               "name=@name, " + 
               "description=@description, " + 
@@ -152,10 +151,9 @@ namespace CallAlert {
             new SqlParameter("@ikDevice_DefaultProfile", ikDevice_DefaultProfile),
             new SqlParameter("@ctiID", ctiID)
             );
-          return ret;
         }
         
-        int ret1 = DBTools.executeScalar(Configuration.sqlConnectString, 
+        return DBTools.executeScalar(Configuration.sqlConnectString, 
             "update Device set " + 
               "name=@name, " + 
               "description=@description, " + 
@@ -177,19 +175,17 @@ namespace CallAlert {
             new SqlParameter("@ikDevice_DefaultProfile", ikDevice_DefaultProfile),
             new SqlParameter("@ctiID", ctiID)
             );
-          return ret1;
     }
     
     [Tracing(IgnoreFirstNParams=2)]
     public static int updateDeviceIP(string name, string ip) {
       // Matched by name, not pkid. Returns the rows updated: 0 for an unknown name, more than 1 if
       // names repeat.
-      int ret = DBTools.executeScalar(Configuration.sqlConnectString, 
+      return DBTools.executeScalar(Configuration.sqlConnectString, 
             " update Device set ipAddress_=@ip where name=@name; select cast(@@rowcount as int) updateCount  ",
             new SqlParameter("@name", name), 
             new SqlParameter("@ip", ip)
             );
-      return ret;
     }
   }
 }

@@ -86,7 +86,7 @@ namespace CallAlert {
 		{
             // Returns the rows touched, 0 when no row has this pkid, so callers can fall back to
             // insert.
-            int updateCount = DBTools.executeScalar(Configuration.sqlConnectString, "update DeviceNumPlanMap set fkDevice=@fkDevice, label=@label, fkNumPlan=@fkNumPlan, display=@display, ctiID=@ctiID, numPlanIndex=@numPlanIndex, tkRingSetting=@tkRingSetting where pkid=@pkid; select cast(@@rowcount as int) updateCount ",
+            return DBTools.executeScalar(Configuration.sqlConnectString, "update DeviceNumPlanMap set fkDevice=@fkDevice, label=@label, fkNumPlan=@fkNumPlan, display=@display, ctiID=@ctiID, numPlanIndex=@numPlanIndex, tkRingSetting=@tkRingSetting where pkid=@pkid; select cast(@@rowcount as int) updateCount ",
                 new SqlParameter("@pkid", pkid),
                 new SqlParameter("@fkDevice", fkDevice),
                 new SqlParameter("@label", label),
@@ -95,7 +95,6 @@ namespace CallAlert {
                 new SqlParameter("@ctiID", ctiID),
                 new SqlParameter("@tkRingSetting", tkRingSetting),
                 new SqlParameter("@numPlanIndex", numPlanIndex));
-            return updateCount;
 		}
 
 

@@ -102,15 +102,13 @@ namespace CallAlert
      {
 		// @@rowcount is read in the same batch right after the update, so it counts only that
 		// update; zero means no pool had that pkid.
-		int updateCount = (int)DBTools.executeScalar( Configuration.sqlConnectString , 
+		return DBTools.executeScalar( Configuration.sqlConnectString , 
 		                                              "update  DevicePool set name=@name, fkRegion=@fkRegion where pkid=@pkid; " +
 													   "select cast(@@rowcount as int) updateCount" 
 	   	  ,new SqlParameter( "@pkid" , pkid ) 
 		  ,new SqlParameter( "@name" , name ) 
 		  ,new SqlParameter( "@fkRegion" , fkRegion ) 
 		  );
-		
-		return updateCount;
      }
    }
 }

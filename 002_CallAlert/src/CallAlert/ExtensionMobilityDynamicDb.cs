@@ -73,7 +73,7 @@ namespace CallAlert
         {
             // Returns the number of rows changed. Zero means the pkid is not present, so a caller
             // can insert the row instead.
-            int retVal = DBTools.executeScalar(Configuration.sqlConnectString, 
+            return DBTools.executeScalar(Configuration.sqlConnectString, 
                         "update extensionmobilitydynamic " + 
                         "set fkDevice=@fkDevice, fkdevice_currentloginprofile=@fkdevice_currentloginprofile, logintime=@logintime " +
                         "where pkid=@pkid; select cast(@@rowcount as int) updateCount ",
@@ -81,7 +81,6 @@ namespace CallAlert
                     new SqlParameter("@fkdevice", fkdevice),
                     new SqlParameter("@fkdevice_currentloginprofile", fkdevice_currentloginprofile),
                     new SqlParameter("@logintime", logintime));
-            return retVal;
         }
     }
 }

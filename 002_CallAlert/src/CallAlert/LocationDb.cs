@@ -63,10 +63,9 @@ namespace CallAlert
         {
             // @@rowcount is 0 when no row has this pkid, so callers can tell a missed rename from
             // a done one.
-            int updateCount = DBTools.executeScalar(Configuration.sqlConnectString, "update  Location set name=@name where pkid=@pkid; select cast(@@rowcount as int) updateCount",
+            return DBTools.executeScalar(Configuration.sqlConnectString, "update  Location set name=@name where pkid=@pkid; select cast(@@rowcount as int) updateCount",
                 new SqlParameter("@pkid", pkid),
                 new SqlParameter("@name", name));
-            return updateCount;
         }
 
         /// <summary>

@@ -99,43 +99,38 @@ namespace CallAlert {
 
     [Tracing(IgnoreFirstNParams=4)]
     public static int update(Guid pkid, Guid/*{~dt:[RoutePartition.pkid]}*/ fkRoutePartition, string dNOrPattern, string description){
-      int ret;
       if (fkRoutePartition == Guid.Empty) {
         // Returns @@rowcount: 0 when no row has this pkid.
-        ret =  DBTools.executeScalar(Configuration.sqlConnectString, "update NumPlan set fkRoutePartition=null, dNOrPattern=@dNOrPattern, "
+        return DBTools.executeScalar(Configuration.sqlConnectString, "update NumPlan set fkRoutePartition=null, dNOrPattern=@dNOrPattern, "
           + "description=@description where pkid=@pkid; select cast(@@rowcount as int) updateCount ",
           new SqlParameter("@pkid", pkid), 
           new SqlParameter("@description", description),
           new SqlParameter("@dNOrPattern", dNOrPattern)
           );
-        return ret;
       }
       
-      int ret2 = DBTools.executeScalar(Configuration.sqlConnectString, "update NumPlan set fkRoutePartition=@fkRoutePartition, dNOrPattern=@dNOrPattern, "
+      return DBTools.executeScalar(Configuration.sqlConnectString, "update NumPlan set fkRoutePartition=@fkRoutePartition, dNOrPattern=@dNOrPattern, "
         + "description=@description where pkid=@pkid; select cast(@@rowcount as int) updateCount ",
         new SqlParameter("@pkid", pkid), 
         new SqlParameter("@fkRoutePartition", fkRoutePartition), 
         new SqlParameter("@description", description),
         new SqlParameter("@dNOrPattern", dNOrPattern)
         );
-      return ret2;
     }
 
     [Tracing(IgnoreFirstNParams=5)]
     public static int update(Guid pkid, Guid/*{~dt:[RoutePartition.pkid]}*/ fkRoutePartition, string dNOrPattern, int lineID, string description){
-      int ret;
       if (fkRoutePartition == Guid.Empty) {
-        ret =  DBTools.executeScalar(Configuration.sqlConnectString, "update NumPlan set fkRoutePartition=null, dNOrPattern=@dNOrPattern, lineID=@lineID, "
+        return DBTools.executeScalar(Configuration.sqlConnectString, "update NumPlan set fkRoutePartition=null, dNOrPattern=@dNOrPattern, lineID=@lineID, "
           + "description=@description where pkid=@pkid; select cast(@@rowcount as int) updateCount ",
           new SqlParameter("@pkid", pkid), 
           new SqlParameter("@lineID", lineID), 
           new SqlParameter("@description", description),
           new SqlParameter("@dNOrPattern", dNOrPattern)
           );
-        return ret;
       }
       
-      int ret2 = DBTools.executeScalar(Configuration.sqlConnectString, "update NumPlan set fkRoutePartition=@fkRoutePartition, dNOrPattern=@dNOrPattern, lineID=@lineID, "
+      return DBTools.executeScalar(Configuration.sqlConnectString, "update NumPlan set fkRoutePartition=@fkRoutePartition, dNOrPattern=@dNOrPattern, lineID=@lineID, "
         + "description=@description where pkid=@pkid; select cast(@@rowcount as int) updateCount ",
         new SqlParameter("@pkid", pkid), 
         new SqlParameter("@fkRoutePartition", fkRoutePartition), 
@@ -143,7 +138,6 @@ namespace CallAlert {
         new SqlParameter("@description", description),
         new SqlParameter("@dNOrPattern", dNOrPattern)
         );
-      return ret2;
     }
 
     [Tracing(IgnoreFirstNParams=1)]
@@ -192,13 +186,10 @@ namespace CallAlert {
 
 
     public static System.Data.DataTable getRingerSettings(int groupId) {
-      System.Data.DataTable settings = 
-        Shared.DB.DBTools.getDataTable(Configuration.sqlConnectString,
+      return Shared.DB.DBTools.getDataTable(Configuration.sqlConnectString,
         "execute getRingSettings @groupId",
         new System.Data.SqlClient.SqlParameter("@groupId", groupId)
       );
-
-      return settings;
     }
 
     /// <summary>

@@ -72,14 +72,13 @@ namespace CallAlert
         public static int update(Guid pkid, String name, String description)
         {
             // Returns the count of updated rows. Zero signals that no row has this pkid.
-            int retVal = DBTools.executeScalar(Configuration.sqlConnectString, 
+            return DBTools.executeScalar(Configuration.sqlConnectString, 
                         "update RoutePartition " + 
                         "set name=@name, description=@description " +
                         "where pkid=@pkid; select cast(@@rowcount as int) updateCount ",
                     new SqlParameter("@pkid", pkid),
                     new SqlParameter("@name", name),
                     new SqlParameter("@description", description));
-            return retVal;
         }
     }
 }

@@ -117,7 +117,7 @@ namespace CallAlert
         {
             DataModel.CallingSearchSpaceDs ds = new CallAlert.DataModel.CallingSearchSpaceDs();
             SqlDataAdapter da = new SqlDataAdapter("select * from CallingSearchSpace where pkid = @cssGuid", Configuration.sqlConnectionString);
-            da.SelectCommand.Parameters.Add("@cssGuid", (System.Guid)cssGuid);
+            da.SelectCommand.Parameters.Add("@cssGuid", cssGuid);
             da.Fill(ds, ds.CallingSearchSpace.TableName);
             // With no match a new row is returned, not added to the table, and named "cssnull" so
             // callers still get a name.
@@ -140,7 +140,7 @@ namespace CallAlert
         {
             DataModel.DevicePoolDs ds = new CallAlert.DataModel.DevicePoolDs();
             SqlDataAdapter da = new SqlDataAdapter("select * from DevicePool where pkid = @dpGuid", Configuration.sqlConnectionString);
-            da.SelectCommand.Parameters.Add("@dpGuid", (System.Guid)dpGuid);
+            da.SelectCommand.Parameters.Add("@dpGuid", dpGuid);
             da.Fill(ds, ds.DevicePool.TableName);
             // With no match a new row is returned, not added to the table, and named "dpnull".
             if (ds.DevicePool.Count > 0)

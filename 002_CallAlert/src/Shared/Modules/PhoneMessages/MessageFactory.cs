@@ -14,17 +14,13 @@ namespace Shared.Modules.PhoneMessages
 		{
 			int message_id = PhoneMessagesDb.insert(sqlConnectionString ,"CallAlert", "CallAlert Notification", message , "" , "" );
 
-			string url = string.Format("{0}/Shared/Modules/PhoneMessages/ViewMessage.aspx?source=db&message_id={1}" , baseUrl, message_id);
-			
-			return url;
+			return string.Format("{0}/Shared/Modules/PhoneMessages/ViewMessage.aspx?source=db&message_id={1}" , baseUrl, message_id);
 		}
 
 
 		public static int getMessageId(string sqlConnectionString, string message)
 		{
-			int message_id = PhoneMessagesDb.insert(sqlConnectionString ,"CallAlert", "CallAlert Notification", message , "" , "" );
-
-			return message_id;
+			return PhoneMessagesDb.insert(sqlConnectionString ,"CallAlert", "CallAlert Notification", message , "" , "" );
 		}
 
 
