@@ -107,10 +107,10 @@ namespace CallAlert
 					{
 						lir.phoneDescription =  ddt[0].IsdescriptionNull() ? string.Empty :ddt[0].description;
 					}
-                    LocationDs.LocationDataTable dt2 = LocationDb.get(new SqlParameter("@pkid", ddt[0].fkLocation));
-                    if (dt2.Count > 0)
+                    LocationDs.LocationDataTable locations = LocationDb.get(new SqlParameter("@pkid", ddt[0].fkLocation));
+                    if (locations.Count > 0)
                     {
-                        lir.lineLocation = dt2[0].name;
+                        lir.lineLocation = locations[0].name;
                     }
 				}
 			}else if( ds.LineInfo.Count == 0 && ddt.Count > 0 )
@@ -124,10 +124,10 @@ namespace CallAlert
 				{
 					lir.phoneDescription =  ddt[0].IsdescriptionNull() ? string.Empty :ddt[0].description;
 				}
-                LocationDs.LocationDataTable dt2 = LocationDb.get(new SqlParameter("@pkid", ddt[0].fkLocation));
-                if (dt2.Count > 0)
+                LocationDs.LocationDataTable locations = LocationDb.get(new SqlParameter("@pkid", ddt[0].fkLocation));
+                if (locations.Count > 0)
                 {
-                    lir.lineLocation = dt2[0].name;
+                    lir.lineLocation = locations[0].name;
                 }
 			}
 

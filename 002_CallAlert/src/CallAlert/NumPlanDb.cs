@@ -13,12 +13,12 @@ namespace CallAlert {
   public class NumPlanDb {
 
     public static NumPlanDs.NumPlanDataTable get(params SqlParameter[] filters){
-      NumPlanDs device = new NumPlanDs();
+      NumPlanDs ds = new NumPlanDs();
       
-      SqlDataAdapter adapter = DBTools.getAdapter(Configuration.sqlConnectString, device.NumPlan.TableName, filters);
-      adapter.Fill(device, device.NumPlan.TableName);
+      SqlDataAdapter adapter = DBTools.getAdapter(Configuration.sqlConnectString, ds.NumPlan.TableName, filters);
+      adapter.Fill(ds, ds.NumPlan.TableName);
       
-      return device.NumPlan;
+      return ds.NumPlan;
     }
 
     
@@ -142,12 +142,12 @@ namespace CallAlert {
 
     [Tracing(IgnoreFirstNParams=1)]
     public static NumPlanDs.NumPlanDataTable getNumPlans(string additionalCondition, params SqlParameter[] filters){
-      NumPlanDs device = new NumPlanDs();
+      NumPlanDs ds = new NumPlanDs();
       
-      SqlDataAdapter adapter = DBTools.getAdapter(Configuration.sqlConnectString, device.NumPlan.TableName, additionalCondition, filters);
-      adapter.Fill(device, device.NumPlan.TableName);
+      SqlDataAdapter adapter = DBTools.getAdapter(Configuration.sqlConnectString, ds.NumPlan.TableName, additionalCondition, filters);
+      adapter.Fill(ds, ds.NumPlan.TableName);
       
-      return device.NumPlan;
+      return ds.NumPlan;
     }
 
     [Tracing(IgnoreFirstNParams=2)]

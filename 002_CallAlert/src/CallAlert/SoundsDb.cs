@@ -22,9 +22,9 @@ namespace CallAlert
 
 		public static bool isSoundUsed(string soundToPlay)
 		{
-			int rowsAffected = DBTools.executeScalar( Configuration.sqlConnectionString , " select count(*) from Actions where soundToPlay = @soundToPlay" ,
+			int count = DBTools.executeScalar( Configuration.sqlConnectionString , " select count(*) from Actions where soundToPlay = @soundToPlay" ,
 				new SqlParameter("@soundToPlay" , soundToPlay ));
-			if( rowsAffected > 0)
+			if( count > 0)
 			{
 				return true;
 			}
@@ -33,9 +33,9 @@ namespace CallAlert
 
 		public static bool isSoundDefined(string soundFile)
 		{
-			int rowsAffected = DBTools.executeScalar( Configuration.sqlConnectionString , " select count(*) from tblSound where soundFile = @soundFile" ,
+			int count = DBTools.executeScalar( Configuration.sqlConnectionString , " select count(*) from tblSound where soundFile = @soundFile" ,
 				new SqlParameter("@soundFile" , soundFile ));
-			if( rowsAffected > 0)
+			if( count > 0)
 			{
 				return true;
 			}
