@@ -294,12 +294,12 @@ namespace CallAlert
 				var bGetChanged = (Configuration.cmVersion.StartsWith("4.1") || Configuration.cmVersion.StartsWith("4.2"));
 				//BEGIN CME
 
-				String text = "";
+				String responseXml = "";
 				if (Configuration.callManagerVerCME)
 				{
 					var getDeviceCommand = new AVVID.AXL.ISgetDevice(axlContext);
-					text = getDeviceCommand.send();
-					var devices = AVVID.AXL.ISgetDevice.parseResponse(text);
+					responseXml = getDeviceCommand.send();
+					var devices = AVVID.AXL.ISgetDevice.parseResponse(responseXml);
 					var lineIds = new ArrayList();
 					var deviceIds = new ArrayList();
 					var devicesCurrent = getExistingDevices(deviceIds);
@@ -377,10 +377,10 @@ namespace CallAlert
 					                               Configuration.PHONE_TYPE_XML_ENABLED);
 					Configuration.nextDeviceId = deviceCounter;
 					Configuration.nextExtId = extCounter;
-					var arrEnDis = (string[]) deviceIds.ToArray(typeof(string));
-					if (arrEnDis.Length>0)
+					var arrayKeys = (string[]) deviceIds.ToArray(typeof(string));
+					if (arrayKeys.Length>0)
 					{
-					DeviceDb.deleteOther(String.Join(", ", arrEnDis));
+					DeviceDb.deleteOther(String.Join(", ", arrayKeys));
 					}
 				}
 				else
@@ -405,24 +405,24 @@ namespace CallAlert
 					var existingRoutePartitions = getExistingRoutePartitions(existingRoutePartitionsIds);
 				
 				
-					var modelNameFirstDigitInHex = "";
-					var modelNameFirstDigitInHexString = "";
+					var hexDigit = "";
+					var firstChar = "";
 					
 					for (var i = 0; i < 17; i++)
 					{
 						if (i == 16) //zero is 0x30
 						{
-							modelNameFirstDigitInHexString = "16";
+							firstChar = "16";
 						}
 						else
 						{
-							modelNameFirstDigitInHexString = i.ToString("X1");
+							firstChar = i.ToString("X1");
 						}
 
-						text =
-							new GetDeviceCommand(axlContext, modelNameFirstDigitInHexString).send();
+						responseXml =
+							new GetDeviceCommand(axlContext, firstChar).send();
 						var responses =
-							GetDeviceCommand.parseResponse(text, Configuration.callManagerVer5);
+							GetDeviceCommand.parseResponse(responseXml, Configuration.callManagerVer5);
 					
 						if (responses.Length > 0)
 						{
@@ -475,8 +475,8 @@ namespace CallAlert
 						}
 					}
 					
-					text = new GetDevicePoolCommand(axlContext).send();
-					var devicePools = GetDevicePoolCommand.parseResponse(text, Configuration.callManagerVer5);
+					responseXml = new GetDevicePoolCommand(axlContext).send();
+					var devicePools = GetDevicePoolCommand.parseResponse(responseXml, Configuration.callManagerVer5);
 					
 					foreach (var devicePool in devicePools)
 					{
@@ -509,8 +509,8 @@ namespace CallAlert
 						}
 					}
 					
-					text = new GetLocationCommand(axlContext).send();
-					var locations = GetLocationCommand.parseResponse(text, Configuration.callManagerVer5);
+					responseXml = new GetLocationCommand(axlContext).send();
+					var locations = GetLocationCommand.parseResponse(responseXml, Configuration.callManagerVer5);
 					
 					foreach (var location in locations)
 					{
@@ -540,8 +540,8 @@ namespace CallAlert
 						}
 					}
 					
-					text = new GetCSSCommand(axlContext).send();
-					var csss = GetCSSCommand.parseResponse(text);
+					responseXml = new GetCSSCommand(axlContext).send();
+					var csss = GetCSSCommand.parseResponse(responseXml);
 
 					foreach(var css in csss)
 					{
@@ -574,12 +574,12 @@ namespace CallAlert
 
 					for (var i = 0; i < 12; i++)
 					{
-						if(i<10) modelNameFirstDigitInHexString = i.ToString("X1");
-						if(i==10) modelNameFirstDigitInHexString = "*";
-						if(i==11) modelNameFirstDigitInHexString = "#";
+						if(i<10) firstChar = i.ToString("X1");
+						if(i==10) firstChar = "*";
+						if(i==11) firstChar = "#";
 	
-						text = new GetNumPlanCommand(axlContext, modelNameFirstDigitInHexString).send();
-						var numPlans = GetNumPlanCommand.parseResponse(text, Configuration.callManagerVer5);
+						responseXml = new GetNumPlanCommand(axlContext, firstChar).send();
+						var numPlans = GetNumPlanCommand.parseResponse(responseXml, Configuration.callManagerVer5);
 					
 						foreach (var numPlan in numPlans)
 						{
@@ -615,10 +615,10 @@ namespace CallAlert
 					
 					for (var i = 0; i < 16; i++)
 					{
-						modelNameFirstDigitInHex = i.ToString("X1").ToLower();
+						hexDigit = i.ToString("X1").ToLower();
 						
-						text = new GetDeviceNPMCommand(axlContext, modelNameFirstDigitInHex, Configuration.callManagerVer5, Guid.Empty).send();
-						var deviceNumPlanMaps = GetDeviceNPMCommand.parseResponse(text, Configuration.callManagerVer5);
+						responseXml = new GetDeviceNPMCommand(axlContext, hexDigit, Configuration.callManagerVer5, Guid.Empty).send();
+						var deviceNumPlanMaps = GetDeviceNPMCommand.parseResponse(responseXml, Configuration.callManagerVer5);
 						foreach (var deviceNPM in deviceNumPlanMaps)
 						{
 							try
@@ -664,8 +664,8 @@ namespace CallAlert
 						}
 					}
 
-					text = new GetRoutePartitionCommand(axlContext).send();
-					var routePartitions = GetRoutePartitionCommand.parseResponse(text);
+					responseXml = new GetRoutePartitionCommand(axlContext).send();
+					var routePartitions = GetRoutePartitionCommand.parseResponse(responseXml);
 
 					foreach(var routePartition in routePartitions)
 					{
@@ -710,9 +710,9 @@ namespace CallAlert
 				                        "update Device set ipAddress_ = 'UNKNOWN'");
 						
 							var getDeviceCommand = new DeviceListXCommand();
-							text = getDeviceCommand.deviceListXCommand(bGetChanged, Configuration.callManagerIPAddress1, Configuration.cmAdminUser,
+							responseXml = getDeviceCommand.deviceListXCommand(bGetChanged, Configuration.callManagerIPAddress1, Configuration.cmAdminUser,
 				                                             Configuration.cmAdminPassword, timeout, 1).ToString();
-							var deviceInfos = DeviceListXCommand.parseResponse(text);
+							var deviceInfos = DeviceListXCommand.parseResponse(responseXml);
 							foreach (DeviceListXItem item in deviceInfos)
 							{
 								try
@@ -785,10 +785,10 @@ namespace CallAlert
 							}
 						}
 
-						var arrEnDis = (string[]) keys.ToArray(typeof(string));
-						if(arrEnDis.Length != 0)
+						var arrayKeys = (string[]) keys.ToArray(typeof(string));
+						if(arrayKeys.Length != 0)
 						{
-							DeviceDb.delete(String.Join(", ", arrEnDis));
+							DeviceDb.delete(String.Join(", ", arrayKeys));
 						}
 						
 						keys = new ArrayList();
@@ -799,10 +799,10 @@ namespace CallAlert
 								keys.Add("'" + key + "'");
 							}
 						}
-						arrEnDis = (string[]) keys.ToArray(typeof(string));
-						if(arrEnDis.Length != 0)
+						arrayKeys = (string[]) keys.ToArray(typeof(string));
+						if(arrayKeys.Length != 0)
 						{
-							DevicePoolDb.delete(String.Join(", ", arrEnDis));
+							DevicePoolDb.delete(String.Join(", ", arrayKeys));
 						}
 						
 						keys = new ArrayList();
@@ -813,10 +813,10 @@ namespace CallAlert
 								keys.Add("'" + key + "'");
 							}
 						}
-						arrEnDis = (string[]) keys.ToArray(typeof(string));
-						if(arrEnDis.Length != 0)
+						arrayKeys = (string[]) keys.ToArray(typeof(string));
+						if(arrayKeys.Length != 0)
 						{
-							LocationDb.delete(String.Join(", ", arrEnDis));
+							LocationDb.delete(String.Join(", ", arrayKeys));
 						}
 						
 						keys = new ArrayList();
@@ -827,10 +827,10 @@ namespace CallAlert
 								keys.Add("'" + key + "'");
 							}
 						}
-						arrEnDis = (string[]) keys.ToArray(typeof(string));
-						if(arrEnDis.Length != 0)
+						arrayKeys = (string[]) keys.ToArray(typeof(string));
+						if(arrayKeys.Length != 0)
 						{
-							CallingSearchSpaceDb.delete(String.Join(", ", arrEnDis));
+							CallingSearchSpaceDb.delete(String.Join(", ", arrayKeys));
 						}
 						
 						keys = new ArrayList();
@@ -841,10 +841,10 @@ namespace CallAlert
 								keys.Add("'" + key + "'");
 							}
 						}
-						arrEnDis = (string[]) keys.ToArray(typeof(string));
-						if(arrEnDis.Length != 0)
+						arrayKeys = (string[]) keys.ToArray(typeof(string));
+						if(arrayKeys.Length != 0)
 						{
-							DeviceNumPlanMapDb.delete(String.Join(", ", arrEnDis));
+							DeviceNumPlanMapDb.delete(String.Join(", ", arrayKeys));
 						}
 						
 						keys = new ArrayList();
@@ -855,10 +855,10 @@ namespace CallAlert
 								keys.Add("'" + key + "'");
 							}
 						}
-						arrEnDis = (string[]) keys.ToArray(typeof(string));
-						if(arrEnDis.Length != 0)
+						arrayKeys = (string[]) keys.ToArray(typeof(string));
+						if(arrayKeys.Length != 0)
 						{
-							NumPlanDb.delete(String.Join(", ", arrEnDis));
+							NumPlanDb.delete(String.Join(", ", arrayKeys));
 						}
 						
 						keys = new ArrayList();
@@ -869,10 +869,10 @@ namespace CallAlert
 								keys.Add("'" + key + "'");
 							}
 						}
-						arrEnDis = (string[]) keys.ToArray(typeof(string));
-						if(arrEnDis.Length != 0)
+						arrayKeys = (string[]) keys.ToArray(typeof(string));
+						if(arrayKeys.Length != 0)
 						{
-							RoutePartitionDb.delete(String.Join(", ", arrEnDis));
+							RoutePartitionDb.delete(String.Join(", ", arrayKeys));
 						}
 						// Update extension mobility.
 						updateExtensionMobilityDynamicCUCM(axlContext, Guid.Empty);
@@ -910,14 +910,14 @@ namespace CallAlert
 			var maxDevicesToInspect = fkDevice==Guid.Empty?16:1;
 			for (var i = 0; i < maxDevicesToInspect; i++)
 			{
-				String text;
+				String responseXml;
 				// One device's log-ins are taken in one query, whatever their pkid starts with.
-				var modelNameFirstDigitInHex = fkDevice==Guid.Empty?i.ToString("X1").ToLower():"";
+				var hexDigit = fkDevice==Guid.Empty?i.ToString("X1").ToLower():"";
 				try
 				{
-					text = new GetEMDCommand(axlContext, modelNameFirstDigitInHex, fkDevice).send();
+					responseXml = new GetEMDCommand(axlContext, hexDigit, fkDevice).send();
 					var emds =
-						GetEMDCommand.parseResponse(text);
+						GetEMDCommand.parseResponse(responseXml);
 					foreach (var emd in emds)
 					{
 						try
@@ -991,13 +991,13 @@ namespace CallAlert
 				var maxDevicesToInspect = fkDevice==Guid.Empty?16:1;
 				for (var i = 0; i < maxDevicesToInspect; i++)
 				{
-					var modelNameFirstDigitInHex = i.ToString("X1").ToLower();
+					var hexDigit = i.ToString("X1").ToLower();
 					try
 					{
-						String text =
-							new GetDeviceNPMCommand(axlContext, modelNameFirstDigitInHex, Configuration.callManagerVer5,fkDevice).send();
+						String responseXml =
+							new GetDeviceNPMCommand(axlContext, hexDigit, Configuration.callManagerVer5,fkDevice).send();
 						var deviceNumPlanMaps =
-							GetDeviceNPMCommand.parseResponse(text, Configuration.callManagerVer5);
+							GetDeviceNPMCommand.parseResponse(responseXml, Configuration.callManagerVer5);
 						foreach (var deviceNPM in deviceNumPlanMaps)
 						{
 							try
@@ -1439,12 +1439,12 @@ namespace CallAlert
 					                                           phType,
 					                                           true, false, System.Drawing.Imaging.ImageFormat.Gif);
 					var gifImagestring = CiscoImage.gifToCip(messageBinary);
-					var cipxmlString = new CiscoIPPhoneImage("Call-Alert","",0,0,phoneCapabilities.screenWidth,phoneCapabilities.screenHeight, phoneCapabilities.colorDepth
+					var cipImage = new CiscoIPPhoneImage("Call-Alert","",0,0,phoneCapabilities.screenWidth,phoneCapabilities.screenHeight, phoneCapabilities.colorDepth
 					                                    ,gifImagestring);
-					cipxmlString.softKeyItemCollection = (getSoftKeys(phoneName, pImageURL));
+					cipImage.softKeyItemCollection = (getSoftKeys(phoneName, pImageURL));
 					FileStream fileStream = new FileStream(Configuration.path+"/Images/" + cipfileName, FileMode.Create);
 					StreamWriter sw = new StreamWriter(fileStream);
-					sw.Write(cipxmlString.ToString());
+					sw.Write(cipImage.ToString());
 					sw.Flush();
 					sw.Close();
 
