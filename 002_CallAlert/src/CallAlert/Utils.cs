@@ -118,7 +118,7 @@ namespace CallAlert
 			
 			if( force == false )
 			{
-				if( Configuration.refreshPhoneSettingsMinutes == 1000 )
+				if( Configuration.refreshPhoneSettingsMinutes == Configuration.REFRESH_SETTINGS_DISABLE )
 					return;
 				
 				if (HttpContext.Current.Application["lastRefreshIPs"] != null)
@@ -160,7 +160,7 @@ namespace CallAlert
 			
 			if( force == false )
 			{
-				if( Configuration.refreshPhoneSettingsMinutes == 1000 )
+				if( Configuration.refreshPhoneSettingsMinutes == Configuration.REFRESH_SETTINGS_DISABLE )
 					return;
 				
 				if (HttpContext.Current.Application["lastReloadPhonesFromCallManagerDB"] != null)
@@ -241,7 +241,7 @@ namespace CallAlert
 		{
 			if(force == false)
 			{
-				if( Configuration.refreshPhoneSettingsMinutes == 1000 )
+				if( Configuration.refreshPhoneSettingsMinutes == Configuration.REFRESH_SETTINGS_DISABLE )
 					return;
 				
 				if(HttpContext.Current.Application["lastReloadPhonesFromCallManagerDB"] != null)
