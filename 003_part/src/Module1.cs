@@ -5,18 +5,18 @@ using System.Runtime.CompilerServices;
 
 internal partial class Module1
 {
-    internal static unsafe std.sa.sd* cwu(std.sa.sd* e)
+    internal static unsafe std.list.iterator* cwu(std.list.iterator* e)
     {
-        cxk((std.sa.sb*)e);
+        cxk((std.list.const_iterator*)e);
         return e;
     }
-    internal static unsafe std.sa.sb* cwv(std.sa.sb* e)
+    internal static unsafe std.list.const_iterator* cwv(std.list.const_iterator* e)
     {
         *(int*)e = (int)0;
         *(int*)((int)e + 4) = (int)0;
         return e;
     }
-    internal static unsafe std.sa.sb* cwv(std.sa.sb* e, std.to._Node* _Pnode, std.sa* _Plist)
+    internal static unsafe std.list.const_iterator* cwv(std.list.const_iterator* e, std._List_nod._Node* _Pnode, std.list* _Plist)
     {
         *(int*)e = (int)0;
         *(int*)((int)e + 4) = (int)_Pnode;
@@ -26,7 +26,7 @@ internal partial class Module1
         *(int*)e = *(int*)_Plist;
         return e;
     }
-    internal static unsafe std.sa.sc* cwx(std.sa.sc* e, std.to._Node* _Pnode, std.sa* _Plist)
+    internal static unsafe std.list.sc* cwx(std.list.sc* e, std._List_nod._Node* _Pnode, std.list* _Plist)
     {
         *(int*)((int)e + 4) = (int)_Pnode;
         *(int*)e = *(int*)_Plist;
@@ -74,14 +74,14 @@ internal partial class Module1
         *(int*)e = (int)s;
         return e;
     }
-    internal static unsafe void cxe(std.tw* e, std.to._Node** _Ptr, std.to._Node** _Val)
+    internal static unsafe void cxe(std.allocator_Nodeptr* e, std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
     {
         if (_Ptr != null)
         {
             *(int*)_Ptr = *(int*)_Val;
         }
     }
-    internal static unsafe std.tu* cxh(std.tu* e, std.tr* _Al)
+    internal static unsafe std.tu* cxh(std.tu* e, std.allocator_List_position* _Al)
     {
         void* h = @new(4u);
         std._Aux_cont* s;
@@ -111,11 +111,11 @@ internal partial class Module1
         *(int*)e = (int)s;
         return e;
     }
-    internal static unsafe uint cxj(std.tr* e)
+    internal static unsafe uint cxj(std.allocator_List_position* e)
     {
         return (uint)536870911;
     }
-    internal static unsafe std.to* cxm(std.to* e, std.tc* _Al)
+    internal static unsafe std._List_nod* cxm(std._List_nod* e, std.tc* _Al)
     {
         void* h = @new(4u);
         std._Aux_cont* s;
@@ -145,7 +145,7 @@ internal partial class Module1
         *(int*)e = (int)s;
         return e;
     }
-    internal static unsafe std.tz* cxn(std.tj* e, std.tz* h)
+    internal static unsafe std.vector_List_position_iterator* cxn(std.vector_List_position* e, std.vector_List_position_iterator* h)
     {
         stdext.sy._List_position* s = (stdext.sy._List_position*)(*(int*)((int)e + 12));
         *(int*)h = (int)0;
@@ -156,7 +156,7 @@ internal partial class Module1
         *(int*)((int)h + 4) = (int)s;
         return h;
     }
-    internal static unsafe std.tz* cxo(std.tj* e, std.tz* h)
+    internal static unsafe std.vector_List_position_iterator* cxo(std.vector_List_position* e, std.vector_List_position_iterator* h)
     {
         stdext.sy._List_position* s = (stdext.sy._List_position*)(*(int*)((int)e + 16));
         *(int*)h = (int)0;
@@ -167,11 +167,11 @@ internal partial class Module1
         *(int*)((int)h + 4) = (int)s;
         return h;
     }
-    internal static unsafe void cxp(std.tj* e, std.sg _Where, uint _Count, stdext.sy._List_position* _Val)
+    internal static unsafe void cxp(std.vector_List_position* e, std.vector_List_position_const_iterator _Where, uint _Count, stdext.sy._List_position* _Val)
     {
         cxv(e, _Where, _Count, _Val);
     }
-    internal static unsafe uint cxs(std.sa* e)
+    internal static unsafe uint cxs(std.list* e)
     {
         return (uint)536870911;
     }
@@ -205,7 +205,7 @@ internal partial class Module1
         *(int*)e = (int)s;
         return e;
     }
-    internal static unsafe std.tz* cxw(std.tz* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
+    internal static unsafe std.vector_List_position_iterator* cxw(std.vector_List_position_iterator* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
     {
         *(int*)e = (int)0;
         // _Ptr must lie within begin..end of a non-null container, otherwise the invalid-parameter
@@ -220,7 +220,7 @@ internal partial class Module1
         return e;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe Boolean cxx(std.sg* e, std.sg* _Right)
+    internal static unsafe Boolean cxx(std.vector_List_position_const_iterator* e, std.vector_List_position_const_iterator* _Right)
     {
         uint h = (uint)(*(int*)e);
         int s;
@@ -238,7 +238,7 @@ internal partial class Module1
     {
         return (uint)536870911;
     }
-    internal static unsafe uint cxz(std.tj* e)
+    internal static unsafe uint cxz(std.vector_List_position* e)
     {
         uint h = (uint)(*(int*)((int)e + 12));
         int s;
@@ -248,7 +248,7 @@ internal partial class Module1
             s = *(int*)((int)e + 20) - (int)h >> 3;
         return (uint)s;
     }
-    internal static unsafe std.sg* cyb(std.sg* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
+    internal static unsafe std.vector_List_position_const_iterator* cyb(std.vector_List_position_const_iterator* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
     {
         *(int*)e = (int)0;
         if (_Pvector == null
@@ -261,7 +261,7 @@ internal partial class Module1
         return e;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe Boolean cyc(std.sg* e, std.sg* _Right)
+    internal static unsafe Boolean cyc(std.vector_List_position_const_iterator* e, std.vector_List_position_const_iterator* _Right)
     {
         uint h = (uint)(*(int*)e);
         int s;
@@ -283,7 +283,7 @@ internal partial class Module1
         *(int*)e = (int)0;
         return e;
     }
-    internal static unsafe std.tr* cyf(std.tr* e, std.tc* h)
+    internal static unsafe std.allocator_List_position* cyf(std.allocator_List_position* e, std.tc* h)
     {
         return e;
     }
@@ -292,13 +292,13 @@ internal partial class Module1
         // The key is XORed with a fixed constant to form the hash.
         return (uint)(*(int*)_Keyval ^ -559038737);
     }
-    internal static unsafe void cyh(std.to._Node* _Ptr)
+    internal static unsafe void cyh(std._List_nod._Node* _Ptr)
     {
     }
-    internal static unsafe void cyi(std.to._Node** _Ptr)
+    internal static unsafe void cyi(std._List_nod._Node** _Ptr)
     {
     }
-    internal static unsafe void cyj(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.tr* _Al)
+    internal static unsafe void cyj(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.allocator_List_position* _Al)
     {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -306,23 +306,23 @@ internal partial class Module1
     {
         return true;
     }
-    internal static unsafe void cyl(std.sa* e, std.sa.sb _Where, std.sa.sb _First, std.sa.sb _Last)
+    internal static unsafe void cyl(std.list* e, std.list.const_iterator _Where, std.list.const_iterator _First, std.list.const_iterator _Last)
     {
         std.forward_iterator_tag h;
         Module1.czb(e, _Where, _First, _Last, h);
     }
-    internal static unsafe std.tw* cym(std.tw* e, std.tc* h)
+    internal static unsafe std.allocator_Nodeptr* cym(std.allocator_Nodeptr* e, std.tc* h)
     {
         return e;
     }
-    internal static unsafe void cyo(std.to._Node** _Ptr, std.to._Node** _Val)
+    internal static unsafe void cyo(std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
     {
         if (_Ptr != null)
         {
             *(int*)_Ptr = *(int*)_Val;
         }
     }
-    internal static unsafe std.hj* cyp(std.hj* e, std.tr* h)
+    internal static unsafe std.hj* cyp(std.hj* e, std.allocator_List_position* h)
     {
         return e;
     }
@@ -339,10 +339,10 @@ internal partial class Module1
         std._Nonscalar_ptr_iterator_tag s;
         return s;
     }
-    internal static unsafe void cyj(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.tr* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+    internal static unsafe void cyj(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.allocator_List_position* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
     {
     }
-    internal static unsafe std.bidirectional_iterator_tag* cza(std.bidirectional_iterator_tag* e, std.sa.sb* h)
+    internal static unsafe std.bidirectional_iterator_tag* cza(std.bidirectional_iterator_tag* e, std.list.const_iterator* h)
     {
         return e;
     }
@@ -359,7 +359,7 @@ internal partial class Module1
         std._Undefined_move_tag h;
         return h;
     }
-    internal static unsafe void czl(std.tr* e, stdext.sy._List_position* _Ptr)
+    internal static unsafe void czl(std.allocator_List_position* e, stdext.sy._List_position* _Ptr)
     {
     }
     internal static unsafe stdext.sy._List_position* czc(stdext.sy._List_position** _It, std._Unchanged_checked_iterator_base_type_tag __unnamed001)
@@ -377,25 +377,25 @@ internal partial class Module1
     {
         return _vsnprintf(pA, nCount, pFmtA, vl);
     }
-    internal static unsafe void dcj(dp* e)
+    internal static unsafe void dcj(CStdStringA* e)
     {
-        ewo((std.de*)e);
+        ewo((std.basic_string*)e);
     }
     internal static unsafe void dck()
     {
         _atexit_m((delegate*<void>)(&dcl));
     }
-    internal static unsafe dp* chs(dp* e)
+    internal static unsafe CStdStringA* chs(CStdStringA* e)
     {
-        ewn((std.de*)e);
+        ewn((std.basic_string*)e);
         return e;
     }
-    internal static unsafe dp* dco(dp* e, sbyte *pA)
+    internal static unsafe CStdStringA* dco(CStdStringA* e, sbyte *pA)
     {
-        ssasn((std.de*)e, pA);
+        ssasn((std.basic_string*)e, pA);
         return e;
     }
-    internal static unsafe CallAlertAction* dcr(std.qc* e, uint _Pos)
+    internal static unsafe CallAlertAction* dcr(std.vector_CallAlertAction* e, uint _Pos)
     {
         // Elements in this array are 488 bytes wide, so the count is (end - begin) / 488; any _Pos
         // at or past that count is reported as an invalid parameter before the address is formed.
@@ -405,7 +405,7 @@ internal partial class Module1
         // element.
         return (CallAlertAction*)((int)(_Pos * 488U) + *(int*)((int)e + 12));
     }
-    internal static unsafe void dcs(dp* e, sbyte* szFmt, sbyte* v)
+    internal static unsafe void dcs(CStdStringA* e, sbyte* szFmt, sbyte* v)
     {
         exx(e, szFmt, v);
     }
@@ -419,12 +419,12 @@ internal partial class Module1
             e = (int*)arg1;
         return e;
     }
-    internal static unsafe xz* dcu(xz* e, sbyte **arg)
+    internal static unsafe FmtArg_char_ptr* dcu(FmtArg_char_ptr* e, sbyte **arg)
     {
         *(int*)e = (int)arg;
         return e;
     }
-    internal static unsafe sbyte **dcv(xz* e)
+    internal static unsafe sbyte **dcv(FmtArg_char_ptr* e)
     {
         return (sbyte **)(*(int*)e);
     }
@@ -432,7 +432,7 @@ internal partial class Module1
     {
         _atexit_m((delegate*<void>)(&ded));
     }
-    internal static unsafe void def(dp* e, sbyte *szFmt, sbyte**v1, sbyte**v2)
+    internal static unsafe void def(CStdStringA* e, sbyte *szFmt, sbyte**v1, sbyte**v2)
     {
         exx(e, szFmt, *(int*)v1, *(int*)v2);
     }
@@ -507,14 +507,14 @@ internal partial class Module1
         Double e = Math.Ceiling(date);
         return e - (date - e);
     }
-    internal static unsafe jt* dgz(jt* e, std.de* arg)
+    internal static unsafe FmtArg_string* dgz(FmtArg_string* e, std.basic_string* arg)
     {
         *(int*)e = (int)arg;
         return e;
     }
-    internal static unsafe sbyte* dha(jt* e)
+    internal static unsafe sbyte* dha(FmtArg_string* e)
     {
-        return ewr((std.de*)(*(int*)e));
+        return ewr((std.basic_string*)(*(int*)e));
     }
     internal static unsafe void dhb()
     {
@@ -530,22 +530,22 @@ internal partial class Module1
     {
         eyb((Daemon*)e);
     }
-    internal static unsafe void dhs(dp* e, sbyte* szFmt)
+    internal static unsafe void dhs(CStdStringA* e, sbyte* szFmt)
     {
-        ssasn((std.de*)e, szFmt);
+        ssasn((std.basic_string*)e, szFmt);
     }
-    internal static unsafe uint dhu(std.acq* e)
+    internal static unsafe uint dhu(std.vector_string* e)
     {
         // Each string element occupies 28 bytes, so the size is the byte span divided by 28.
         return (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 28);
     }
-    internal static unsafe std.de* dhv(std.acq* e, uint _Pos)
+    internal static unsafe std.basic_string* dhv(std.vector_string* e, uint _Pos)
     {
         // A position at or past the element count is reported as invalid before the address begin
         // + _Pos * 28 is returned.
         if (_Pos >= (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 28))
             _invalid_parameter_noinfo();
-        return (std.de*)((int)(_Pos * 28U) + *(int*)((int)e + 12));
+        return (std.basic_string*)((int)(_Pos * 28U) + *(int*)((int)e + 12));
     }
     internal static unsafe void dhw(std.acr* e)
     {
@@ -555,20 +555,20 @@ internal partial class Module1
     /// Releases each 28-byte string element from begin to end, then frees the block and zeroes all
     /// three pointers; an unallocated list only has its pointers reset.
     /// </summary>
-    internal static unsafe void dhx(std.acq* e)
+    internal static unsafe void dhx(std.vector_string* e)
     {
-        std.de* h, s;
+        std.basic_string* h, s;
         uint t = (uint)(*(int*)((int)e + 12));
         if (t != 0U)
         {
-            s = (std.de*)(*(int*)((int)e + 16));
-            h = (std.de*)t;
+            s = (std.basic_string*)(*(int*)((int)e + 16));
+            h = (std.basic_string*)t;
             if (((IntPtr)h) != ((IntPtr)((void*)s)))
             {
                 do
                 {
                     ewo(h);
-                    h = (std.de*)((int)h + 28);
+                    h = (std.basic_string*)((int)h + 28);
                 }
                 while (((IntPtr)h) != ((IntPtr)((void*)s)));
             }
@@ -582,59 +582,59 @@ internal partial class Module1
     {
         delete((void*)(*(int*)e));
     }
-    internal static unsafe void dhz(std.acq* e, std.de* _First, std.de* _Last)
+    internal static unsafe void dhz(std.vector_string* e, std.basic_string* _First, std.basic_string* _Last)
     {
-        std.de* h = _First
+        std.basic_string* h = _First
         ;
         if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
         {
             do
             {
                 ewo(h);
-                h = (std.de*)((int)h + 28);
+                h = (std.basic_string*)((int)h + 28);
             }
             while (((IntPtr)h) != ((IntPtr)((void*)_Last)));
         }
     }
-    internal static unsafe void dia(std.act* e, std.de* _Ptr, uint __unnamed001)
+    internal static unsafe void dia(std.allocator_string* e, std.basic_string* _Ptr, uint __unnamed001)
     {
         delete((void*)_Ptr);
     }
-    internal static unsafe void dic(std.de* _First, std.de* _Last, std.act* _Al)
+    internal static unsafe void dic(std.basic_string* _First, std.basic_string* _Last, std.allocator_string* _Al)
     {
-        std.de* e = _First;
+        std.basic_string* e = _First;
         if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
         {
             do
             {
                 ewo(e);
-                e = (std.de*)((int)e + 28);
+                e = (std.basic_string*)((int)e + 28);
             }
             while (((IntPtr)e) != ((IntPtr)((void*)_Last)));
         }
     }
-    internal static unsafe std._Nonscalar_ptr_iterator_tag did(std.de **e, std.de **h)
+    internal static unsafe std._Nonscalar_ptr_iterator_tag did(std.basic_string **e, std.basic_string **h)
     {
         std._Nonscalar_ptr_iterator_tag s;
         return s;
     }
-    internal static unsafe void dic(std.de* _First, std.de* _Last, std.act* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+    internal static unsafe void dic(std.basic_string* _First, std.basic_string* _Last, std.allocator_string* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
     {
         if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
         {
             do
             {
                 ewo(_First);
-                _First = (std.de*)((int)_First + 28);
+                _First = (std.basic_string*)((int)_First + 28);
             }
             while (((IntPtr)_First) != ((IntPtr)((void*)_Last)));
         }
     }
-    internal static unsafe void die(std.act* e, std.de* _Ptr)
+    internal static unsafe void die(std.allocator_string* e, std.basic_string* _Ptr)
     {
         ewo(_Ptr);
     }
-    internal static unsafe void dif(std.de* _Ptr)
+    internal static unsafe void dif(std.basic_string* _Ptr)
     {
         ewo(_Ptr);
     }
@@ -642,7 +642,7 @@ internal partial class Module1
     /// The element is always released; the memory is freed only when bit 0 of h is set, so a caller
     /// owning the storage can pass 0.
     /// </summary>
-    internal static unsafe void* dig(std.de* e, uint h)
+    internal static unsafe void* dig(std.basic_string* e, uint h)
     {
         ewo(e);
         if ((h & 1U) != 0U)
@@ -738,7 +738,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Phones* drq(Phones* e, Phones* h)
     {
-        dss((std.anv*)(void*)((IntPtr)e), (std.anv*)(void*)((IntPtr)h));
+        dss((std.vector_Phone*)(void*)((IntPtr)e), (std.vector_Phone*)(void*)((IntPtr)h));
         stdext.ans* s;
         stdext.ans* t = (stdext.ans*)((int)h + 24);
         s = (stdext.ans*)((int)e + 24);
@@ -754,7 +754,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe PhonesLines* drr(PhonesLines* e, PhonesLines* h)
     {
-        dsy((std.gt*)(void*)((IntPtr)e), (std.gt*)(void*)((IntPtr)h));
+        dsy((std.vector_PhoneLine*)(void*)((IntPtr)e), (std.vector_PhoneLine*)(void*)((IntPtr)h));
         stdext.anu* s, t;
         stdext.ant* v;
         stdext.ant* ar = (stdext.ant*)((int)h + 24);
@@ -819,7 +819,7 @@ internal partial class Module1
         dtc((stdext.amr*)e, (stdext.amr*)h);
         return e;
     }
-    internal static unsafe std.anv* dss(std.anv* e, std.anv* _Right)
+    internal static unsafe std.vector_Phone* dss(std.vector_Phone* e, std.vector_Phone* _Right)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
         {
@@ -911,7 +911,7 @@ internal partial class Module1
         }
         return e;
     }
-    internal static unsafe uint dst(std.anv* e)
+    internal static unsafe uint dst(std.vector_Phone* e)
     {
         return (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 144);
     }
@@ -923,7 +923,7 @@ internal partial class Module1
         }
         return e;
     }
-    internal static unsafe std.gt* dsy(std.gt* e, std.gt* _Right)
+    internal static unsafe std.vector_PhoneLine* dsy(std.vector_PhoneLine* e, std.vector_PhoneLine* _Right)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
         {
@@ -946,7 +946,7 @@ internal partial class Module1
                 // or release everything and reallocate.
                 if ((uint)s <= (uint)@as)
                 {
-                    cih(efm((PhoneLine*)cp, (PhoneLine*)dc, (PhoneLine*)h), (PhoneLine*)(*(int*)((int)e + 16)), (std.hk*)((int)e + 8));
+                    cih(efm((PhoneLine*)cp, (PhoneLine*)dc, (PhoneLine*)h), (PhoneLine*)(*(int*)((int)e + 16)), (std.allocator_PhoneLine*)((int)e + 8));
                     *(int*)((int)e + 16) = (*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60 * 60 + *(int*)((int)e + 12);
                 }
                 else
@@ -969,7 +969,7 @@ internal partial class Module1
                         // reserved.
                         if (h != 0)
                         {
-                            cih((PhoneLine*)h, (PhoneLine*)by, (std.hk*)((int)e + 8));
+                            cih((PhoneLine*)h, (PhoneLine*)by, (std.allocator_PhoneLine*)((int)e + 8));
                             delete((void*)(*(int*)((int)e + 12)));
                         }
                         uint @do = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60);
@@ -1017,7 +1017,7 @@ internal partial class Module1
     {
         delete((void*)(*(int*)e));
     }
-    internal static unsafe uint dto(std.anv* e)
+    internal static unsafe uint dto(std.vector_Phone* e)
     {
         uint h = (uint)(*(int*)((int)e + 12));
         int s;
@@ -1027,7 +1027,7 @@ internal partial class Module1
             s = (*(int*)((int)e + 20) - (int)h) / 144;
         return (uint)s;
     }
-    internal static unsafe std.ama* dtp(std.anv* e, std.ama* h)
+    internal static unsafe std.vector_Phone_iterator* dtp(std.vector_Phone* e, std.vector_Phone_iterator* h)
     {
         Phone* s = (Phone*)(*(int*)((int)e + 12));
         *(int*)h = (int)0;
@@ -1037,7 +1037,7 @@ internal partial class Module1
         *(int*)((int)h + 4) = (int)s;
         return h;
     }
-    internal static unsafe std.ama* dtq(std.anv* e, std.ama* h)
+    internal static unsafe std.vector_Phone_iterator* dtq(std.vector_Phone* e, std.vector_Phone_iterator* h)
     {
         Phone* s = (Phone*)(*(int*)((int)e + 16));
         *(int*)h = (int)0;
@@ -1048,7 +1048,7 @@ internal partial class Module1
         return h;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe Boolean dts(std.anv* e, uint _Capacity)
+    internal static unsafe Boolean dts(std.vector_Phone* e, uint _Capacity)
     {
         *(int*)((int)e + 12) = (int)0;
         *(int*)((int)e + 16) = (int)0;
@@ -1060,13 +1060,13 @@ internal partial class Module1
         if (29826161U
         < _Capacity)
             dwc();
-        Phone* h = dwe((std.anx*)((int)e + 8), _Capacity);
+        Phone* h = dwe((std.allocator_Phone*)((int)e + 8), _Capacity);
         *(int*)((int)e + 12) = (int)h;
         *(int*)((int)e + 16) = (int)h;
         *(int*)((int)e + 20) = (int)_Capacity * 144 + (int)h;
         return true;
     }
-    internal static unsafe void dtt(std.anv* e, Phone* _First, Phone* _Last)
+    internal static unsafe void dtt(std.vector_Phone* e, Phone* _First, Phone* _Last)
     {
         Phone* h = _First;
         if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
@@ -1083,7 +1083,7 @@ internal partial class Module1
     /// Releases every phone in the list, frees the block, and resets begin, end and capacity to
     /// zero, so a second call does nothing.
     /// </summary>
-    internal static unsafe void dtu(std.anv* e)
+    internal static unsafe void dtu(std.vector_Phone* e)
     {
         Phone* h, s;
         uint t = (uint)(*(int*)((int)e + 12));
@@ -1106,7 +1106,7 @@ internal partial class Module1
         *(int*)((int)e + 16) = (int)0;
         *(int*)((int)e + 20) = (int)0;
     }
-    internal static unsafe std.aoa* dtv(std.aoa* e, std.anx* _Al)
+    internal static unsafe std.aoa* dtv(std.aoa* e, std.allocator_Phone* _Al)
     {
         void* h = @new(4u);
         std._Aux_cont* s;
@@ -1140,16 +1140,16 @@ internal partial class Module1
     {
         delete((void*)(*(int*)e));
     }
-    internal static unsafe std.anx* dtx(std.anx* e)
+    internal static unsafe std.allocator_Phone* dtx(std.allocator_Phone* e)
     {
         return e;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe std.anx* dtx(std.anx* e, std.anx* h)
+    internal static unsafe std.allocator_Phone* dtx(std.allocator_Phone* e, std.allocator_Phone* h)
     {
         return e;
     }
-    internal static unsafe void dty(std.anx* e, Phone* _Ptr, uint __unnamed001)
+    internal static unsafe void dty(std.allocator_Phone* e, Phone* _Ptr, uint __unnamed001)
     {
         delete((void*)_Ptr);
     }
