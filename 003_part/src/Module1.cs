@@ -5,18 +5,18 @@ using System.Runtime.CompilerServices;
 
 internal partial class Module1
 {
-    internal static unsafe std.list.iterator* cwu(std.list.iterator* e)
+    internal static unsafe std.list.iterator* list_iterator_ctor(std.list.iterator* e)
     {
         cxk((std.list.const_iterator*)e);
         return e;
     }
-    internal static unsafe std.list.const_iterator* cwv(std.list.const_iterator* e)
+    internal static unsafe std.list.const_iterator* list_const_iterator_ctor(std.list.const_iterator* e)
     {
         *(int*)e = (int)0;
         *(int*)((int)e + 4) = (int)0;
         return e;
     }
-    internal static unsafe std.list.const_iterator* cwv(std.list.const_iterator* e, std._List_nod._Node* _Pnode, std.list* _Plist)
+    internal static unsafe std.list.const_iterator* list_const_iterator_ctor(std.list.const_iterator* e, std._List_nod._Node* _Pnode, std.list* _Plist)
     {
         *(int*)e = (int)0;
         *(int*)((int)e + 4) = (int)_Pnode;
@@ -74,7 +74,7 @@ internal partial class Module1
         *(int*)e = (int)s;
         return e;
     }
-    internal static unsafe void cxe(std.allocator_Nodeptr* e, std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
+    internal static unsafe void allocator_construct(std.allocator_Nodeptr* e, std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
     {
         if (_Ptr != null)
         {
@@ -111,11 +111,11 @@ internal partial class Module1
         *(int*)e = (int)s;
         return e;
     }
-    internal static unsafe uint cxj(std.allocator_List_position* e)
+    internal static unsafe uint allocator_max_size(std.allocator_List_position* e)
     {
         return (uint)536870911;
     }
-    internal static unsafe std._List_nod* cxm(std._List_nod* e, std.tc* _Al)
+    internal static unsafe std._List_nod* _List_nod_ctor(std._List_nod* e, std.tc* _Al)
     {
         void* h = @new(4u);
         std._Aux_cont* s;
@@ -145,7 +145,7 @@ internal partial class Module1
         *(int*)e = (int)s;
         return e;
     }
-    internal static unsafe std.vector_List_position_iterator* cxn(std.vector_List_position* e, std.vector_List_position_iterator* h)
+    internal static unsafe std.vector_List_position_iterator* vector_begin(std.vector_List_position* e, std.vector_List_position_iterator* h)
     {
         stdext.sy._List_position* s = (stdext.sy._List_position*)(*(int*)((int)e + 12));
         *(int*)h = (int)0;
@@ -156,7 +156,7 @@ internal partial class Module1
         *(int*)((int)h + 4) = (int)s;
         return h;
     }
-    internal static unsafe std.vector_List_position_iterator* cxo(std.vector_List_position* e, std.vector_List_position_iterator* h)
+    internal static unsafe std.vector_List_position_iterator* vector_end(std.vector_List_position* e, std.vector_List_position_iterator* h)
     {
         stdext.sy._List_position* s = (stdext.sy._List_position*)(*(int*)((int)e + 16));
         *(int*)h = (int)0;
@@ -167,11 +167,11 @@ internal partial class Module1
         *(int*)((int)h + 4) = (int)s;
         return h;
     }
-    internal static unsafe void cxp(std.vector_List_position* e, std.vector_List_position_const_iterator _Where, uint _Count, stdext.sy._List_position* _Val)
+    internal static unsafe void vector_insert(std.vector_List_position* e, std.vector_List_position_const_iterator _Where, uint _Count, stdext.sy._List_position* _Val)
     {
-        cxv(e, _Where, _Count, _Val);
+        vector__Insert_n(e, _Where, _Count, _Val);
     }
-    internal static unsafe uint cxs(std.list* e)
+    internal static unsafe uint list_max_size(std.list* e)
     {
         return (uint)536870911;
     }
@@ -205,7 +205,7 @@ internal partial class Module1
         *(int*)e = (int)s;
         return e;
     }
-    internal static unsafe std.vector_List_position_iterator* cxw(std.vector_List_position_iterator* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
+    internal static unsafe std.vector_List_position_iterator* vector_iterator_ctor(std.vector_List_position_iterator* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
     {
         *(int*)e = (int)0;
         // _Ptr must lie within begin..end of a non-null container, otherwise the invalid-parameter
@@ -220,7 +220,7 @@ internal partial class Module1
         return e;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe Boolean cxx(std.vector_List_position_const_iterator* e, std.vector_List_position_const_iterator* _Right)
+    internal static unsafe Boolean vector_const_iterator_not_equal(std.vector_List_position_const_iterator* e, std.vector_List_position_const_iterator* _Right)
     {
         uint h = (uint)(*(int*)e);
         int s;
@@ -234,11 +234,11 @@ internal partial class Module1
             _invalid_parameter_noinfo();
         return *(int*)((int)e + 4) != *(int*)((int)_Right + 4);
     }
-    internal static unsafe uint cxy(std.tc* e)
+    internal static unsafe uint allocator_max_size(std.tc* e)
     {
         return (uint)536870911;
     }
-    internal static unsafe uint cxz(std.vector_List_position* e)
+    internal static unsafe uint vector_capacity(std.vector_List_position* e)
     {
         uint h = (uint)(*(int*)((int)e + 12));
         int s;
@@ -248,7 +248,7 @@ internal partial class Module1
             s = *(int*)((int)e + 20) - (int)h >> 3;
         return (uint)s;
     }
-    internal static unsafe std.vector_List_position_const_iterator* cyb(std.vector_List_position_const_iterator* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
+    internal static unsafe std.vector_List_position_const_iterator* vector_const_iterator_ctor(std.vector_List_position_const_iterator* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
     {
         *(int*)e = (int)0;
         if (_Pvector == null
@@ -261,7 +261,7 @@ internal partial class Module1
         return e;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe Boolean cyc(std.vector_List_position_const_iterator* e, std.vector_List_position_const_iterator* _Right)
+    internal static unsafe Boolean vector_const_iterator_equal(std.vector_List_position_const_iterator* e, std.vector_List_position_const_iterator* _Right)
     {
         uint h = (uint)(*(int*)e);
         int s;
@@ -283,90 +283,90 @@ internal partial class Module1
         *(int*)e = (int)0;
         return e;
     }
-    internal static unsafe std.allocator_List_position* cyf(std.allocator_List_position* e, std.tc* h)
+    internal static unsafe std.allocator_List_position* allocator_ctor(std.allocator_List_position* e, std.tc* h)
     {
         return e;
     }
-    internal static unsafe uint cyg(uint *_Keyval)
+    internal static unsafe uint hash_value(uint *_Keyval)
     {
         // The key is XORed with a fixed constant to form the hash.
         return (uint)(*(int*)_Keyval ^ -559038737);
     }
-    internal static unsafe void cyh(std._List_nod._Node* _Ptr)
+    internal static unsafe void _Destroy(std._List_nod._Node* _Ptr)
     {
     }
-    internal static unsafe void cyi(std._List_nod._Node** _Ptr)
+    internal static unsafe void _Destroy(std._List_nod._Node** _Ptr)
     {
     }
-    internal static unsafe void cyj(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.allocator_List_position* _Al)
+    internal static unsafe void _Destroy_range(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.allocator_List_position* _Al)
     {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe Boolean cyk(std.tc* e, std.tc* h)
+    internal static unsafe Boolean allocator_equal(std.tc* e, std.tc* h)
     {
         return true;
     }
-    internal static unsafe void cyl(std.list* e, std.list.const_iterator _Where, std.list.const_iterator _First, std.list.const_iterator _Last)
+    internal static unsafe void list_insert(std.list* e, std.list.const_iterator _Where, std.list.const_iterator _First, std.list.const_iterator _Last)
     {
         std.forward_iterator_tag h;
-        Module1.czb(e, _Where, _First, _Last, h);
+        Module1.list__Insert(e, _Where, _First, _Last, h);
     }
-    internal static unsafe std.allocator_Nodeptr* cym(std.allocator_Nodeptr* e, std.tc* h)
+    internal static unsafe std.allocator_Nodeptr* allocator_ctor(std.allocator_Nodeptr* e, std.tc* h)
     {
         return e;
     }
-    internal static unsafe void cyo(std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
+    internal static unsafe void _Construct(std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
     {
         if (_Ptr != null)
         {
             *(int*)_Ptr = *(int*)_Val;
         }
     }
-    internal static unsafe std.hj* cyp(std.hj* e, std.allocator_List_position* h)
+    internal static unsafe std.hj* allocator_ctor(std.hj* e, std.allocator_List_position* h)
     {
         return e;
     }
-    internal static unsafe std.tq* cyr(std.tq* e, std.tc* h)
+    internal static unsafe std.tq* allocator_ctor(std.tq* e, std.tc* h)
     {
         return e;
     }
-    internal static unsafe std.hj* cyu(std.hj* e, std.tc* h)
+    internal static unsafe std.hj* allocator_ctor(std.hj* e, std.tc* h)
     {
         return e;
     }
-    internal static unsafe std._Nonscalar_ptr_iterator_tag cyz(stdext.sy._List_position** e, stdext.sy._List_position** h)
+    internal static unsafe std._Nonscalar_ptr_iterator_tag _Ptr_cat(stdext.sy._List_position** e, stdext.sy._List_position** h)
     {
         std._Nonscalar_ptr_iterator_tag s;
         return s;
     }
-    internal static unsafe void cyj(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.allocator_List_position* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+    internal static unsafe void _Destroy_range(stdext.sy._List_position* _First, stdext.sy._List_position* _Last, std.allocator_List_position* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
     {
     }
-    internal static unsafe std.bidirectional_iterator_tag* cza(std.bidirectional_iterator_tag* e, std.list.const_iterator* h)
+    internal static unsafe std.bidirectional_iterator_tag* _Iter_cat(std.bidirectional_iterator_tag* e, std.list.const_iterator* h)
     {
         return e;
     }
-    internal static unsafe stdext.sy._List_position* czc(stdext.sy._List_position** _It)
+    internal static unsafe stdext.sy._List_position* _Checked_base(stdext.sy._List_position** _It)
     {
         return (stdext.sy._List_position*)(*(int*)_It);
     }
-    internal static unsafe std.random_access_iterator_tag* czd(std.random_access_iterator_tag* e, stdext.sy._List_position** h, stdext.sy._List_position** s)
+    internal static unsafe std.random_access_iterator_tag* _Iter_random(std.random_access_iterator_tag* e, stdext.sy._List_position** h, stdext.sy._List_position** s)
     {
         return e;
     }
-    internal static unsafe std._Undefined_move_tag czh(stdext.sy._List_position** e)
+    internal static unsafe std._Undefined_move_tag _Move_cat(stdext.sy._List_position** e)
     {
         std._Undefined_move_tag h;
         return h;
     }
-    internal static unsafe void czl(std.allocator_List_position* e, stdext.sy._List_position* _Ptr)
+    internal static unsafe void allocator_destroy(std.allocator_List_position* e, stdext.sy._List_position* _Ptr)
     {
     }
-    internal static unsafe stdext.sy._List_position* czc(stdext.sy._List_position** _It, std._Unchanged_checked_iterator_base_type_tag __unnamed001)
+    internal static unsafe stdext.sy._List_position* _Checked_base(stdext.sy._List_position** _It, std._Unchanged_checked_iterator_base_type_tag __unnamed001)
     {
         return (stdext.sy._List_position*)(*(int*)_It);
     }
-    internal static unsafe void czq(stdext.sy._List_position* _Ptr)
+    internal static unsafe void _Destroy(stdext.sy._List_position* _Ptr)
     {
     }
     internal static unsafe void dba()
@@ -395,7 +395,7 @@ internal partial class Module1
         ssasn((std.basic_string*)e, pA);
         return e;
     }
-    internal static unsafe CallAlertAction* dcr(std.vector_CallAlertAction* e, uint _Pos)
+    internal static unsafe CallAlertAction* vector_subscript(std.vector_CallAlertAction* e, uint _Pos)
     {
         // Elements in this array are 488 bytes wide, so the count is (end - begin) / 488; any _Pos
         // at or past that count is reported as an invalid parameter before the address is formed.
@@ -534,12 +534,12 @@ internal partial class Module1
     {
         ssasn((std.basic_string*)e, szFmt);
     }
-    internal static unsafe uint dhu(std.vector_string* e)
+    internal static unsafe uint vector_size(std.vector_string* e)
     {
         // Each string element occupies 28 bytes, so the size is the byte span divided by 28.
         return (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 28);
     }
-    internal static unsafe std.basic_string* dhv(std.vector_string* e, uint _Pos)
+    internal static unsafe std.basic_string* vector_subscript(std.vector_string* e, uint _Pos)
     {
         // A position at or past the element count is reported as invalid before the address begin
         // + _Pos * 28 is returned.
@@ -555,7 +555,7 @@ internal partial class Module1
     /// Releases each 28-byte string element from begin to end, then frees the block and zeroes all
     /// three pointers; an unallocated list only has its pointers reset.
     /// </summary>
-    internal static unsafe void dhx(std.vector_string* e)
+    internal static unsafe void vector__Tidy(std.vector_string* e)
     {
         std.basic_string* h, s;
         uint t = (uint)(*(int*)((int)e + 12));
@@ -582,7 +582,7 @@ internal partial class Module1
     {
         delete((void*)(*(int*)e));
     }
-    internal static unsafe void dhz(std.vector_string* e, std.basic_string* _First, std.basic_string* _Last)
+    internal static unsafe void vector__Destroy(std.vector_string* e, std.basic_string* _First, std.basic_string* _Last)
     {
         std.basic_string* h = _First
         ;
@@ -596,11 +596,11 @@ internal partial class Module1
             while (((IntPtr)h) != ((IntPtr)((void*)_Last)));
         }
     }
-    internal static unsafe void dia(std.allocator_string* e, std.basic_string* _Ptr, uint __unnamed001)
+    internal static unsafe void allocator_deallocate(std.allocator_string* e, std.basic_string* _Ptr, uint __unnamed001)
     {
         delete((void*)_Ptr);
     }
-    internal static unsafe void dic(std.basic_string* _First, std.basic_string* _Last, std.allocator_string* _Al)
+    internal static unsafe void _Destroy_range(std.basic_string* _First, std.basic_string* _Last, std.allocator_string* _Al)
     {
         std.basic_string* e = _First;
         if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
@@ -613,12 +613,12 @@ internal partial class Module1
             while (((IntPtr)e) != ((IntPtr)((void*)_Last)));
         }
     }
-    internal static unsafe std._Nonscalar_ptr_iterator_tag did(std.basic_string **e, std.basic_string **h)
+    internal static unsafe std._Nonscalar_ptr_iterator_tag _Ptr_cat(std.basic_string **e, std.basic_string **h)
     {
         std._Nonscalar_ptr_iterator_tag s;
         return s;
     }
-    internal static unsafe void dic(std.basic_string* _First, std.basic_string* _Last, std.allocator_string* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
+    internal static unsafe void _Destroy_range(std.basic_string* _First, std.basic_string* _Last, std.allocator_string* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
     {
         if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
         {
@@ -630,11 +630,11 @@ internal partial class Module1
             while (((IntPtr)_First) != ((IntPtr)((void*)_Last)));
         }
     }
-    internal static unsafe void die(std.allocator_string* e, std.basic_string* _Ptr)
+    internal static unsafe void allocator_destroy(std.allocator_string* e, std.basic_string* _Ptr)
     {
         ewo(_Ptr);
     }
-    internal static unsafe void dif(std.basic_string* _Ptr)
+    internal static unsafe void _Destroy(std.basic_string* _Ptr)
     {
         ewo(_Ptr);
     }
@@ -738,7 +738,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Phones* drq(Phones* e, Phones* h)
     {
-        dss((std.vector_Phone*)(void*)((IntPtr)e), (std.vector_Phone*)(void*)((IntPtr)h));
+        vector_assign((std.vector_Phone*)(void*)((IntPtr)e), (std.vector_Phone*)(void*)((IntPtr)h));
         stdext.ans* s;
         stdext.ans* t = (stdext.ans*)((int)h + 24);
         s = (stdext.ans*)((int)e + 24);
@@ -754,7 +754,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe PhonesLines* drr(PhonesLines* e, PhonesLines* h)
     {
-        dsy((std.vector_PhoneLine*)(void*)((IntPtr)e), (std.vector_PhoneLine*)(void*)((IntPtr)h));
+        vector_assign((std.vector_PhoneLine*)(void*)((IntPtr)e), (std.vector_PhoneLine*)(void*)((IntPtr)h));
         stdext.anu* s, t;
         stdext.ant* v;
         stdext.ant* ar = (stdext.ant*)((int)h + 24);
@@ -819,7 +819,7 @@ internal partial class Module1
         dtc((stdext.amr*)e, (stdext.amr*)h);
         return e;
     }
-    internal static unsafe std.vector_Phone* dss(std.vector_Phone* e, std.vector_Phone* _Right)
+    internal static unsafe std.vector_Phone* vector_assign(std.vector_Phone* e, std.vector_Phone* _Right)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
         {
@@ -837,7 +837,7 @@ internal partial class Module1
             v = (@in - @if) / 144;
             // An empty source clears the destination rather than copying anything.
             if (v == 0)
-                dtr(e);
+                vector_clear(e);
             else
             {
                 id = *(int*)((int)e + 16);
@@ -847,7 +847,7 @@ internal partial class Module1
                 // assigned over the front and the surplus tail is released one element at a time.
                 if ((uint)v <= (uint)hr)
                 {
-                    @do = efi((Phone*)@if, (Phone*)@in, (Phone*)h);
+                    @do = unchecked_copy((Phone*)@if, (Phone*)@in, (Phone*)h);
                     dc = (Phone*)(*(int*)((int)e + 16));
                     t = @do;
                     if (((IntPtr)t) != ((IntPtr)((void*)dc)))
@@ -876,8 +876,8 @@ internal partial class Module1
                     {
                         by = *(int*)((int)_Right + 12);
                         @as = (Phone*)(hr * 144 + by);
-                        efi((Phone*)by, @as, (Phone*)h);
-                        *(int*)((int)e + 16) = (int)efj(e, @as, (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 16)));
+                        unchecked_copy((Phone*)by, @as, (Phone*)h);
+                        *(int*)((int)e + 16) = (int)vector__Ucopy(e, @as, (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 16)));
                     }
                     else
                     {
@@ -901,9 +901,9 @@ internal partial class Module1
                         uint @is = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 144);
                         // The copy runs only if storage was actually reserved; a false result
                         // leaves begin, end and capacity all zero.
-                        if (dts(e, @is))
+                        if (vector__Buy(e, @is))
                         {
-                            *(int*)((int)e + 16) = (int)efj(e, (Phone*)(*(int*)((int)_Right + 12)), (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 12)));
+                            *(int*)((int)e + 16) = (int)vector__Ucopy(e, (Phone*)(*(int*)((int)_Right + 12)), (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 12)));
                         }
                     }
                 }
@@ -911,7 +911,7 @@ internal partial class Module1
         }
         return e;
     }
-    internal static unsafe uint dst(std.vector_Phone* e)
+    internal static unsafe uint vector_size(std.vector_Phone* e)
     {
         return (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 144);
     }
@@ -923,7 +923,7 @@ internal partial class Module1
         }
         return e;
     }
-    internal static unsafe std.vector_PhoneLine* dsy(std.vector_PhoneLine* e, std.vector_PhoneLine* _Right)
+    internal static unsafe std.vector_PhoneLine* vector_assign(std.vector_PhoneLine* e, std.vector_PhoneLine* _Right)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
         {
@@ -935,7 +935,7 @@ internal partial class Module1
             // Line elements are 60 bytes wide, so the counts here divide byte spans by 60.
             s = (dc - cp) / 60;
             if (s == 0)
-                dul(e);
+                vector_clear(e);
             else
             {
                 by = *(int*)((int)e + 16);
@@ -946,7 +946,7 @@ internal partial class Module1
                 // or release everything and reallocate.
                 if ((uint)s <= (uint)@as)
                 {
-                    cih(efm((PhoneLine*)cp, (PhoneLine*)dc, (PhoneLine*)h), (PhoneLine*)(*(int*)((int)e + 16)), (std.allocator_PhoneLine*)((int)e + 8));
+                    _Destroy_range(unchecked_copy((PhoneLine*)cp, (PhoneLine*)dc, (PhoneLine*)h), (PhoneLine*)(*(int*)((int)e + 16)), (std.allocator_PhoneLine*)((int)e + 8));
                     *(int*)((int)e + 16) = (*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60 * 60 + *(int*)((int)e + 12);
                 }
                 else
@@ -960,8 +960,8 @@ internal partial class Module1
                     {
                         v = *(int*)((int)_Right + 12);
                         t = (PhoneLine*)(@as * 60 + v);
-                        efm((PhoneLine*)v, t, (PhoneLine*)h);
-                        *(int*)((int)e + 16) = (int)efn(e, t, (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 16)));
+                        unchecked_copy((PhoneLine*)v, t, (PhoneLine*)h);
+                        *(int*)((int)e + 16) = (int)vector__Ucopy(e, t, (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 16)));
                     }
                     else
                     {
@@ -969,14 +969,14 @@ internal partial class Module1
                         // reserved.
                         if (h != 0)
                         {
-                            cih((PhoneLine*)h, (PhoneLine*)by, (std.allocator_PhoneLine*)((int)e + 8));
+                            _Destroy_range((PhoneLine*)h, (PhoneLine*)by, (std.allocator_PhoneLine*)((int)e + 8));
                             delete((void*)(*(int*)((int)e + 12)));
                         }
                         uint @do = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60);
                         // The lines are copied only after a successful reservation.
-                        if (dum(e, @do))
+                        if (vector__Buy(e, @do))
                         {
-                            *(int*)((int)e + 16) = (int)efn(e, (PhoneLine*)(*(int*)((int)_Right + 12)), (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 12)));
+                            *(int*)((int)e + 16) = (int)vector__Ucopy(e, (PhoneLine*)(*(int*)((int)_Right + 12)), (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 12)));
                         }
                     }
                 }
@@ -1017,7 +1017,7 @@ internal partial class Module1
     {
         delete((void*)(*(int*)e));
     }
-    internal static unsafe uint dto(std.vector_Phone* e)
+    internal static unsafe uint vector_capacity(std.vector_Phone* e)
     {
         uint h = (uint)(*(int*)((int)e + 12));
         int s;
@@ -1027,7 +1027,7 @@ internal partial class Module1
             s = (*(int*)((int)e + 20) - (int)h) / 144;
         return (uint)s;
     }
-    internal static unsafe std.vector_Phone_iterator* dtp(std.vector_Phone* e, std.vector_Phone_iterator* h)
+    internal static unsafe std.vector_Phone_iterator* vector_begin(std.vector_Phone* e, std.vector_Phone_iterator* h)
     {
         Phone* s = (Phone*)(*(int*)((int)e + 12));
         *(int*)h = (int)0;
@@ -1037,7 +1037,7 @@ internal partial class Module1
         *(int*)((int)h + 4) = (int)s;
         return h;
     }
-    internal static unsafe std.vector_Phone_iterator* dtq(std.vector_Phone* e, std.vector_Phone_iterator* h)
+    internal static unsafe std.vector_Phone_iterator* vector_end(std.vector_Phone* e, std.vector_Phone_iterator* h)
     {
         Phone* s = (Phone*)(*(int*)((int)e + 16));
         *(int*)h = (int)0;
@@ -1048,7 +1048,7 @@ internal partial class Module1
         return h;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe Boolean dts(std.vector_Phone* e, uint _Capacity)
+    internal static unsafe Boolean vector__Buy(std.vector_Phone* e, uint _Capacity)
     {
         *(int*)((int)e + 12) = (int)0;
         *(int*)((int)e + 16) = (int)0;
@@ -1059,14 +1059,14 @@ internal partial class Module1
         // length-error path before anything is allocated.
         if (29826161U
         < _Capacity)
-            dwc();
-        Phone* h = dwe((std.allocator_Phone*)((int)e + 8), _Capacity);
+            vector__Xlen();
+        Phone* h = allocator_allocate((std.allocator_Phone*)((int)e + 8), _Capacity);
         *(int*)((int)e + 12) = (int)h;
         *(int*)((int)e + 16) = (int)h;
         *(int*)((int)e + 20) = (int)_Capacity * 144 + (int)h;
         return true;
     }
-    internal static unsafe void dtt(std.vector_Phone* e, Phone* _First, Phone* _Last)
+    internal static unsafe void vector__Destroy(std.vector_Phone* e, Phone* _First, Phone* _Last)
     {
         Phone* h = _First;
         if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
@@ -1083,7 +1083,7 @@ internal partial class Module1
     /// Releases every phone in the list, frees the block, and resets begin, end and capacity to
     /// zero, so a second call does nothing.
     /// </summary>
-    internal static unsafe void dtu(std.vector_Phone* e)
+    internal static unsafe void vector__Tidy(std.vector_Phone* e)
     {
         Phone* h, s;
         uint t = (uint)(*(int*)((int)e + 12));
@@ -1140,16 +1140,16 @@ internal partial class Module1
     {
         delete((void*)(*(int*)e));
     }
-    internal static unsafe std.allocator_Phone* dtx(std.allocator_Phone* e)
+    internal static unsafe std.allocator_Phone* allocator_ctor(std.allocator_Phone* e)
     {
         return e;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe std.allocator_Phone* dtx(std.allocator_Phone* e, std.allocator_Phone* h)
+    internal static unsafe std.allocator_Phone* allocator_ctor(std.allocator_Phone* e, std.allocator_Phone* h)
     {
         return e;
     }
-    internal static unsafe void dty(std.allocator_Phone* e, Phone* _Ptr, uint __unnamed001)
+    internal static unsafe void allocator_deallocate(std.allocator_Phone* e, Phone* _Ptr, uint __unnamed001)
     {
         delete((void*)_Ptr);
     }
