@@ -377,20 +377,20 @@ internal partial class Module1
     {
         return _vsnprintf(pA, nCount, pFmtA, vl);
     }
-    internal static unsafe void dcj(CStdStringA* e)
+    internal static unsafe void CStdStringA_dtor(CStdStringA* e)
     {
-        ewo((std.basic_string*)e);
+        basic_string_dtor((std.basic_string*)e);
     }
     internal static unsafe void dck()
     {
         _atexit_m((delegate*<void>)(&dcl));
     }
-    internal static unsafe CStdStringA* chs(CStdStringA* e)
+    internal static unsafe CStdStringA* CStdStringA_ctor(CStdStringA* e)
     {
-        ewn((std.basic_string*)e);
+        basic_string_ctor((std.basic_string*)e);
         return e;
     }
-    internal static unsafe CStdStringA* dco(CStdStringA* e, sbyte *pA)
+    internal static unsafe CStdStringA* CStdStringA_assign(CStdStringA* e, sbyte *pA)
     {
         ssasn((std.basic_string*)e, pA);
         return e;
@@ -405,11 +405,11 @@ internal partial class Module1
         // element.
         return (CallAlertAction*)((int)(_Pos * 488U) + *(int*)((int)e + 12));
     }
-    internal static unsafe void dcs(CStdStringA* e, sbyte* szFmt, sbyte* v)
+    internal static unsafe void CStdStringA_Format(CStdStringA* e, sbyte* szFmt, sbyte* v)
     {
-        exx(e, szFmt, v);
+        CStdStringA_Fmt(e, szFmt, v);
     }
-    internal static unsafe int* dct(int* arg1, int* arg2)
+    internal static unsafe int* SSMIN(int* arg1, int* arg2)
     {
         int* e;
         // When the values are equal, arg1 is returned.
@@ -419,12 +419,12 @@ internal partial class Module1
             e = (int*)arg1;
         return e;
     }
-    internal static unsafe FmtArg_char_ptr* dcu(FmtArg_char_ptr* e, sbyte **arg)
+    internal static unsafe FmtArg_char_ptr* FmtArg_ctor(FmtArg_char_ptr* e, sbyte **arg)
     {
         *(int*)e = (int)arg;
         return e;
     }
-    internal static unsafe sbyte **dcv(FmtArg_char_ptr* e)
+    internal static unsafe sbyte **FmtArg_call(FmtArg_char_ptr* e)
     {
         return (sbyte **)(*(int*)e);
     }
@@ -432,9 +432,9 @@ internal partial class Module1
     {
         _atexit_m((delegate*<void>)(&ded));
     }
-    internal static unsafe void def(CStdStringA* e, sbyte *szFmt, sbyte**v1, sbyte**v2)
+    internal static unsafe void CStdStringA_Format(CStdStringA* e, sbyte *szFmt, sbyte**v1, sbyte**v2)
     {
-        exx(e, szFmt, *(int*)v1, *(int*)v2);
+        CStdStringA_Fmt(e, szFmt, *(int*)v1, *(int*)v2);
     }
     internal static unsafe void dfm()
     {
@@ -507,14 +507,14 @@ internal partial class Module1
         Double e = Math.Ceiling(date);
         return e - (date - e);
     }
-    internal static unsafe FmtArg_string* dgz(FmtArg_string* e, std.basic_string* arg)
+    internal static unsafe FmtArg_string* FmtArg_ctor(FmtArg_string* e, std.basic_string* arg)
     {
         *(int*)e = (int)arg;
         return e;
     }
-    internal static unsafe sbyte* dha(FmtArg_string* e)
+    internal static unsafe sbyte* FmtArg_call(FmtArg_string* e)
     {
-        return ewr((std.basic_string*)(*(int*)e));
+        return basic_string_c_str((std.basic_string*)(*(int*)e));
     }
     internal static unsafe void dhb()
     {
@@ -530,7 +530,7 @@ internal partial class Module1
     {
         eyb((Daemon*)e);
     }
-    internal static unsafe void dhs(CStdStringA* e, sbyte* szFmt)
+    internal static unsafe void CStdStringA_Format(CStdStringA* e, sbyte* szFmt)
     {
         ssasn((std.basic_string*)e, szFmt);
     }
@@ -567,7 +567,7 @@ internal partial class Module1
             {
                 do
                 {
-                    ewo(h);
+                    basic_string_dtor(h);
                     h = (std.basic_string*)((int)h + 28);
                 }
                 while (((IntPtr)h) != ((IntPtr)((void*)s)));
@@ -590,7 +590,7 @@ internal partial class Module1
         {
             do
             {
-                ewo(h);
+                basic_string_dtor(h);
                 h = (std.basic_string*)((int)h + 28);
             }
             while (((IntPtr)h) != ((IntPtr)((void*)_Last)));
@@ -607,7 +607,7 @@ internal partial class Module1
         {
             do
             {
-                ewo(e);
+                basic_string_dtor(e);
                 e = (std.basic_string*)((int)e + 28);
             }
             while (((IntPtr)e) != ((IntPtr)((void*)_Last)));
@@ -624,7 +624,7 @@ internal partial class Module1
         {
             do
             {
-                ewo(_First);
+                basic_string_dtor(_First);
                 _First = (std.basic_string*)((int)_First + 28);
             }
             while (((IntPtr)_First) != ((IntPtr)((void*)_Last)));
@@ -632,19 +632,19 @@ internal partial class Module1
     }
     internal static unsafe void allocator_destroy(std.allocator_string* e, std.basic_string* _Ptr)
     {
-        ewo(_Ptr);
+        basic_string_dtor(_Ptr);
     }
     internal static unsafe void _Destroy(std.basic_string* _Ptr)
     {
-        ewo(_Ptr);
+        basic_string_dtor(_Ptr);
     }
     /// <summary>
     /// The element is always released; the memory is freed only when bit 0 of h is set, so a caller
     /// owning the storage can pass 0.
     /// </summary>
-    internal static unsafe void* dig(std.basic_string* e, uint h)
+    internal static unsafe void* basic_string_deleting_dtor(std.basic_string* e, uint h)
     {
-        ewo(e);
+        basic_string_dtor(e);
         if ((h & 1U) != 0U)
         {
             delete((void*)e);

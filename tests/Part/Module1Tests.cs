@@ -27,8 +27,8 @@ namespace Tests.Part
         public void MinReturnsTheFirstWhenEqual()
         {
             int a = 4, b = 4, c = 3;
-            Assert.True(Module1.dct(&a, &b) == &a);
-            Assert.True(Module1.dct(&a, &c) == &c);
+            Assert.True(Module1.SSMIN(&a, &b) == &a);
+            Assert.True(Module1.SSMIN(&a, &c) == &c);
         }
     }
 }
