@@ -440,7 +440,7 @@ internal partial class Module1
     {
         _atexit_m((delegate*<void>)(&dfn));
     }
-    internal static unsafe ATL.COleDateTimeSpan* dgu(ATL.COleDateTimeSpan* e, Double dblSpanSrc)
+    internal static unsafe ATL.COleDateTimeSpan* COleDateTimeSpan_ctor(ATL.COleDateTimeSpan* e, Double dblSpanSrc)
     {
         *(Double*)e = dblSpanSrc;
         *(int*)((int)e + 8) = (int)0;
@@ -450,7 +450,7 @@ internal partial class Module1
             *(int*)((int)e + 8) = (int)1;
         return e;
     }
-    internal static unsafe Double dgv(ATL.COleDateTimeSpan* e)
+    internal static unsafe Double COleDateTimeSpan_GetTotalMinutes(ATL.COleDateTimeSpan* e)
     {
         Double h;
         if (*(Double*)e < 0.0)
@@ -462,12 +462,12 @@ internal partial class Module1
         // 0.5 days gives 720.
         return (double)((long)((*(Double*)e + h) * 1440.0));
     }
-    internal static unsafe void dgw(ATL.COleDateTimeSpan* e)
+    internal static unsafe void COleDateTimeSpan_CheckRange(ATL.COleDateTimeSpan* e)
     {
         if (*(Double*)e < -3.615897E+06 || *(Double*)e > 3.615897E+06)
             *(int*)((int)e + 8) = (int)1;
     }
-    internal static unsafe ATL.COleDateTimeSpan* dgx(ATL.COleDateTime* e, ATL.COleDateTimeSpan* h, ATL.COleDateTime* date)
+    internal static unsafe ATL.COleDateTimeSpan* COleDateTime_subtract(ATL.COleDateTime* e, ATL.COleDateTimeSpan* h, ATL.COleDateTime* date)
     {
         Double s;
         Double t = *(Double*)e;
@@ -498,7 +498,7 @@ internal partial class Module1
             *(int*)((int)h + 8) = (int)1;
         return h;
     }
-    internal static Double dgy(Double date)
+    internal static Double COleDateTime_DoubleFromDate(Double date)
     {
         // Non-negative dates are already linear; negative ones have the same mirroring applied as
         // in the subtraction above.
@@ -660,7 +660,7 @@ internal partial class Module1
         _atexit_m((delegate*<void>)(&dkw));
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe Boolean dmk(ATL.COleDateTime* e, _SYSTEMTIME* sysTime)
+    internal static unsafe Boolean COleDateTime_GetAsSystemTime(ATL.COleDateTime* e, _SYSTEMTIME* sysTime)
     {
         int h;
         // The conversion is attempted only when the status word at offset 8 is zero, so an invalid
@@ -675,9 +675,9 @@ internal partial class Module1
     {
         _atexit_m((delegate*<void>)(&dmt));
     }
-    internal static unsafe ATL.COleDateTime* dmx(ATL.COleDateTime* e, System.DateTime time)
+    internal static unsafe ATL.COleDateTime* COleDateTime_assign(ATL.COleDateTime* e, System.DateTime time)
     {
-        csg(e, time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second);
+        COleDateTime_SetDateTime(e, time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second);
         return e;
     }
     internal static unsafe void doe()

@@ -8,19 +8,19 @@ namespace Tests.Part
         [Fact]
         public void NegativeOleDatesAreMirroredSoTimeRunsForward()
         {
-            Assert.Equal(2.5, Module1.dgy(2.5));
-            Assert.Equal(-0.75, Module1.dgy(-1.25));
+            Assert.Equal(2.5, Module1.COleDateTime_DoubleFromDate(2.5));
+            Assert.Equal(-0.75, Module1.COleDateTime_DoubleFromDate(-1.25));
         }
 
         [Fact]
         public void SpansCountWholeMinutesAfterHalfASecondIsAdded()
         {
             double span = 0.5;
-            Assert.Equal(720, Module1.dgv((Module1.ATL.COleDateTimeSpan*)&span));
+            Assert.Equal(720, Module1.COleDateTimeSpan_GetTotalMinutes((Module1.ATL.COleDateTimeSpan*)&span));
             span = 59.6 / 86400;
-            Assert.Equal(1, Module1.dgv((Module1.ATL.COleDateTimeSpan*)&span));
+            Assert.Equal(1, Module1.COleDateTimeSpan_GetTotalMinutes((Module1.ATL.COleDateTimeSpan*)&span));
             span = -2.5 / 1440;
-            Assert.Equal(-2, Module1.dgv((Module1.ATL.COleDateTimeSpan*)&span));
+            Assert.Equal(-2, Module1.COleDateTimeSpan_GetTotalMinutes((Module1.ATL.COleDateTimeSpan*)&span));
         }
 
         [Fact]
