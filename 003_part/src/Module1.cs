@@ -526,9 +526,9 @@ internal partial class Module1
     internal static unsafe void dhe(Daemon* e)
     {
     }
-    internal static unsafe void dhk(AdminTasks* e)
+    internal static unsafe void AdminTasks_dtor(AdminTasks* e)
     {
-        eyb((Daemon*)e);
+        Daemon_dtor((Daemon*)e);
     }
     internal static unsafe void CStdStringA_Format(CStdStringA* e, sbyte* szFmt)
     {
@@ -695,9 +695,9 @@ internal partial class Module1
     /// <summary>
     /// The monitor is always released; delete runs only when bit 0 of h is set.
     /// </summary>
-    internal static unsafe void* dps(TapiMonitor* e, uint h)
+    internal static unsafe void* TapiMonitor_deleting_dtor(TapiMonitor* e, uint h)
     {
-        eyk(e);
+        TapiMonitor_dtor(e);
         if ((h & 1U) != 0U)
         {
             delete((void*)e);
@@ -707,9 +707,9 @@ internal partial class Module1
     /// <summary>
     /// The context is released first and freed only when bit 0 of h is set.
     /// </summary>
-    internal static unsafe void* dpt(TapiContext* e, uint h)
+    internal static unsafe void* TapiContext_deleting_dtor(TapiContext* e, uint h)
     {
-        eyf(e);
+        TapiContext_dtor(e);
         if ((h & 1U) != 0U)
         {
             delete((void*)e);
@@ -720,23 +720,23 @@ internal partial class Module1
     {
         _atexit_m((delegate*<void>)(&drb));
     }
-    internal static unsafe void drm(stdext.ans* e)
+    internal static unsafe void hash_map_dtor(stdext.ans* e)
     {
-        dsv((stdext.amd*)(void*)((IntPtr)e));
+        _Hash_dtor((stdext.amd*)(void*)((IntPtr)e));
     }
-    internal static unsafe void drn(stdext.ant* e)
+    internal static unsafe void hash_map_dtor(stdext.ant* e)
     {
-        dta((stdext.amk*)(void*)((IntPtr)e));
+        _Hash_dtor((stdext.amk*)(void*)((IntPtr)e));
     }
-    internal static unsafe void dro(stdext.anu* e)
+    internal static unsafe void hash_map_dtor(stdext.anu* e)
     {
-        dtd((stdext.amr*)(void*)((IntPtr)e));
+        _Hash_dtor((stdext.amr*)(void*)((IntPtr)e));
     }
     /// <summary>
     /// The base list part is copied first, then the map at offset 24; copying a map onto itself is
     /// skipped.
     /// </summary>
-    internal static unsafe Phones* drq(Phones* e, Phones* h)
+    internal static unsafe Phones* Phones_assign(Phones* e, Phones* h)
     {
         vector_assign((std.vector_Phone*)(void*)((IntPtr)e), (std.vector_Phone*)(void*)((IntPtr)h));
         stdext.ans* s;
@@ -744,7 +744,7 @@ internal partial class Module1
         s = (stdext.ans*)((int)e + 24);
         if (((IntPtr)((void*)s)) != ((IntPtr)((void*)t)))
         {
-            dua((stdext.amd*)s, (stdext.amd*)t);
+            _Hash__Copy((stdext.amd*)s, (stdext.amd*)t);
         }
         return e;
     }
@@ -752,7 +752,7 @@ internal partial class Module1
     /// The line list, the map at offset 24 and the map at offset 96 are copied in order, each
     /// skipped when it is the same object, and then the tracer at offset 168 is copied.
     /// </summary>
-    internal static unsafe PhonesLines* drr(PhonesLines* e, PhonesLines* h)
+    internal static unsafe PhonesLines* PhonesLines_assign(PhonesLines* e, PhonesLines* h)
     {
         vector_assign((std.vector_PhoneLine*)(void*)((IntPtr)e), (std.vector_PhoneLine*)(void*)((IntPtr)h));
         stdext.anu* s, t;
@@ -761,38 +761,38 @@ internal partial class Module1
         v = (stdext.ant*)((int)e + 24);
         if (((IntPtr)((void*)v)) != ((IntPtr)((void*)ar)))
         {
-            duq((stdext.amk*)(void*)((IntPtr)v), (stdext.amk*)(void*)((IntPtr)ar));
+            _Hash__Copy((stdext.amk*)(void*)((IntPtr)v), (stdext.amk*)(void*)((IntPtr)ar));
         }
         t = (stdext.anu*)((int)h + 96);
         s = (stdext.anu*)((int)e + 96);
         if (((IntPtr)((void*)s)) != ((IntPtr)((void*)t)))
         {
-            dux((stdext.amr*)s, (stdext.amr*)t);
+            _Hash__Copy((stdext.amr*)s, (stdext.amr*)t);
         }
-        Module1.cpt((SimpleTracer.Tracer*)((int)e + 168), (SimpleTracer.Tracer*)((int)h + 168));
+        Module1.Tracer_assign((SimpleTracer.Tracer*)((int)e + 168), (SimpleTracer.Tracer*)((int)h + 168));
         return e;
     }
-    internal static unsafe stdext.ans* drs(stdext.ans* e, stdext.ans* h)
+    internal static unsafe stdext.ans* hash_map_assign(stdext.ans* e, stdext.ans* h)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
         {
-            dua((stdext.amd*)e, (stdext.amd*)h);
+            _Hash__Copy((stdext.amd*)e, (stdext.amd*)h);
         }
         return e;
     }
-    internal static unsafe stdext.ant* drt(stdext.ant* e, stdext.ant* h)
+    internal static unsafe stdext.ant* hash_map_assign(stdext.ant* e, stdext.ant* h)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
         {
-            duq((stdext.amk*)e, (stdext.amk*)h);
+            _Hash__Copy((stdext.amk*)e, (stdext.amk*)h);
         }
         return e;
     }
-    internal static unsafe stdext.anu* dru(stdext.anu* e, stdext.anu* h)
+    internal static unsafe stdext.anu* hash_map_assign(stdext.anu* e, stdext.anu* h)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
         {
-            dux((stdext.amr*)e, (stdext.amr*)h);
+            _Hash__Copy((stdext.amr*)e, (stdext.amr*)h);
         }
         return e;
     }
@@ -802,21 +802,21 @@ internal partial class Module1
         return *(byte*)((int)e + 796) != 0;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe stdext.ans* dsl(stdext.ans* e, stdext.ans* h)
+    internal static unsafe stdext.ans* hash_map_ctor(stdext.ans* e, stdext.ans* h)
     {
-        dsu((stdext.amd*)e, (stdext.amd*)h);
+        _Hash_ctor((stdext.amd*)e, (stdext.amd*)h);
         return e;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe stdext.ant* dso(stdext.ant* e, stdext.ant* h)
+    internal static unsafe stdext.ant* hash_map_ctor(stdext.ant* e, stdext.ant* h)
     {
-        dsz((stdext.amk*)e, (stdext.amk*)h);
+        _Hash_ctor((stdext.amk*)e, (stdext.amk*)h);
         return e;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe stdext.anu* dsp(stdext.anu* e, stdext.anu* h)
+    internal static unsafe stdext.anu* hash_map_ctor(stdext.anu* e, stdext.anu* h)
     {
-        dtc((stdext.amr*)e, (stdext.amr*)h);
+        _Hash_ctor((stdext.amr*)e, (stdext.amr*)h);
         return e;
     }
     internal static unsafe std.vector_Phone* vector_assign(std.vector_Phone* e, std.vector_Phone* _Right)
@@ -854,7 +854,7 @@ internal partial class Module1
                     {
                         do
                         {
-                            dsk(t);
+                            Phone_dtor(t);
                             t = (Phone*)((int)t + 144);
                         }
                         while (((IntPtr)t) != ((IntPtr)((void*)dc)));
@@ -891,7 +891,7 @@ internal partial class Module1
                             {
                                 do
                                 {
-                                    dsk(s);
+                                    Phone_dtor(s);
                                     s = (Phone*)((int)s + 144);
                                 }
                                 while (((IntPtr)s) != ((IntPtr)((void*)ar)));
@@ -915,11 +915,11 @@ internal partial class Module1
     {
         return (uint)((*(int*)((int)e + 16) - *(int*)((int)e + 12)) / 144);
     }
-    internal static unsafe stdext.amd* dsw(stdext.amd* e, stdext.amd* _Right)
+    internal static unsafe stdext.amd* _Hash_assign(stdext.amd* e, stdext.amd* _Right)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
         {
-            dua(e, _Right);
+            _Hash__Copy(e, _Right);
         }
         return e;
     }
@@ -984,19 +984,19 @@ internal partial class Module1
         }
         return e;
     }
-    internal static unsafe stdext.amk* dtb(stdext.amk* e, stdext.amk* _Right)
+    internal static unsafe stdext.amk* _Hash_assign(stdext.amk* e, stdext.amk* _Right)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
         {
-            duq(e, _Right);
+            _Hash__Copy(e, _Right);
         }
         return e;
     }
-    internal static unsafe stdext.amr* dte(stdext.amr* e, stdext.amr* _Right)
+    internal static unsafe stdext.amr* _Hash_assign(stdext.amr* e, stdext.amr* _Right)
     {
         if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
         {
-            dux(e, _Right);
+            _Hash__Copy(e, _Right);
         }
         return e;
     }
@@ -1073,7 +1073,7 @@ internal partial class Module1
         {
             do
             {
-                dsk(h);
+                Phone_dtor(h);
                 h = (Phone*)((int)h + 144);
             }
             while (((IntPtr)h) != ((IntPtr)((void*)_Last)));
@@ -1095,7 +1095,7 @@ internal partial class Module1
             {
                 do
                 {
-                    dsk(h);
+                    Phone_dtor(h);
                     h = (Phone*)((int)h + 144);
                 }
                 while (((IntPtr)h) != ((IntPtr)((void*)s)));
