@@ -12,13 +12,13 @@ internal partial class Module1
     }
     internal static unsafe std.list.const_iterator* list_const_iterator_ctor(std.list.const_iterator* e)
     {
-        *(int*)e = (int)0;
-        *(int*)((int)e + 4) = (int)0;
+        *(int*)e = 0;
+        *(int*)((int)e + 4) = 0;
         return e;
     }
     internal static unsafe std.list.const_iterator* list_const_iterator_ctor(std.list.const_iterator* e, std._List_nod._Node* _Pnode, std.list* _Plist)
     {
-        *(int*)e = (int)0;
+        *(int*)e = 0;
         *(int*)((int)e + 4) = (int)_Pnode;
         // A null list is reported, and the container word is then read from it.
         if (_Plist == null)
@@ -34,12 +34,12 @@ internal partial class Module1
     }
     internal static unsafe std.tx* cwy(std.tx* e)
     {
-        *(int*)e = (int)0;
+        *(int*)e = 0;
         return e;
     }
     internal static unsafe std.ty* cwz(std.ty* e)
     {
-        *(int*)e = (int)0;
+        *(int*)e = 0;
         return e;
     }
     internal static unsafe std.tn* cxc(std.tn* e, std.tc* _Al)
@@ -60,7 +60,7 @@ internal partial class Module1
             }
             else
             {
-                s = (std._Aux_cont*)null;
+                s = null;
                 v = true;
             }
         }
@@ -68,7 +68,7 @@ internal partial class Module1
         {
             if (!v)
             {
-                Module1.delete((void*)t, h);
+                Module1.delete(t, h);
             }
         }
         *(int*)e = (int)s;
@@ -97,7 +97,7 @@ internal partial class Module1
             }
             else
             {
-                s = (std._Aux_cont*)null;
+                s = null;
                 v = true;
             }
         }
@@ -105,7 +105,7 @@ internal partial class Module1
         {
             if (!v)
             {
-                Module1.delete((void*)t, h);
+                Module1.delete(t, h);
             }
         }
         *(int*)e = (int)s;
@@ -113,7 +113,7 @@ internal partial class Module1
     }
     internal static unsafe uint allocator_max_size(std.allocator_List_position* e)
     {
-        return (uint)536870911;
+        return 536870911;
     }
     internal static unsafe std._List_nod* _List_nod_ctor(std._List_nod* e, std.tc* _Al)
     {
@@ -131,7 +131,7 @@ internal partial class Module1
             }
             else
             {
-                s = (std._Aux_cont*)null;
+                s = null;
                 v = true;
             }
         }
@@ -139,7 +139,7 @@ internal partial class Module1
         {
             if (!v)
             {
-                Module1.delete((void*)t, h);
+                Module1.delete(t, h);
             }
         }
         *(int*)e = (int)s;
@@ -148,7 +148,7 @@ internal partial class Module1
     internal static unsafe std.vector_List_position_iterator* vector_begin(std.vector_List_position* e, std.vector_List_position_iterator* h)
     {
         stdext.sy._List_position* s = (stdext.sy._List_position*)(*(int*)((int)e + 12));
-        *(int*)h = (int)0;
+        *(int*)h = 0;
         // The position at begin is accepted only when begin is not past end.
         if (!((uint)s <= (uint)(*(int*)((int)e + 16))))
             _invalid_parameter_noinfo();
@@ -159,7 +159,7 @@ internal partial class Module1
     internal static unsafe std.vector_List_position_iterator* vector_end(std.vector_List_position* e, std.vector_List_position_iterator* h)
     {
         stdext.sy._List_position* s = (stdext.sy._List_position*)(*(int*)((int)e + 16));
-        *(int*)h = (int)0;
+        *(int*)h = 0;
         // The position at end is accepted only when begin is not past end.
         if (!((uint)(*(int*)((int)e + 12)) <= (uint)s))
             _invalid_parameter_noinfo();
@@ -173,7 +173,7 @@ internal partial class Module1
     }
     internal static unsafe uint list_max_size(std.list* e)
     {
-        return (uint)536870911;
+        return 536870911;
     }
     internal static unsafe std.tp* cxt(std.tp* e, std.tc* _Al)
     {
@@ -191,7 +191,7 @@ internal partial class Module1
             }
             else
             {
-                s = (std._Aux_cont*)null;
+                s = null;
                 v = true;
             }
         }
@@ -199,7 +199,7 @@ internal partial class Module1
         {
             if (!v)
             {
-                Module1.delete((void*)t, h);
+                Module1.delete(t, h);
             }
         }
         *(int*)e = (int)s;
@@ -207,7 +207,7 @@ internal partial class Module1
     }
     internal static unsafe std.vector_List_position_iterator* vector_iterator_ctor(std.vector_List_position_iterator* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
     {
-        *(int*)e = (int)0;
+        *(int*)e = 0;
         // _Ptr must lie within begin..end of a non-null container, otherwise the invalid-parameter
         // handler runs.
         if (_Pvector == null || !((uint)(*(int*)((int)_Pvector + 12)) <= (uint)_Ptr)
@@ -236,7 +236,7 @@ internal partial class Module1
     }
     internal static unsafe uint allocator_max_size(std.tc* e)
     {
-        return (uint)536870911;
+        return 536870911;
     }
     internal static unsafe uint vector_capacity(std.vector_List_position* e)
     {
@@ -250,7 +250,7 @@ internal partial class Module1
     }
     internal static unsafe std.vector_List_position_const_iterator* vector_const_iterator_ctor(std.vector_List_position_const_iterator* e, stdext.sy._List_position* _Ptr, std._Container_base_aux* _Pvector)
     {
-        *(int*)e = (int)0;
+        *(int*)e = 0;
         if (_Pvector == null
         || !((uint)(*(int*)((int)_Pvector + 12)) <= (uint)_Ptr)
         || !((uint)_Ptr <= (uint)(*(int*)((int)_Pvector + 16)))
@@ -275,12 +275,12 @@ internal partial class Module1
     }
     internal static unsafe std.ua* cyd(std.ua* e)
     {
-        *(int*)e = (int)0;
+        *(int*)e = 0;
         return e;
     }
     internal static unsafe std.ub* cye(std.ub* e)
     {
-        *(int*)e = (int)0;
+        *(int*)e = 0;
         return e;
     }
     internal static unsafe std.allocator_List_position* allocator_ctor(std.allocator_List_position* e, std.tc* h)
@@ -413,10 +413,10 @@ internal partial class Module1
     {
         int* e;
         // When the values are equal, arg1 is returned.
-        if ((int)(*(int*)arg2) < (int)(*(int*)arg1))
-            e = (int*)arg2;
+        if (*arg2 < *arg1)
+            e = arg2;
         else
-            e = (int*)arg1;
+            e = arg1;
         return e;
     }
     internal static unsafe FmtArg_char_ptr* FmtArg_ctor(FmtArg_char_ptr* e, sbyte **arg)
@@ -443,11 +443,11 @@ internal partial class Module1
     internal static unsafe ATL.COleDateTimeSpan* COleDateTimeSpan_ctor(ATL.COleDateTimeSpan* e, Double dblSpanSrc)
     {
         *(Double*)e = dblSpanSrc;
-        *(int*)((int)e + 8) = (int)0;
+        *(int*)((int)e + 8) = 0;
         // A span in days beyond roughly ±3,615,897 is marked invalid through the status word at
         // offset 8; a value inside that range stays valid.
         if (dblSpanSrc < -3.615897E+06 || dblSpanSrc > 3.615897E+06)
-            *(int*)((int)e + 8) = (int)1;
+            *(int*)((int)e + 8) = 1;
         return e;
     }
     internal static unsafe Double COleDateTimeSpan_GetTotalMinutes(ATL.COleDateTimeSpan* e)
@@ -465,7 +465,7 @@ internal partial class Module1
     internal static unsafe void COleDateTimeSpan_CheckRange(ATL.COleDateTimeSpan* e)
     {
         if (*(Double*)e < -3.615897E+06 || *(Double*)e > 3.615897E+06)
-            *(int*)((int)e + 8) = (int)1;
+            *(int*)((int)e + 8) = 1;
     }
     internal static unsafe ATL.COleDateTimeSpan* COleDateTime_subtract(ATL.COleDateTime* e, ATL.COleDateTimeSpan* h, ATL.COleDateTime* date)
     {
@@ -493,9 +493,9 @@ internal partial class Module1
         // across the zero day as well.
         v = cp - @as;
         *(Double*)h = v;
-        *(int*)((int)h + 8) = (int)0;
+        *(int*)((int)h + 8) = 0;
         if (v < -3.615897E+06 || v > 3.615897E+06)
-            *(int*)((int)h + 8) = (int)1;
+            *(int*)((int)h + 8) = 1;
         return h;
     }
     internal static Double COleDateTime_DoubleFromDate(Double date)
@@ -563,20 +563,20 @@ internal partial class Module1
         {
             s = (std.basic_string*)(*(int*)((int)e + 16));
             h = (std.basic_string*)t;
-            if (((IntPtr)h) != ((IntPtr)((void*)s)))
+            if (((IntPtr)h) != ((IntPtr)s))
             {
                 do
                 {
                     basic_string_dtor(h);
                     h = (std.basic_string*)((int)h + 28);
                 }
-                while (((IntPtr)h) != ((IntPtr)((void*)s)));
+                while (((IntPtr)h) != ((IntPtr)s));
             }
             delete((void*)(*(int*)((int)e + 12)));
         }
-        *(int*)((int)e + 12) = (int)0;
-        *(int*)((int)e + 16) = (int)0;
-        *(int*)((int)e + 20) = (int)0;
+        *(int*)((int)e + 12) = 0;
+        *(int*)((int)e + 16) = 0;
+        *(int*)((int)e + 20) = 0;
     }
     internal static unsafe void dhy(std.acs* e)
     {
@@ -586,31 +586,31 @@ internal partial class Module1
     {
         std.basic_string* h = _First
         ;
-        if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
+        if (((IntPtr)_First) != ((IntPtr)_Last))
         {
             do
             {
                 basic_string_dtor(h);
                 h = (std.basic_string*)((int)h + 28);
             }
-            while (((IntPtr)h) != ((IntPtr)((void*)_Last)));
+            while (((IntPtr)h) != ((IntPtr)_Last));
         }
     }
     internal static unsafe void allocator_deallocate(std.allocator_string* e, std.basic_string* _Ptr, uint __unnamed001)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
     internal static unsafe void _Destroy_range(std.basic_string* _First, std.basic_string* _Last, std.allocator_string* _Al)
     {
         std.basic_string* e = _First;
-        if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
+        if (((IntPtr)_First) != ((IntPtr)_Last))
         {
             do
             {
                 basic_string_dtor(e);
                 e = (std.basic_string*)((int)e + 28);
             }
-            while (((IntPtr)e) != ((IntPtr)((void*)_Last)));
+            while (((IntPtr)e) != ((IntPtr)_Last));
         }
     }
     internal static unsafe std._Nonscalar_ptr_iterator_tag _Ptr_cat(std.basic_string **e, std.basic_string **h)
@@ -620,14 +620,14 @@ internal partial class Module1
     }
     internal static unsafe void _Destroy_range(std.basic_string* _First, std.basic_string* _Last, std.allocator_string* _Al, std._Nonscalar_ptr_iterator_tag __unnamed003)
     {
-        if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
+        if (((IntPtr)_First) != ((IntPtr)_Last))
         {
             do
             {
                 basic_string_dtor(_First);
                 _First = (std.basic_string*)((int)_First + 28);
             }
-            while (((IntPtr)_First) != ((IntPtr)((void*)_Last)));
+            while (((IntPtr)_First) != ((IntPtr)_Last));
         }
     }
     internal static unsafe void allocator_destroy(std.allocator_string* e, std.basic_string* _Ptr)
@@ -647,9 +647,9 @@ internal partial class Module1
         basic_string_dtor(e);
         if ((h & 1U) != 0U)
         {
-            delete((void*)e);
+            delete(e);
         }
-        return (void*)e;
+        return e;
     }
     internal static unsafe void djn()
     {
@@ -700,9 +700,9 @@ internal partial class Module1
         TapiMonitor_dtor(e);
         if ((h & 1U) != 0U)
         {
-            delete((void*)e);
+            delete(e);
         }
-        return (void*)e;
+        return e;
     }
     /// <summary>
     /// The context is released first and freed only when bit 0 of h is set.
@@ -712,9 +712,9 @@ internal partial class Module1
         TapiContext_dtor(e);
         if ((h & 1U) != 0U)
         {
-            delete((void*)e);
+            delete(e);
         }
-        return (void*)e;
+        return e;
     }
     internal static unsafe void dra()
     {
@@ -742,7 +742,7 @@ internal partial class Module1
         stdext.ans* s;
         stdext.ans* t = (stdext.ans*)((int)h + 24);
         s = (stdext.ans*)((int)e + 24);
-        if (((IntPtr)((void*)s)) != ((IntPtr)((void*)t)))
+        if (((IntPtr)s) != ((IntPtr)t))
         {
             _Hash__Copy((stdext.amd*)s, (stdext.amd*)t);
         }
@@ -759,13 +759,13 @@ internal partial class Module1
         stdext.ant* v;
         stdext.ant* ar = (stdext.ant*)((int)h + 24);
         v = (stdext.ant*)((int)e + 24);
-        if (((IntPtr)((void*)v)) != ((IntPtr)((void*)ar)))
+        if (((IntPtr)v) != ((IntPtr)ar))
         {
             _Hash__Copy((stdext.amk*)(void*)((IntPtr)v), (stdext.amk*)(void*)((IntPtr)ar));
         }
         t = (stdext.anu*)((int)h + 96);
         s = (stdext.anu*)((int)e + 96);
-        if (((IntPtr)((void*)s)) != ((IntPtr)((void*)t)))
+        if (((IntPtr)s) != ((IntPtr)t))
         {
             _Hash__Copy((stdext.amr*)s, (stdext.amr*)t);
         }
@@ -774,7 +774,7 @@ internal partial class Module1
     }
     internal static unsafe stdext.ans* hash_map_assign(stdext.ans* e, stdext.ans* h)
     {
-        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
+        if (((IntPtr)e) != ((IntPtr)h))
         {
             _Hash__Copy((stdext.amd*)e, (stdext.amd*)h);
         }
@@ -782,7 +782,7 @@ internal partial class Module1
     }
     internal static unsafe stdext.ant* hash_map_assign(stdext.ant* e, stdext.ant* h)
     {
-        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
+        if (((IntPtr)e) != ((IntPtr)h))
         {
             _Hash__Copy((stdext.amk*)e, (stdext.amk*)h);
         }
@@ -790,7 +790,7 @@ internal partial class Module1
     }
     internal static unsafe stdext.anu* hash_map_assign(stdext.anu* e, stdext.anu* h)
     {
-        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)h)))
+        if (((IntPtr)e) != ((IntPtr)h))
         {
             _Hash__Copy((stdext.amr*)e, (stdext.amr*)h);
         }
@@ -821,7 +821,7 @@ internal partial class Module1
     }
     internal static unsafe std.vector_Phone* vector_assign(std.vector_Phone* e, std.vector_Phone* _Right)
     {
-        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        if (((IntPtr)e) != ((IntPtr)_Right))
         {
             int h;
             Phone* s, t;
@@ -850,14 +850,14 @@ internal partial class Module1
                     @do = unchecked_copy((Phone*)@if, (Phone*)@in, (Phone*)h);
                     dc = (Phone*)(*(int*)((int)e + 16));
                     t = @do;
-                    if (((IntPtr)t) != ((IntPtr)((void*)dc)))
+                    if (((IntPtr)t) != ((IntPtr)dc))
                     {
                         do
                         {
                             Phone_dtor(t);
                             t = (Phone*)((int)t + 144);
                         }
-                        while (((IntPtr)t) != ((IntPtr)((void*)dc)));
+                        while (((IntPtr)t) != ((IntPtr)dc));
                     }
                     *(int*)((int)e + 16) = (*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 144 * 144 + *(int*)((int)e + 12);
                 }
@@ -887,14 +887,14 @@ internal partial class Module1
                         {
                             ar = (Phone*)id;
                             s = (Phone*)h;
-                            if (((IntPtr)s) != ((IntPtr)((void*)ar)))
+                            if (((IntPtr)s) != ((IntPtr)ar))
                             {
                                 do
                                 {
                                     Phone_dtor(s);
                                     s = (Phone*)((int)s + 144);
                                 }
-                                while (((IntPtr)s) != ((IntPtr)((void*)ar)));
+                                while (((IntPtr)s) != ((IntPtr)ar));
                             }
                             delete((void*)(*(int*)((int)e + 12)));
                         }
@@ -917,7 +917,7 @@ internal partial class Module1
     }
     internal static unsafe stdext.amd* _Hash_assign(stdext.amd* e, stdext.amd* _Right)
     {
-        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        if (((IntPtr)e) != ((IntPtr)_Right))
         {
             _Hash__Copy(e, _Right);
         }
@@ -925,7 +925,7 @@ internal partial class Module1
     }
     internal static unsafe std.vector_PhoneLine* vector_assign(std.vector_PhoneLine* e, std.vector_PhoneLine* _Right)
     {
-        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        if (((IntPtr)e) != ((IntPtr)_Right))
         {
             int h, s;
             PhoneLine* t;
@@ -986,7 +986,7 @@ internal partial class Module1
     }
     internal static unsafe stdext.amk* _Hash_assign(stdext.amk* e, stdext.amk* _Right)
     {
-        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        if (((IntPtr)e) != ((IntPtr)_Right))
         {
             _Hash__Copy(e, _Right);
         }
@@ -994,7 +994,7 @@ internal partial class Module1
     }
     internal static unsafe stdext.amr* _Hash_assign(stdext.amr* e, stdext.amr* _Right)
     {
-        if (((IntPtr)((void*)e)) != ((IntPtr)((void*)_Right)))
+        if (((IntPtr)e) != ((IntPtr)_Right))
         {
             _Hash__Copy(e, _Right);
         }
@@ -1030,7 +1030,7 @@ internal partial class Module1
     internal static unsafe std.vector_Phone_iterator* vector_begin(std.vector_Phone* e, std.vector_Phone_iterator* h)
     {
         Phone* s = (Phone*)(*(int*)((int)e + 12));
-        *(int*)h = (int)0;
+        *(int*)h = 0;
         if (!((uint)s <= (uint)(*(int*)((int)e + 16))))
             _invalid_parameter_noinfo();
         *(int*)h = *(int*)e;
@@ -1040,7 +1040,7 @@ internal partial class Module1
     internal static unsafe std.vector_Phone_iterator* vector_end(std.vector_Phone* e, std.vector_Phone_iterator* h)
     {
         Phone* s = (Phone*)(*(int*)((int)e + 16));
-        *(int*)h = (int)0;
+        *(int*)h = 0;
         if (!((uint)(*(int*)((int)e + 12)) <= (uint)s))
             _invalid_parameter_noinfo();
         *(int*)h = *(int*)e;
@@ -1050,9 +1050,9 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe Boolean vector__Buy(std.vector_Phone* e, uint _Capacity)
     {
-        *(int*)((int)e + 12) = (int)0;
-        *(int*)((int)e + 16) = (int)0;
-        *(int*)((int)e + 20) = (int)0;
+        *(int*)((int)e + 12) = 0;
+        *(int*)((int)e + 16) = 0;
+        *(int*)((int)e + 20) = 0;
         if (_Capacity == 0U)
             return false;
         // 29826161 is the largest element count accepted here; a larger request goes to the
@@ -1069,14 +1069,14 @@ internal partial class Module1
     internal static unsafe void vector__Destroy(std.vector_Phone* e, Phone* _First, Phone* _Last)
     {
         Phone* h = _First;
-        if (((IntPtr)((void*)_First)) != ((IntPtr)((void*)_Last)))
+        if (((IntPtr)_First) != ((IntPtr)_Last))
         {
             do
             {
                 Phone_dtor(h);
                 h = (Phone*)((int)h + 144);
             }
-            while (((IntPtr)h) != ((IntPtr)((void*)_Last)));
+            while (((IntPtr)h) != ((IntPtr)_Last));
         }
     }
     /// <summary>
@@ -1091,20 +1091,20 @@ internal partial class Module1
         {
             s = (Phone*)(*(int*)((int)e + 16));
             h = (Phone*)t;
-            if (((IntPtr)h) != ((IntPtr)((void*)s)))
+            if (((IntPtr)h) != ((IntPtr)s))
             {
                 do
                 {
                     Phone_dtor(h);
                     h = (Phone*)((int)h + 144);
                 }
-                while (((IntPtr)h) != ((IntPtr)((void*)s)));
+                while (((IntPtr)h) != ((IntPtr)s));
             }
             delete((void*)(*(int*)((int)e + 12)));
         }
-        *(int*)((int)e + 12) = (int)0;
-        *(int*)((int)e + 16) = (int)0;
-        *(int*)((int)e + 20) = (int)0;
+        *(int*)((int)e + 12) = 0;
+        *(int*)((int)e + 16) = 0;
+        *(int*)((int)e + 20) = 0;
     }
     internal static unsafe std.aoa* dtv(std.aoa* e, std.allocator_Phone* _Al)
     {
@@ -1122,7 +1122,7 @@ internal partial class Module1
             }
             else
             {
-                s = (std._Aux_cont*)null;
+                s = null;
                 v = true;
             }
         }
@@ -1130,7 +1130,7 @@ internal partial class Module1
         {
             if (!v)
             {
-                Module1.delete((void*)t, h);
+                Module1.delete(t, h);
             }
         }
         *(int*)e = (int)s;
@@ -1151,7 +1151,7 @@ internal partial class Module1
     }
     internal static unsafe void allocator_deallocate(std.allocator_Phone* e, Phone* _Ptr, uint __unnamed001)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
     internal static unsafe std.aoh* dtz(stdext.amd* e, std.aoh* h)
     {
