@@ -1,4 +1,4 @@
-// Declares what the decompiled fragment Module1.cs uses and the tree lacks: the native service's types
+// Declares what the fragment Module1.cs uses and the tree lacks: the native service's types
 // (STL/ATL/app layouts, opaque here) and functions (extern, no bodies; their code is not in the tree).
 using System.Runtime.CompilerServices;
 using static System.Runtime.CompilerServices.MethodImplOptions;
