@@ -469,32 +469,32 @@ internal partial class Module1
     }
     internal static unsafe ATL.COleDateTimeSpan* COleDateTime_subtract(ATL.COleDateTime* e, ATL.COleDateTimeSpan* h, ATL.COleDateTime* date)
     {
-        Double s;
-        Double t = *(Double*)e;
-        Double v, ar, @as, by, cp;
+        Double right;
+        Double left = *(Double*)e;
+        Double span, rightCeiling, rightLinear, leftCeiling, leftLinear;
         // A negative date is mirrored about its integer part so the time of day counts forward;
         // for -1.25 the ceiling is -1 and the result is -1 - (-0.25) = -0.75.
-        if (t >= 0.0)
-            cp = t;
+        if (left >= 0.0)
+            leftLinear = left;
         else
         {
-            by = Math.Ceiling(t);
-            cp = by - (t - by);
+            leftCeiling = Math.Ceiling(left);
+            leftLinear = leftCeiling - (left - leftCeiling);
         }
-        s = *(Double*)date;
-        if (s >= 0.0)
-            @as = s;
+        right = *(Double*)date;
+        if (right >= 0.0)
+            rightLinear = right;
         else
         {
-            ar = Math.Ceiling(s);
-            @as = ar - (s - ar);
+            rightCeiling = Math.Ceiling(right);
+            rightLinear = rightCeiling - (right - rightCeiling);
         }
         // The difference is taken after both dates have been converted, so the gap comes out right
         // across the zero day as well.
-        v = cp - @as;
-        *(Double*)h = v;
+        span = leftLinear - rightLinear;
+        *(Double*)h = span;
         *(int*)((int)h + 8) = 0;
-        if (v < -3.615897E+06 || v > 3.615897E+06)
+        if (span < -3.615897E+06 || span > 3.615897E+06)
             *(int*)((int)h + 8) = 1;
         return h;
     }
@@ -823,41 +823,41 @@ internal partial class Module1
     {
         if (((IntPtr)e) != ((IntPtr)_Right))
         {
-            int h;
-            Phone* s, t;
-            int v;
-            Phone* ar, @as;
-            int by, cp;
-            Phone* dc, @do;
-            int hr, id, @if;
-            int @in = *(int*)((int)_Right + 16);
-            @if = *(int*)((int)_Right + 12);
+            int first;
+            Phone* old, tail;
+            int rightSize;
+            Phone* oldEnd, mid;
+            int source, capacity;
+            Phone* tailEnd, copiedEnd;
+            int size, last, rightFirst;
+            int rightLast = *(int*)((int)_Right + 16);
+            rightFirst = *(int*)((int)_Right + 12);
             // Elements are 144 bytes wide, so a source whose end is 432 bytes past its begin holds
             // 3 phones.
-            v = (@in - @if) / 144;
+            rightSize = (rightLast - rightFirst) / 144;
             // An empty source clears the destination rather than copying anything.
-            if (v == 0)
+            if (rightSize == 0)
                 vector_clear(e);
             else
             {
-                id = *(int*)((int)e + 16);
-                h = *(int*)((int)e + 12);
-                hr = (id - h) / 144;
+                last = *(int*)((int)e + 16);
+                first = *(int*)((int)e + 12);
+                size = (last - first) / 144;
                 // When the destination already holds at least as many elements, the source is
                 // assigned over the front and the surplus tail is released one element at a time.
-                if ((uint)v <= (uint)hr)
+                if ((uint)rightSize <= (uint)size)
                 {
-                    @do = unchecked_copy((Phone*)@if, (Phone*)@in, (Phone*)h);
-                    dc = (Phone*)(*(int*)((int)e + 16));
-                    t = @do;
-                    if (((IntPtr)t) != ((IntPtr)dc))
+                    copiedEnd = unchecked_copy((Phone*)rightFirst, (Phone*)rightLast, (Phone*)first);
+                    tailEnd = (Phone*)(*(int*)((int)e + 16));
+                    tail = copiedEnd;
+                    if (((IntPtr)tail) != ((IntPtr)tailEnd))
                     {
                         do
                         {
-                            Phone_dtor(t);
-                            t = (Phone*)((int)t + 144);
+                            Phone_dtor(tail);
+                            tail = (Phone*)((int)tail + 144);
                         }
-                        while (((IntPtr)t) != ((IntPtr)dc));
+                        while (((IntPtr)tail) != ((IntPtr)tailEnd));
                     }
                     *(int*)((int)e + 16) = (*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 144 * 144 + *(int*)((int)e + 12);
                 }
@@ -865,43 +865,43 @@ internal partial class Module1
                 {
                     // A null begin means no storage has been allocated, so the spare capacity
                     // counts as zero.
-                    if (h == 0)
-                        cp = 0;
+                    if (first == 0)
+                        capacity = 0;
                     else
-                        cp = (*(int*)((int)e + 20) - h) / 144;
+                        capacity = (*(int*)((int)e + 20) - first) / 144;
                     // When the source fits within the current capacity, the existing elements are
                     // assigned first and the rest of the source is built in the spare room after
                     // the old end.
-                    if ((uint)v <= (uint)cp)
+                    if ((uint)rightSize <= (uint)capacity)
                     {
-                        by = *(int*)((int)_Right + 12);
-                        @as = (Phone*)(hr * 144 + by);
-                        unchecked_copy((Phone*)by, @as, (Phone*)h);
-                        *(int*)((int)e + 16) = (int)vector__Ucopy(e, @as, (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 16)));
+                        source = *(int*)((int)_Right + 12);
+                        mid = (Phone*)(size * 144 + source);
+                        unchecked_copy((Phone*)source, mid, (Phone*)first);
+                        *(int*)((int)e + 16) = (int)vector__Ucopy(e, mid, (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 16)));
                     }
                     else
                     {
                         // Otherwise the old elements are released and their block freed before
                         // fresh storage is reserved for the full source count.
-                        if (h != 0)
+                        if (first != 0)
                         {
-                            ar = (Phone*)id;
-                            s = (Phone*)h;
-                            if (((IntPtr)s) != ((IntPtr)ar))
+                            oldEnd = (Phone*)last;
+                            old = (Phone*)first;
+                            if (((IntPtr)old) != ((IntPtr)oldEnd))
                             {
                                 do
                                 {
-                                    Phone_dtor(s);
-                                    s = (Phone*)((int)s + 144);
+                                    Phone_dtor(old);
+                                    old = (Phone*)((int)old + 144);
                                 }
-                                while (((IntPtr)s) != ((IntPtr)ar));
+                                while (((IntPtr)old) != ((IntPtr)oldEnd));
                             }
                             delete((void*)(*(int*)((int)e + 12)));
                         }
-                        uint @is = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 144);
+                        uint count = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 144);
                         // The copy runs only if storage was actually reserved; a false result
                         // leaves begin, end and capacity all zero.
-                        if (vector__Buy(e, @is))
+                        if (vector__Buy(e, count))
                         {
                             *(int*)((int)e + 16) = (int)vector__Ucopy(e, (Phone*)(*(int*)((int)_Right + 12)), (Phone*)(*(int*)((int)_Right + 16)), (Phone*)(*(int*)((int)e + 12)));
                         }
@@ -927,54 +927,54 @@ internal partial class Module1
     {
         if (((IntPtr)e) != ((IntPtr)_Right))
         {
-            int h, s;
-            PhoneLine* t;
-            int v, ar, @as, by, cp;
-            int dc = *(int*)((int)_Right + 16);
-            cp = *(int*)((int)_Right + 12);
+            int first, rightSize;
+            PhoneLine* mid;
+            int source, capacity, size, last, rightFirst;
+            int rightLast = *(int*)((int)_Right + 16);
+            rightFirst = *(int*)((int)_Right + 12);
             // Line elements are 60 bytes wide, so the counts here divide byte spans by 60.
-            s = (dc - cp) / 60;
-            if (s == 0)
+            rightSize = (rightLast - rightFirst) / 60;
+            if (rightSize == 0)
                 vector_clear(e);
             else
             {
-                by = *(int*)((int)e + 16);
-                h = *(int*)((int)e + 12);
-                @as = (by - h) / 60;
+                last = *(int*)((int)e + 16);
+                first = *(int*)((int)e + 12);
+                size = (last - first) / 60;
                 // This follows the same three cases as the phone list copy above: assign over a
                 // large enough range and release the tail, assign then build into spare capacity,
                 // or release everything and reallocate.
-                if ((uint)s <= (uint)@as)
+                if ((uint)rightSize <= (uint)size)
                 {
-                    _Destroy_range(unchecked_copy((PhoneLine*)cp, (PhoneLine*)dc, (PhoneLine*)h), (PhoneLine*)(*(int*)((int)e + 16)), (std.allocator_PhoneLine*)((int)e + 8));
+                    _Destroy_range(unchecked_copy((PhoneLine*)rightFirst, (PhoneLine*)rightLast, (PhoneLine*)first), (PhoneLine*)(*(int*)((int)e + 16)), (std.allocator_PhoneLine*)((int)e + 8));
                     *(int*)((int)e + 16) = (*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60 * 60 + *(int*)((int)e + 12);
                 }
                 else
                 {
                     // A null begin means there is no spare capacity.
-                    if (h == 0)
-                        ar = 0;
+                    if (first == 0)
+                        capacity = 0;
                     else
-                        ar = (*(int*)((int)e + 20) - h) / 60;
-                    if ((uint)s <= (uint)ar)
+                        capacity = (*(int*)((int)e + 20) - first) / 60;
+                    if ((uint)rightSize <= (uint)capacity)
                     {
-                        v = *(int*)((int)_Right + 12);
-                        t = (PhoneLine*)(@as * 60 + v);
-                        unchecked_copy((PhoneLine*)v, t, (PhoneLine*)h);
-                        *(int*)((int)e + 16) = (int)vector__Ucopy(e, t, (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 16)));
+                        source = *(int*)((int)_Right + 12);
+                        mid = (PhoneLine*)(size * 60 + source);
+                        unchecked_copy((PhoneLine*)source, mid, (PhoneLine*)first);
+                        *(int*)((int)e + 16) = (int)vector__Ucopy(e, mid, (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 16)));
                     }
                     else
                     {
                         // The old lines are released and their block freed before new storage is
                         // reserved.
-                        if (h != 0)
+                        if (first != 0)
                         {
-                            _Destroy_range((PhoneLine*)h, (PhoneLine*)by, (std.allocator_PhoneLine*)((int)e + 8));
+                            _Destroy_range((PhoneLine*)first, (PhoneLine*)last, (std.allocator_PhoneLine*)((int)e + 8));
                             delete((void*)(*(int*)((int)e + 12)));
                         }
-                        uint @do = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60);
+                        uint count = (uint)((*(int*)((int)_Right + 16) - *(int*)((int)_Right + 12)) / 60);
                         // The lines are copied only after a successful reservation.
-                        if (vector__Buy(e, @do))
+                        if (vector__Buy(e, count))
                         {
                             *(int*)((int)e + 16) = (int)vector__Ucopy(e, (PhoneLine*)(*(int*)((int)_Right + 12)), (PhoneLine*)(*(int*)((int)_Right + 16)), (PhoneLine*)(*(int*)((int)e + 12)));
                         }
