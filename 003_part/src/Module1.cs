@@ -739,12 +739,12 @@ internal partial class Module1
     internal static unsafe Phones* Phones_assign(Phones* e, Phones* h)
     {
         vector_assign((std.vector_Phone*)(void*)((IntPtr)e), (std.vector_Phone*)(void*)((IntPtr)h));
-        stdext.ans* s;
-        stdext.ans* t = (stdext.ans*)((int)h + 24);
-        s = (stdext.ans*)((int)e + 24);
-        if (((IntPtr)s) != ((IntPtr)t))
+        stdext.ans* map;
+        stdext.ans* rightMap = (stdext.ans*)((int)h + 24);
+        map = (stdext.ans*)((int)e + 24);
+        if (((IntPtr)map) != ((IntPtr)rightMap))
         {
-            _Hash__Copy((stdext.amd*)s, (stdext.amd*)t);
+            _Hash__Copy((stdext.amd*)map, (stdext.amd*)rightMap);
         }
         return e;
     }
@@ -755,19 +755,19 @@ internal partial class Module1
     internal static unsafe PhonesLines* PhonesLines_assign(PhonesLines* e, PhonesLines* h)
     {
         vector_assign((std.vector_PhoneLine*)(void*)((IntPtr)e), (std.vector_PhoneLine*)(void*)((IntPtr)h));
-        stdext.anu* s, t;
-        stdext.ant* v;
-        stdext.ant* ar = (stdext.ant*)((int)h + 24);
-        v = (stdext.ant*)((int)e + 24);
-        if (((IntPtr)v) != ((IntPtr)ar))
+        stdext.anu* map2, rightMap2;
+        stdext.ant* map1;
+        stdext.ant* rightMap1 = (stdext.ant*)((int)h + 24);
+        map1 = (stdext.ant*)((int)e + 24);
+        if (((IntPtr)map1) != ((IntPtr)rightMap1))
         {
-            _Hash__Copy((stdext.amk*)(void*)((IntPtr)v), (stdext.amk*)(void*)((IntPtr)ar));
+            _Hash__Copy((stdext.amk*)(void*)((IntPtr)map1), (stdext.amk*)(void*)((IntPtr)rightMap1));
         }
-        t = (stdext.anu*)((int)h + 96);
-        s = (stdext.anu*)((int)e + 96);
-        if (((IntPtr)s) != ((IntPtr)t))
+        rightMap2 = (stdext.anu*)((int)h + 96);
+        map2 = (stdext.anu*)((int)e + 96);
+        if (((IntPtr)map2) != ((IntPtr)rightMap2))
         {
-            _Hash__Copy((stdext.amr*)s, (stdext.amr*)t);
+            _Hash__Copy((stdext.amr*)map2, (stdext.amr*)rightMap2);
         }
         Module1.Tracer_assign((SimpleTracer.Tracer*)((int)e + 168), (SimpleTracer.Tracer*)((int)h + 168));
         return e;
