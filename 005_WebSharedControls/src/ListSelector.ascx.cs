@@ -102,8 +102,8 @@ namespace WebShared.Controls
             for (int i = 0; i < source.Count; i++)
             {
                 ListItem li = new ListItem();
-                li.Value = (string)formatRowExpresion(source[i], valueFormat);
-                li.Text = (string)formatRowExpresion(source[i], textFormat);
+                li.Value = formatRowExpresion(source[i], valueFormat);
+                li.Text = formatRowExpresion(source[i], textFormat);
                 list.Items.Add(li);
             }
 
