@@ -103,12 +103,12 @@ namespace WebShared.Controls
 
         private string readStringFromRegLM(string keyName, string name, string defaultValue)
         {
-            RegistryKey myKey1 = Registry.LocalMachine.OpenSubKey(keyName);
-            if (myKey1 == null)
+            RegistryKey myKey = Registry.LocalMachine.OpenSubKey(keyName);
+            if (myKey == null)
                 return defaultValue;
             object readValue;
-            readValue = myKey1.GetValue(name, defaultValue);
-            myKey1.Close();
+            readValue = myKey.GetValue(name, defaultValue);
+            myKey.Close();
             return readValue.ToString();
         }
 
