@@ -142,11 +142,11 @@ namespace RemoteUpdate
 			{
 				BinaryWriter binaryWriter = new BinaryWriter(fileWriter);
 		
-				using (Stream binaryReader = webresponse.GetResponseStream())
+				using (Stream responseStream = webresponse.GetResponseStream())
 				{
 					int bytesRead;
 					byte[] buffer = new byte[4096];
-					while (!isCancellingCallback() && (bytesRead = binaryReader.Read(buffer, 0, 4096)) > 0)
+					while (!isCancellingCallback() && (bytesRead = responseStream.Read(buffer, 0, 4096)) > 0)
 					{
 						binaryWriter.Write(buffer, 0, bytesRead);
 						currentPos += bytesRead;
