@@ -150,7 +150,7 @@ namespace RemoteUpdate
 					{
 						binaryWriter.Write(buffer, 0, bytesRead);
 						currentPos += bytesRead;
-						statusCallback(string.Format(format, (int)(currentPos / 1024), webresponse.ContentLength / 1024));
+						statusCallback(string.Format(format, currentPos / 1024, webresponse.ContentLength / 1024));
 					}
 					fileWriter.Flush();
 				}
