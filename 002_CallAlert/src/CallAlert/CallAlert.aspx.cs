@@ -37,7 +37,7 @@ namespace CallAlert
 			if (!IsPostBack)
 			{
 				if (Request["step"] != null)
-					ViewState["step"] = Request["step"].ToString();
+					ViewState["step"] = Request["step"];
 
 				showCurrentStep();
 			}

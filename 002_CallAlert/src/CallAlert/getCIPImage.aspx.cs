@@ -33,7 +33,7 @@ namespace CallAlert
 				
 				CiscoIPPhoneExecute ciscoIpPhone = new CiscoIPPhoneExecute(url);
 
-				string xmlData = Http.httpGet(url.ToString(), Configuration.phoneUser,
+				string xmlData = Http.httpGet(url, Configuration.phoneUser,
 					Configuration.phonePassword, new TimeSpan(0,0,10), 1);
 
 				Response.Write(xmlData);
