@@ -155,8 +155,7 @@ namespace CallAlert
         {
 
             string value = cmbPhone.Items[cmbPhone.SelectedIndex].Value;
-            Guid selectedPhoneID = new Guid(value.Substring(0, value.IndexOf(";")));
-            return selectedPhoneID;
+            return new Guid(value.Substring(0, value.IndexOf(";")));
         }
 
         protected void loadPhone()

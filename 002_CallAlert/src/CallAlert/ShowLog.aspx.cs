@@ -35,8 +35,7 @@ namespace CallAlert
                         DateTime recentTime = new DateTime(1000, 1, 1);
                         for (int i = 0; i < traceLogs.Length; i++)
                         {
-                            string sF = traceLogs[i];
-                            DateTime currFileTime = File.GetCreationTime(sF);
+                            DateTime currFileTime = File.GetCreationTime(traceLogs[i]);
                             if (currFileTime > recentTime)
                             {
                                 logPath = traceLogs[i];
