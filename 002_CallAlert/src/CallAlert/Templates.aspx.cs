@@ -417,18 +417,18 @@ namespace CallAlert
         {
             // These are the four Actions columns that can hold a template file name. The same set
             // is checked before deletion.
-            String[] templateNames = {
+            String[] templateColumns = {
                         "mailTemplatePath"
                         ,"sourcePhoneTemplatePath"
                         ,"targetPhoneTemplatePath"
                         ,"phoneTemplatePath"};
 
-            for (int i = 0; i < templateNames.Length; i++)
+            for (int i = 0; i < templateColumns.Length; i++)
             {
                 // The column name comes only from the fixed array above and the values are passed
                 // as parameters. One update per column changes every action that referenced the
                 // old name.
-                String sql = String.Format(" update Actions set {0} = @newName where {0} = @oldName ", templateNames[i]);
+                String sql = String.Format(" update Actions set {0} = @newName where {0} = @oldName ", templateColumns[i]);
                 DBTools.executeNonQuery(Configuration.sqlConnectionString, sql,
                     new SqlParameter("@oldName", oldName),
                     new SqlParameter("@newName", newName));

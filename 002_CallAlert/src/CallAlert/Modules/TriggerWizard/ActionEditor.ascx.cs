@@ -100,11 +100,11 @@ namespace CallAlert.Modules.TriggerWizard
 		protected void bindOnce()
 		{
 			// bind the actions list
-			ActionsDs.ActionsDataTable dt = ActionsDb.getAll();
-			actionsList.DataSource = dt.DefaultView;
+			ActionsDs.ActionsDataTable actionsData = ActionsDb.getAll();
+			actionsList.DataSource = actionsData.DefaultView;
 			actionsList.DataValueField = "action_id";
 			actionsList.DataTextField = "actionLabel";
-			actionsList.DataSource = dt.DefaultView;
+			actionsList.DataSource = actionsData.DefaultView;
 			actionsList.DataBind();
 			actionsList.Items.Insert(0, new ListItem("Select an action" , ITEM_SELECT));
 			actionsList.Items.Insert(1, new ListItem("New action" , ITEM_NEW));
@@ -126,11 +126,11 @@ namespace CallAlert.Modules.TriggerWizard
 			phoneTemplatePath.DataBind();
 
 			//bind the sounds
-			SoundsDS.tblSoundDataTable dt2 = SoundsDb.getAll();
-			soundToPlay.DataSource = dt2.DefaultView;
+			SoundsDS.tblSoundDataTable sounds = SoundsDb.getAll();
+			soundToPlay.DataSource = sounds.DefaultView;
 			soundToPlay.DataValueField = "soundFile";
 			soundToPlay.DataTextField = "soundFile";
-			soundToPlay.DataSource = dt2.DefaultView;
+			soundToPlay.DataSource = sounds.DefaultView;
 			soundToPlay.DataBind();
 		}
 
