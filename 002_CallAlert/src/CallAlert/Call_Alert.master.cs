@@ -31,8 +31,7 @@ namespace CallAlert
         protected ContentPlaceHolder ContentPlaceHolder2;
 
         /// <summary>
-        /// Session key for the current user. Being public static and non-readonly, any code may
-        /// reassign it, which would orphan values already stored under the old key.
+        /// Session key for the current user.
         /// </summary>
         public static string CURRENT_USER_KEY = "CURRENT_USER_KEY";
 
